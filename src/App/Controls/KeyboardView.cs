@@ -1,0 +1,8 @@
+namespace ObmeLia.Controls;
+
+public class KeyboardView : Grid
+{
+	public KeyboardView()
+	{
+	}
+}

@@ -1,0 +1,14 @@
+using System;
+using PropertyChanged;
+
+// namespace for PropertyChanged
+namespace PropertyChanged
+{
+	internal sealed class DoNotNotifyAttribute : Attribute
+	{
+        public DoNotNotifyAttribute()
+        {
+
+        }
+    }
+}

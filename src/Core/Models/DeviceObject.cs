@@ -1,0 +1,6 @@
+namespace ObmeLia.Models;
+
+public class DeviceObject
+{
+    public sbyte DeviceId { get; set; }
+}

@@ -1,0 +1,229 @@
+using System.Diagnostics.CodeAnalysis;
+using Microsoft.Maui;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
+using Microsoft.Maui.Devices;
+using Microsoft.Maui.Graphics;
+using ObmeLia.ApplicationResources;
+using ObmeLia.Controls;
+using ObmeLia.Controls.AnimationPopups;
+using ObmeLia.Controls.State;
+using ObmeLia.Converters;
+using ObmeLia.MarkupExtensions;
+using ObmeLia.Views.Base;
+
+namespace ObmeLia.Views.Account;
+
+public partial class MySubscriptionsPage : BaseContentPage
+{
+    [MemberNotNull("MainGrid")]
+    [MemberNotNull("Parent")]
+    [MemberNotNull("CustomPopup")]
+    private void InitializeComponent()
+    {
+        bool isPhone = DeviceInfo.Idiom == DeviceIdiom.Phone;
+        ResourceDictionary appResources = Application.Current!.Resources;
+
+        Resources = new ResourceDictionary
+        {
+            { "TextToBooleanConverter", new TextToBooleanConverter() },
+            { "TimestampToDateConverter", new TimestampToDateConverter { Format = "dd MMMM yyyy" } }
+        };
+        SetValue(Microsoft.Maui.Controls.PlatformConfiguration.iOSSpecific.Page.UseSafeAreaProperty, false);
+        BackgroundColor = Colors.Transparent;
+        Shell.SetBackButtonBehavior(this, new BackButtonBehavior { IsVisible = false });
+
+        var rootGrid = new Grid
+        {
+            Margin = DeviceInfo.Platform == DevicePlatform.iOS ? new Thickness(0, -48, 0, -34) : new Thickness(0),
+            HorizontalOptions = LayoutOptions.Fill,
+            VerticalOptions = LayoutOptions.Fill
+        };
+        rootGrid.Children.Add(new BlurredEllipseView
+        {
+            HorizontalOptions = LayoutOptions.Fill,
+            VerticalOptions = LayoutOptions.Fill
+        });
+
+        var mainGrid = new Grid
+        {
+            Padding = isPhone ? new Thickness(16, 0, 16, 80) : new Thickness(90, 0, 16, 0),
+            MaximumWidthRequest = 736,
+            RowDefinitions =
+            {
+                new RowDefinition(GridLength.Auto),
+                new RowDefinition(GridLength.Star)
+            },
+            VerticalOptions = LayoutOptions.Fill
+        };
+
+        var navigationBar = new NavigationBar();
+        navigationBar.SetBinding(NavigationBar.TitleProperty,
+            ((IMarkupExtension<BindingBase>)new global::LocalizationResourceManager.Maui.TranslateExtension { Text = "MySubscriptions" }).ProvideValue(null!));
+        Grid.SetRow(navigationBar, 0);
+        navigationBar.SetBinding(NavigationBar.BackButtonCommandProperty, new Binding("BackCommand"));
+        navigationBar.SetValue(NavigationBar.IsArrowVisibleProperty, true);
+        mainGrid.Children.Add(navigationBar);
+
+        var stateContainer = new StateContainer();
+        Grid.SetRow(stateContainer, 1);
+        stateContainer.SetValue(Microsoft.Maui.Controls.Compatibility.Layout.PaddingProperty,
+            isPhone ? new Thickness(0, 0, 0, 42) : new Thickness(0));
+        stateContainer.SetBinding(StateContainer.StateProperty, new Binding("State"));
+        stateContainer.SetValue(View.VerticalOptionsProperty, LayoutOptions.Fill);
+
+        var noSubscriptionsLayout = new VerticalStackLayout
+        {
+            Padding = new Thickness(0, 0, 0, 48),
+            Spacing = 8,
+            VerticalOptions = LayoutOptions.Center
+        };
+        noSubscriptionsLayout.Children.Add(new Image
+        {
+            HeightRequest = 100,
+            HorizontalOptions = LayoutOptions.Center,
+            Source = ImageSource.FromFile("subscriptions.png"),
+            VerticalOptions = LayoutOptions.Center,
+            WidthRequest = 100
+        });
+
+        var noSubscriptionsLabel = new Label
+        {
+            Margin = new Thickness(0, 4, 0, 0),
+            FontSize = isPhone ? 19 : 24,
+            HorizontalOptions = LayoutOptions.Center,
+            Text = AppResources.DontHaveSubscriptions,
+            VerticalOptions = LayoutOptions.Center
+        };
+        noSubscriptionsLabel.SetValue(VisualElement.StyleProperty, appResources["Label600Style"]);
+        noSubscriptionsLayout.Children.Add(noSubscriptionsLabel);
+
+        var visitBrandsLabel = new Label
+        {
+            FontSize = isPhone ? 12 : 18,
+            HorizontalOptions = LayoutOptions.Center,
+            HorizontalTextAlignment = TextAlignment.Center,
+            Text = AppResources.VisitChoseBrands,
+            VerticalOptions = LayoutOptions.Center,
+            WidthRequest = 300
+        };
+        visitBrandsLabel.SetValue(VisualElement.StyleProperty, appResources["Label400Style"]);
+        visitBrandsLabel.SetValue(Label.TextColorProperty, appResources["TextSecondaryColor"]);
+        noSubscriptionsLayout.Children.Add(visitBrandsLabel);
+
+        var buyButton = new Button
+        {
+            Margin = new Thickness(0, 28, 0, 0),
+            CornerRadius = isPhone ? 28 : 40,
+            FontFamily = ((IMarkupExtension<string>)new FontFamilyFromWeightExtension
+            {
+                FontFamily = "GolosText",
+                FontWeight = ObmeLia.MarkupExtensions.FontWeight.W600
+            }).ProvideValue(null!),
+            FontSize = isPhone ? 16 : 24,
+            HeightRequest = isPhone ? 56 : 80,
+            Text = AppResources.BuySubscription,
+            WidthRequest = 343
+        };
+        buyButton.SetValue(VisualElement.BackgroundColorProperty, appResources["CoreSemanticAccent300"]);
+        buyButton.SetValue(Button.TextColorProperty, appResources["White"]);
+        buyButton.SetBinding(Button.CommandProperty, new Binding("BuySubscriptionCommand"));
+        noSubscriptionsLayout.Children.Add(buyButton);
+
+        stateContainer.Conditions.Add(new StateCondition
+        {
+            Is = "NoAnySubscriptions",
+            Content = noSubscriptionsLayout
+        });
+
+        var subscriptionsCondition = new StateCondition { Is = "Subscriptions" };
+        var subscriptionsView = new CollectionView
+        {
+            Margin = new Thickness(0, 16, 0, 0),
+            VerticalScrollBarVisibility = ScrollBarVisibility.Never
+        };
+        subscriptionsView.SetBinding(ItemsView.ItemsSourceProperty, new Binding("Subscriptions"));
+        if (isPhone)
+        {
+            subscriptionsView.SetBinding(VisualElement.WidthRequestProperty, new Binding("WidthRequest", source: subscriptionsCondition));
+        }
+        else
+        {
+            subscriptionsView.WidthRequest = 616;
+        }
+
+        var itemTemplate = new SubscriptionItemTemplate { root = this };
+        subscriptionsView.ItemTemplate = new DataTemplate(itemTemplate.LoadDataTemplate);
+        subscriptionsCondition.Content = subscriptionsView;
+        stateContainer.Conditions.Add(subscriptionsCondition);
+
+        var loadingLayout = new VerticalStackLayout
+        {
+            Padding = new Thickness(0, 0, 0, 48),
+            Spacing = 8,
+            VerticalOptions = LayoutOptions.Center
+        };
+        var connectionView = new ConnectionView();
+        connectionView.SetValue(ConnectionView.ImageProperty, "tab_shop.png");
+        connectionView.SetBinding(ConnectionView.IsRunningProperty, new Binding("IsLoading"));
+        loadingLayout.Children.Add(connectionView);
+
+        var preparingLabel = new Label
+        {
+            Margin = new Thickness(0, 12, 0, 0),
+            FontSize = isPhone ? 18 : 28,
+            HorizontalOptions = LayoutOptions.Center,
+            Text = AppResources.PreparingShopItems,
+            TextColor = Colors.White,
+            VerticalOptions = LayoutOptions.Center
+        };
+        preparingLabel.SetValue(VisualElement.StyleProperty, appResources["Label500Style"]);
+        loadingLayout.Children.Add(preparingLabel);
+
+        stateContainer.Conditions.Add(new StateCondition
+        {
+            Is = "Loading",
+            Content = loadingLayout
+        });
+
+        mainGrid.Children.Add(stateContainer);
+        rootGrid.Children.Add(mainGrid);
+
+        var tabBar = new CustomTabBar();
+        tabBar.SetValue(VisualElement.IsVisibleProperty, isPhone);
+        tabBar.SetValue(View.VerticalOptionsProperty, LayoutOptions.End);
+        rootGrid.Children.Add(tabBar);
+
+        var desktopTabBar = new CustomTabBarWinUI();
+        desktopTabBar.SetValue(VisualElement.IsVisibleProperty, !isPhone);
+        rootGrid.Children.Add(desktopTabBar);
+
+        var customPopup = new CustomPopup();
+        customPopup.SetBinding(CustomPopup.TitleProperty, new Binding("PopupTitle"));
+        customPopup.SetValue(VisualElement.InputTransparentProperty, true);
+        rootGrid.Children.Add(customPopup);
+
+        var noConnectionView = new DisableINetConnectionView();
+        noConnectionView.SetValue(View.HorizontalOptionsProperty, LayoutOptions.Fill);
+        noConnectionView.SetValue(VisualElement.IsVisibleProperty, false);
+        noConnectionView.SetValue(View.VerticalOptionsProperty, LayoutOptions.Fill);
+        var noConnectionTrigger = new DataTrigger(typeof(DisableINetConnectionView))
+        {
+            Binding = new Binding("IsInternetConnectionOff"),
+            Value = "True"
+        };
+        noConnectionTrigger.Setters.Add(new Setter
+        {
+            Property = VisualElement.IsVisibleProperty,
+            Value = true
+        });
+        noConnectionView.Triggers.Add(noConnectionTrigger);
+        rootGrid.Children.Add(noConnectionView);
+
+        MainGrid = mainGrid;
+        Parent = subscriptionsCondition;
+        CustomPopup = customPopup;
+
+        Content = rootGrid;
+    }
+}

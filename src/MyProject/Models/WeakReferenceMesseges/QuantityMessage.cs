@@ -1,0 +1,9 @@
+using Microsoft.Maui.Graphics;
+using CommunityToolkit.Mvvm.Messaging.Messages;
+
+namespace ObmeLia.Models.WeakReferenceMesseges
+{
+    public class QuantityMessage(DeviceKit value) : ValueChangedMessage<DeviceKit>(value)
+    {
+    }
+}

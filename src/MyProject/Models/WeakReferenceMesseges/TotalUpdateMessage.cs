@@ -1,0 +1,7 @@
+namespace ObmeLia.Models.WeakReferenceMesseges
+{
+    public class TotalUpdateMessage
+    {
+        public TotalUpdateMessage() { }
+    }
+}

@@ -1,0 +1,9 @@
+namespace ObmeLia.Enums
+{
+    public enum AssignDeviceMessage
+    {
+        UserAlreadyHasAnotherDeviceError,
+        DeviceAssignToAnotherUserError,
+        CommonError
+    }
+}

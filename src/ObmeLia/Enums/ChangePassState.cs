@@ -1,0 +1,8 @@
+namespace ObmeLia.Enums
+{
+    public enum ChangePassState
+    {
+        Check = 1,
+        ChangePassword = 2,
+    }
+}

@@ -1,0 +1,8 @@
+namespace ObmeLia.Enums
+{
+    public enum DriveConnectionStatus
+    {
+        Stable,
+        Disconnected,
+    }
+}

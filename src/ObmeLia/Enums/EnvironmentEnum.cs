@@ -1,0 +1,8 @@
+namespace ObmeLia.Enums
+{
+    public enum ManagedBy
+    {
+        Google = 1,
+        Apple = 2,
+    }
+}

@@ -1,0 +1,11 @@
+namespace ObmeLia.Enums
+{
+    public enum PlatformEnum
+    {
+        Unknown,
+        Google,
+        Apple,
+        Internal,
+        WinUI
+    }
+}

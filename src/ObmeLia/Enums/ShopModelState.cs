@@ -1,0 +1,10 @@
+namespace ObmeLia.Enums
+{
+    public enum ShopModelState
+    {
+        Drives,
+        Subscriptions,
+        Coins,
+        Loading
+    }
+}

@@ -1,0 +1,10 @@
+namespace ObmeLia.Enums
+{
+    public enum TabItemEnum
+    {
+        Account,
+        Drives,
+        Shop,
+        Help
+    }
+}

@@ -1,0 +1,10 @@
+namespace ObmeLia.Enums
+{
+    public enum UserFriendlyMessage
+    {
+        GeneralError,
+        DataError,
+        NetworkError,
+        DeviceError
+    }
+}

@@ -1,0 +1,7 @@
+namespace ObmeLia.Interfaces
+{
+    public interface IBluetoothSettingsService
+    {
+        void OpenBluetoothSettings();
+    }
+}

@@ -1,0 +1,7 @@
+namespace ObmeLia.Interfaces
+{
+    public interface IPdfDownloadService
+    {
+        Task<string> DownloadAndSavePdfAsync(string url);
+    }
+}

@@ -1,0 +1,6 @@
+namespace ObmeLia.Interfaces;
+
+public interface ITabBarService
+{
+    void SetTabBarVisibility(bool isVisible);
+}

@@ -1,0 +1,14 @@
+using Realms;
+
+namespace ObmeLia.Models.Realms
+{
+    public class DeviceImageRealm : RealmObject
+    {
+        [PrimaryKey]
+        [MapTo("id")]
+        public string Id { get; set; }
+
+        [MapTo("label")]
+        public string Label { get; set; }
+    }
+}

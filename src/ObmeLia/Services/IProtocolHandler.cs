@@ -1,0 +1,7 @@
+namespace ObmeLia.Services;
+
+internal interface IProtocolHandler
+{
+    byte[] Encode(byte[] payload);
+    byte[] Decode(byte[] framedPayload);
+}

@@ -1,0 +1,122 @@
+using System.Collections.ObjectModel;
+using System.Net.Http.Json;
+using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Input;
+using Mvvm.Nucleus.Maui;
+using ObmeLia.Constants;
+using ObmeLia.Core;
+using ObmeLia.Enums;
+using ObmeLia.Exceptions;
+using ObmeLia.Helpers;
+using ObmeLia.Interfaces;
+using ObmeLia.Models;
+using ObmeLia.Models.ServerResponse;
+using ObmeLia.ViewModels.Base;
+using ObmeLia.Views.Shop;
+
+namespace ObmeLia.ViewModels.Drives
+{
+    [TabParent(TabItemEnum.Drives)]
+    public partial class DriveDetailsViewModel : BaseViewModel, IInitializable, IPageLifecycleAware, INavigatedAware
+    {
+        public PopupHelper ConnectionLostNegPopupHelper { get; }
+        protected IStorageManager _storageManager;
+
+        [ObservableProperty]
+        private DriveModel _productModel = null!;
+        [ObservableProperty]
+        private ObservableCollection<ShopSubscription> _bundleSubscriptions = null!;
+        [ObservableProperty]
+        private string _title = null!;
+
+        public DriveDetailsViewModel(INavigationService navigationService) : base(navigationService)
+        {
+            _storageManager = IoCProvider.Resolve<IStorageManager>();
+
+            ConnectionLostNegPopupHelper = new PopupHelper();
+            ConnectionLostNegPopupHelper.PrimaryButtonClicked += NegativePopupHelper_PrimaryButtonClicked;
+            ConnectionLostNegPopupHelper.HidePopupRequested += NegativePopupHelper_PrimaryButtonClicked;
+        }
+
+        private async void NegativePopupHelper_PrimaryButtonClicked(object sender, EventArgs e)
+        {
+            IsDeviceReconnectedPopupShowed = false;
+            Dictionary<string, object> data = new()
+            {
+                { "RoutineDetailsErrorBack", string.Empty }
+            };
+            SettingsService.DrivesTabPath = "//Tabs/Drives";
+            await NavigationService.NavigateToRouteAsync("//Tabs/Drives", data, true);
+        }
+
+        public override void ShowDeviceDisconnectedPopup()
+        {
+            base.ShowDeviceDisconnectedPopup();
+            ConnectionLostNegPopupHelper.ShowPopup();
+        }
+
+        public async void Init(IDictionary<string, object>? navigationParameters)
+        {
+            if (navigationParameters != null && navigationParameters.TryGetValue("DriveDetails", out var data))
+            {
+                if (data is DriveModel productModel)
+                {
+                    ProductModel = productModel;
+                }
+            }
+        }
+
+        public void Refresh(IDictionary<string, object>? navigationParameters)
+        {
+        }
+
+        public void OnAppearing()
+        {
+        }
+
+        public void OnDisappearing()
+        {
+            ConnectionLostNegPopupHelper.PrimaryButtonClicked -= NegativePopupHelper_PrimaryButtonClicked;
+            ConnectionLostNegPopupHelper.HidePopupRequested -= NegativePopupHelper_PrimaryButtonClicked;
+        }
+
+        public void OnFirstAppearing()
+        {
+        }
+
+        [RelayCommand]
+        private async Task BuyDrive()
+        {
+            Dictionary<string, object> data = new()
+            {
+                { "Cart", ProductModel }
+            };
+            await NavigationService.NavigateAsync<CartPage>(data, true);
+        }
+
+        [RelayCommand]
+        private async Task ConnectDrive()
+        {
+            Dictionary<string, object> data = new()
+            {
+                { "Connect", ProductModel.Id }
+            };
+            await NavigationService.NavigateBackAsync(data, true);
+        }
+
+        public void OnNavigatedTo(IDictionary<string, object>? navigationParameters)
+        {
+            SettingsService.LogUserNavigateTo = "Device Details Page (Devices route)";
+            LogManager.LogUserActions();
+        }
+
+        public void OnNavigatedFrom(IDictionary<string, object>? navigationParameters)
+        {
+            SettingsService.LogUserNavigateFrom = "Device Details Page (Devices route)";
+        }
+
+        public void OnNavigatingFrom(IDictionary<string, object>? navigationParameters)
+        {
+        }
+    }
+}
