@@ -1,6 +1,7 @@
 using Realms;
 using Realms.Schema;
 using System.Runtime.CompilerServices;
+using ObmeLia.Models.RealmModels;
 
 internal class RealmModuleInitializer
 {

@@ -11,7 +11,6 @@ using ObmeLia.API.Responses;
 using ObmeLia.API.Responses.Errors;
 using ObmeLia.API.Responses.LoginResponses;
 using ObmeLia.API.Responses.SignUpResponses;
-using ObmeLia.Extensions;
 using ObmeLia.Helpers;
 using ObmeLia.Interfaces;
 using ObmeLia.Models;
@@ -29,6 +28,7 @@ public class ApiService : IApiService
     protected ISettingsService _settingsService;
     protected IStorageManager _storageManager;
     const string BaseUrl = "https://drive-service.example/api";
+    public static string ApiUrl => Environment.GetEnvironmentVariable("OBMELIA_API_URL") ?? BaseUrl;
     public ApiService(ISettingsService settingsService, ILogManager logManager, IStorageManager storageManager)
     {
         _settingsService = settingsService;
@@ -41,7 +41,7 @@ public class ApiService : IApiService
         };
         httpClient = new HttpClient(handler)
         {
-            BaseAddress = new Uri(BaseUrl)
+            BaseAddress = new Uri(ApiUrl)
         };
         var refitSettings = new RefitSettings
         {
@@ -463,6 +463,7 @@ public class ApiService : IApiService
                 var response = await MakeRequest<Response<StripeSubsResponse,StringErrorResponse>, StringErrorResponse>(async () => await _driveApi.GetStripePlansAsync(packageId, _settingsService.Token), nameof(GetStripePlansAsync));
                 if (response != null && response.StatusCode == 200)
                 {
+                    res.IsSuccess = true;
                     res.Data = response.Data;
                 }
                 else
@@ -480,6 +481,7 @@ public class ApiService : IApiService
                 var response = await MakeRequest<Response<PackagesResponse,StringErrorResponse>, StringErrorResponse>(()=> _driveApi.GetPackagesAsync(_settingsService.Token), nameof(GetPackagesAsync));
                 if (response != null && response.StatusCode == 200)
                 {
+                    res.IsSuccess = true;
                     res.Data = response.Data;
                 }
                 else

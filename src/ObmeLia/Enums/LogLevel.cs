@@ -6,5 +6,7 @@ namespace ObmeLia.Enums
         Minimal = 1,
         Summary = 2,
         Verbose = 3,
+        Routine = Summary,
+        Full = Verbose,
     }
 }

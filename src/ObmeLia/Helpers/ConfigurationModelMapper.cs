@@ -1,3 +1,5 @@
+using System.Collections.ObjectModel;
+using System.Text.Json;
 using ObmeLia.API.Requests;
 using ObmeLia.Models;
 using ObmeLia.Models.RealmModels;
@@ -90,14 +92,20 @@ namespace ObmeLia.Helpers {
         public static BrandModelRealm ToRealm(this BrandModel model) {
             return new BrandModelRealm {
                 Id = model.Id,
-                Name = model.Name
+                Name = model.Name,
+                Description = model.Description,
+                HasManual = model.HasManual,
+                PartModelId = model.PartModelId
             };
         }
 
         public static BrandModel ToUI(this BrandModelRealm realm) {
             return new BrandModel {
                 Id = realm.Id,
-                Name = realm.Name
+                Name = realm.Name,
+                Description = realm.Description,
+                HasManual = realm.HasManual,
+                PartModelId = realm.PartModelId
             };
         }
 
@@ -388,6 +396,8 @@ namespace ObmeLia.Helpers {
                 DiscountPercentage = model.DiscountPercentage,
                 DiscountAmount = model.DiscountAmount
             };
+            foreach (var item in model.Items ?? new List<OrderDeviceKit>())
+                realm.Items.Add(item.ToRealm());
             return realm;
         }
 
@@ -459,7 +469,8 @@ namespace ObmeLia.Helpers {
                 RunButtonLabel = model.RunButtonLabel,
                 ShortDescription = model.ShortDescription,
                 Description = model.Description,
-                IsAllowed = model.IsAllowed
+                IsAllowed = model.IsAllowed,
+                UIConfigurations = model.UIConfigurations == null ? null : JsonSerializer.Serialize(model.UIConfigurations)
             };
             return realm;
         }
@@ -472,7 +483,8 @@ namespace ObmeLia.Helpers {
                 RunButtonLabel = realm.RunButtonLabel,
                 ShortDescription = realm.ShortDescription,
                 Description = realm.Description,
-                IsAllowed = realm.IsAllowed
+                IsAllowed = realm.IsAllowed,
+                UIConfigurations = string.IsNullOrEmpty(realm.UIConfigurations) ? new() : JsonSerializer.Deserialize<ObservableCollection<RoutineConfiguration>>(realm.UIConfigurations)
             };
         }
 

@@ -51,7 +51,8 @@ public static class DeviceHelper
         if (deviceToRemove != null)
         {
             devices.Remove(deviceToRemove);
-            manager.SaveKnownDevices(devices);
+            using var realm = Realm.GetInstance(manager.GetRealmConfiguration());
+            realm.Write(() => realm.Remove(realm.Find<DriveModelRealm>(deviceId)));
 
             var updatedDevices = manager.GetKnownDevices() ?? [];
             System.Console.WriteLine($"Device with ID {deviceId} has been forgotten.");

@@ -1,4 +1,3 @@
-using ObmeLia.ViewModels;
 using System.Collections.ObjectModel;
 using System.Text.Json.Serialization;
 

@@ -4,7 +4,7 @@ namespace ObmeLia.Models;
 
 public class FileModel
 {
-    [JsonPropertyName("model_id")]
+    [JsonPropertyName("file_name")]
     public string FileName { get; set; }
     
     [JsonPropertyName("model_id")]

@@ -1,4 +1,3 @@
-using ObmeLia.Clients.SubscriptionServer.Responses;
 using ObmeLia.Enums;
 using ObmeLia.Services;
 using System;

@@ -1,4 +1,3 @@
-using ObmeLia.Clients.SubscriptionServer.Responses;
 using System.Collections.Generic;
 using System.Text.Json.Serialization;
 

@@ -1,4 +1,5 @@
 using PropertyChanged;
+using ObmeLia.Models.RealmModels;
 using Realms;
 
 namespace ObmeLia.Models;
@@ -58,3 +59,87 @@ public class DevicePropertyRealm : RealmObject
 }
 
 #endregion 
+
+#region Order
+
+[Preserve(true, false)]
+public class ServerOrderRealm : RealmObject
+{
+    [MapTo("id"), PrimaryKey, DoNotNotify]
+    public string? Id { get; set; }
+
+    [MapTo("number"), DoNotNotify]
+    public string? Number { get; set; }
+
+    [MapTo("total"), DoNotNotify]
+    public decimal Total { get; set; }
+
+    [MapTo("currency"), DoNotNotify]
+    public string? Currency { get; set; }
+
+    [MapTo("status"), DoNotNotify]
+    public int Status { get; set; }
+
+    [MapTo("due_date"), DoNotNotify]
+    public int DueDate { get; set; }
+
+    [MapTo("created_at"), DoNotNotify]
+    public int CreatedAt { get; set; }
+
+    [MapTo("shipping_started_at"), DoNotNotify]
+    public int? ShippingStartedAt { get; set; }
+
+    [MapTo("paid_at"), DoNotNotify]
+    public int? PaidAt { get; set; }
+
+    [MapTo("canceled_at"), DoNotNotify]
+    public int? CanceledAt { get; set; }
+
+    [MapTo("completed_at"), DoNotNotify]
+    public int? CompletedAt { get; set; }
+
+    [MapTo("shipping_address"), DoNotNotify]
+    public ShippingAddressRealm? ShippingAddress { get; set; }
+
+    [MapTo("invoice_url"), DoNotNotify]
+    public string? InvoiceUrl { get; set; }
+
+    [MapTo("tracking_number"), DoNotNotify]
+    public string? TrackingNumber { get; set; }
+
+    [MapTo("tax_percentage"), DoNotNotify]
+    public decimal? TaxPercentage { get; set; }
+
+    [MapTo("tax_amount"), DoNotNotify]
+    public decimal? TaxAmount { get; set; }
+
+    [MapTo("shipping_amount"), DoNotNotify]
+    public decimal? ShippingAmount { get; set; }
+
+    [MapTo("discount_percentage"), DoNotNotify]
+    public decimal? DiscountPercentage { get; set; }
+
+    [MapTo("discount_amount"), DoNotNotify]
+    public decimal? DiscountAmount { get; set; }
+
+    [MapTo("items")]
+    public IList<OrderDeviceKitRealm> Items { get; } = null!;
+}
+
+[Preserve(true, false)]
+public class ShippingAddressRealm : RealmObject
+{
+    [MapTo("country"), DoNotNotify]
+    public string? Country { get; set; }
+
+    [MapTo("city"), DoNotNotify]
+    public string? City { get; set; }
+
+    [MapTo("address"), DoNotNotify]
+    public string? Address { get; set; }
+
+    [MapTo("zip"), DoNotNotify]
+    public string? Zip { get; set; }
+}
+
+#endregion

@@ -1,5 +1,3 @@
-using CommunityToolkit.Maui.Views;
-using Google.Protobuf.WellKnownTypes;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.ApplicationModel.DataTransfer;
 using Microsoft.Maui.Devices;
@@ -381,6 +379,11 @@ public class LogManager : ILogManager
     public string GetLogContents()
     {
         return File.Exists(_logFileName) ? File.ReadAllText(_logFileName) : string.Empty;
+    }
+
+    public void ResendReq()
+    {
+        LogSummary("Too many requests: the server asks to resend later");
     }
 
     public void ClearLog()

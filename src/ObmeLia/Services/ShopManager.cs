@@ -33,7 +33,7 @@ namespace ObmeLia.Services
                 var response = await _apiService.GetOrdersAsync();
                 if (response.IsSuccess)
                 {
-                    return response.Data.Orders;
+                    return response.Data.Orders?.ToList();
                 }
                 return null;
             }

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Microsoft.Maui.ApplicationModel.Communication;
 using ObmeLia.Helpers;
 using ObmeLia.Interfaces;
 using ObmeLia.Models;
 using ObmeLia.Models.RealmModels;
 using Realms;
-using CommunityToolkit.Maui.Converters;
 using ObmeLia.Services;
 using System.Linq;
 
@@ -434,7 +432,7 @@ public class StorageManager : IStorageManager
                     if (duplicateRoutineIds.Any())
                     {
                         Console.WriteLine($"Найдены дубликаты RoutineId в пакете {realmPackage.Id}: {string.Join(", ", duplicateRoutineIds)}");
-                        return;
+                        continue;
                     }
 
                     var stripePlans = new List<StripePlanRealm>();
@@ -520,7 +518,8 @@ public class StorageManager : IStorageManager
                     if (existingStripePlan != null)
                     {
                         existingStripePlan.Currency = realmStripePlan.Currency;
-                        existingStripePlan.Id = realmStripePlan.Id;
+                        existingStripePlan.Name = realmStripePlan.Name;
+                        existingStripePlan.AdTag = realmStripePlan.AdTag;
                         existingStripePlan.Price = realmStripePlan.Price;
                         existingStripePlan.RecurringInterval = realmStripePlan.RecurringInterval;
                         existingStripePlan.RecurringIntervalCount = realmStripePlan.RecurringIntervalCount;
@@ -568,6 +567,7 @@ public class StorageManager : IStorageManager
                         if (existingGooglePlan != null)
                         {
                             existingGooglePlan.Name = realmGooglePlan.Name;
+                            existingGooglePlan.AdTag = realmGooglePlan.AdTag;
                             package.GooglePlans.Add(existingGooglePlan);
                             Console.WriteLine($"Обновлен Google план с Id: {realmGooglePlan.Id}");
                         }
@@ -623,7 +623,7 @@ public class StorageManager : IStorageManager
             {
                 var realmData = new CartDeviceKitRealm
                 {
-                    Id = deviceKit.Id,
+                    DeviceKitId = deviceKit.Id,
                     Name = deviceKit.Name,
                     Description = deviceKit.Description,
                     Currency = deviceKit.Currency,
@@ -642,7 +642,7 @@ public class StorageManager : IStorageManager
 
     public void RemoveDeviceKitFromCart(string deviceKitId)
     {
-            RemoveById<CartDeviceKitRealm>(deviceKitId);
+            _realmDB.Write(() => _realmDB.RemoveRange(_realmDB.All<CartDeviceKitRealm>().Where(x => x.DeviceKitId == deviceKitId)));
     }
     public void ClearCartDeviceKits()
     {

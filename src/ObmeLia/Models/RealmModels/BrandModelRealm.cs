@@ -16,6 +16,8 @@ namespace ObmeLia.Models.RealmModels
 
         [MapTo("hasmanual")]
         public bool HasManual { get; set; }
+        [MapTo("part_model_id")]
+        public string PartModelId { get; set; }
     }
 
 }

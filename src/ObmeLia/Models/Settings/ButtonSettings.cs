@@ -1,5 +1,3 @@
-using ObmeLia.Library;
-using ObmeLia.Library.Models;
 using CommunityToolkit.Mvvm.ComponentModel;
 
 namespace ObmeLia.Models.Settings

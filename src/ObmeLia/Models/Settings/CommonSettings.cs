@@ -1,4 +1,3 @@
-using ObmeLia.Library.Models;
 using CommunityToolkit.Mvvm.ComponentModel;
 using System.Text.Json.Serialization;
 

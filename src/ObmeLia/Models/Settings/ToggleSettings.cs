@@ -1,4 +1,3 @@
-using ObmeLia.Library.Models;
 using System.Collections.ObjectModel;
 using System.Text.Json.Serialization;
 

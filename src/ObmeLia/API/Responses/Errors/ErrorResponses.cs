@@ -16,3 +16,9 @@ public class StringErrorResponse
     [JsonPropertyName("error")]
     public string? ErrorMessage { get; set; }
 }
+
+public class SignUpErrorResponse
+{
+    [JsonPropertyName("email")]
+    public string? Email { get; set; }
+}

@@ -1,6 +1,6 @@
 using Realms;
 
-namespace ObmeLia.Models.Realms
+namespace ObmeLia.Models
 {
     public class DeviceImageRealm : RealmObject
     {

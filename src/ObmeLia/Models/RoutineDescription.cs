@@ -1,0 +1,6 @@
+namespace ObmeLia.Models;
+
+public class RoutineDescription
+{
+    public string? Description { get; set; }
+}
