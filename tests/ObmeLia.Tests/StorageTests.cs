@@ -15,8 +15,7 @@ public class StorageTests
 
     public StorageTests()
     {
-        TestData.NewFolder();
-        _storage = new StorageManager();
+        _storage = new TestData.App().Storage;
     }
 
     static DeviceKit Kit(string id) => new()

@@ -1,10 +1,24 @@
+using DriveService;
+using ObmeLia.API;
+using ObmeLia.Services;
+
 namespace ObmeLia.Tests;
 
 /// <summary>
-/// A fresh data folder for the app: its preferences, app-data and the store of StorageManager.
+/// A fresh data folder for the app (preferences, app data and the store of StorageManager), and the server
+/// stand-in, started once on a free port of this machine and shared by every test.
 /// </summary>
 public static class TestData
 {
+    static readonly Lazy<ServerHost> Server = new(() =>
+    {
+        var host = ServerHost.StartAsync(0).GetAwaiter().GetResult();
+        Environment.SetEnvironmentVariable("OBMELIA_API_URL", host.BaseUrl);
+        return host;
+    });
+
+    public static ServerHost Backend => Server.Value;
+
     public static string NewFolder()
     {
         var folder = Path.Combine(Path.GetTempPath(), "obmelia-tests", Guid.NewGuid().ToString("N"));
@@ -12,5 +26,36 @@ public static class TestData
         Environment.SetEnvironmentVariable("OBMELIA_DATA_DIR", folder);
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", folder);
         return folder;
+    }
+
+    /// <summary>The app's services over a fresh data folder, wired as the app's container wires them.</summary>
+    public sealed class App
+    {
+        public SettingsService Settings { get; } = new();
+        public StorageManager Storage { get; }
+        public LogManager Log { get; }
+        public ApiService Api { get; }
+        public DataManager Data { get; }
+
+        public App()
+        {
+            _ = Backend;
+            NewFolder();
+            Storage = new StorageManager();
+            Log = new LogManager(Settings);
+            Api = new ApiService(Settings, Log, Storage);
+            Data = new DataManager(Api, Storage, Settings, Log);
+        }
+
+        /// <summary>Signs up a new user, activates it with the e-mailed code and logs in.</summary>
+        public async Task<string> SignInAsync()
+        {
+            var email = $"user{Guid.NewGuid():N}@example.com";
+            await Api.CreateUserAsync("Test User", email, "secret123");
+            await Api.ActivateAccountAsync(Backend.LastCodeFor(email));
+            if (!(await Api.LoginAsync(email, "secret123")).IsSuccess)
+                throw new InvalidOperationException("login failed");
+            return email;
+        }
     }
 }

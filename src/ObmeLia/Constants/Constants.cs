@@ -22,8 +22,9 @@ public static partial class Constants
     public static string CannotChangePassMessage = "Cannot change a password";
 
     public static string InstallWindowsAppURL = "https://downloads.vendor.example/EldeTraSetup.exe";
-	public static string PartModelPDFURL = "https://vendor.example/api/part-model/{0}/manual";
-	public static string DeviceImageURL = "https://vendor.example/api/product/device-kit-image/{0}";
+	public static string VendorApiURL = Environment.GetEnvironmentVariable("OBMELIA_API_URL") ?? "https://vendor.example/api";
+	public static string PartModelPDFURL = VendorApiURL + "/part-model/{0}/manual";
+	public static string DeviceImageURL = VendorApiURL + "/product/device-kit-image/{0}";
     public static string ContactUsURL = "https://vendor.example/support";
     public static string TermsAndConditionsURL = "https://vendor.example/terms-and-conditions";
     public static string DeleteAccountURL = "https://vendor.example/remove-user-account";

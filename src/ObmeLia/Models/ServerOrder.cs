@@ -88,9 +88,7 @@ namespace ObmeLia.Models
             get
             {
                 DateTimeOffset dueDateDateTime = DateTimeOffset.FromUnixTimeSeconds(DueDate);
-                DateTimeOffset createdAtDateTime = DateTimeOffset.FromUnixTimeSeconds(CreatedAt);
-
-                int daysLeft = (dueDateDateTime - createdAtDateTime).Days;
+                int daysLeft = (dueDateDateTime - DateTimeOffset.UtcNow).Days;
 
                 if (daysLeft > 0)
                 {

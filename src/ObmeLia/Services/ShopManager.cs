@@ -112,7 +112,7 @@ namespace ObmeLia.Services
             try
             {
                 var items = await _apiService.GetDriversAsync();
-                if (items != null)
+                if (items.IsSuccess)
                 {
                     _storageManager.SaveAllDrives(items.Data.DeviceKits.ToList());
                 }
@@ -143,7 +143,7 @@ namespace ObmeLia.Services
             try
             {
                 var items = await _apiService.GetPackagesAsync();
-                if (items != null)
+                if (items.IsSuccess)
                 {
                     _storageManager.SaveAllPackages(items.Data.Packages.ToList());
                 }
@@ -158,6 +158,7 @@ namespace ObmeLia.Services
             try
             {
                 var items = await _apiService.GetSubscriptionsAsync();
+                if (!items.IsSuccess) return null;
                 var subs = items.Data.Subscriptions;
                 var allPackages = _storageManager.GetAllPackages();
                 var myPackages = allPackages.Where(pkg => subs.Any(order => order.PackageId == pkg.Id)).ToList();
