@@ -20,6 +20,8 @@ namespace ObmeLia.Enums
         /// <summary>
         /// Истек срок подписки
         /// </summary>
-        Expired = 4
+        Expired = 4,
+        Canceled = 5,
+        Trialing = 6
     }
 }

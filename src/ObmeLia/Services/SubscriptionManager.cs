@@ -10,7 +10,6 @@ using Plugin.InAppBilling;
 using ObmeLia.API;
 using ObmeLia.API.Exceptions;
 using ObmeLia.API.Responses;
-using ObmeLia.Constants.RealmData;
 using ObmeLia.Enums;
 using ObmeLia.Helpers;
 using ObmeLia.Interfaces;
@@ -58,6 +57,10 @@ namespace ObmeLia.Services
                     .Select(q => new BalanceTopUpOptionModel
                     {
                         Amount = q.Amount,
+                        Discount = q.Discount,
+                        Price = q.Price,
+                        Currency = q.Currency,
+                        ProductId = q.Id,
                     })
                     .ToList();
             }
@@ -168,7 +171,7 @@ namespace ObmeLia.Services
             }
             catch (TokenExpiredException e)
             {
-                _dataManager.HandleGeneralErrorsAsync(e);
+                await _dataManager.HandleGeneralErrorsAsync(e);
                 return new List<Package>();
             }
         }
@@ -183,7 +186,7 @@ return PlatformEnum.Apple;
 #elif ANDROID
             return PlatformEnum.Google;
 #else
-            throw new PlatformNotSupportedException("Unsupported platform");
+            return DeviceInfo.Platform == DevicePlatform.WinUI ? PlatformEnum.WinUI : throw new PlatformNotSupportedException("Unsupported platform");
 #endif
         }
 
@@ -332,7 +335,7 @@ return PlatformEnum.Apple;
 
             var plans = package.StripePlans;
 
-            if (package.Subscription != null && (package.Subscription.Status == (int)SubStateEnum.Active || package.Subscription.Status == (int)SubStateEnum.Trialing))
+            if (package.Subscription != null && (package.Subscription.Status == (int)SubStateEnum.Active || package.Subscription.Status == (int)SubStateEnum.Trialing || package.Subscription.Status == (int)SubStateEnum.Pending))
             {
                 var matchingPlan = package.StripePlans.FirstOrDefault(plan => plan.Id == package.Subscription.PlanId);
 
@@ -345,7 +348,7 @@ return PlatformEnum.Apple;
                 Price = plan.Price.ToString() + plan.Currency,
                 IsSelected = false,
                 ProductId = plan.Id,
-                PriceAmountMicros = plan.Price,
+                PriceAmountMicros = (long)plan.Price,
                 OfferToken = null,
                 AdTag = plan.AdTag,
                 NameOfPlan = plan.Name,
@@ -359,7 +362,7 @@ return PlatformEnum.Apple;
 
             foreach(var plan in subscriptionPlans)
             {
-                if (plan.IsParentActive)
+                if (plan.IsParentActive || package.Subscription?.Status == (int)SubStateEnum.Pending)
                 {
                     var stripeDetails = await _apiService.GetSubscriptionStripeDetailsAsync(package.Subscription.Id);
                     
@@ -460,7 +463,7 @@ return PlatformEnum.Apple;
                 string logFilePath = Path.Combine(FileSystem.AppDataDirectory, "log.txt");
                 File.WriteAllText(logFilePath, logContent);
 
-                await Share.RequestAsync(new ShareFileRequest
+                await Share.Default.RequestAsync(new ShareFileRequest
                 {
                     Title = "App Log",
                     File = new ShareFile(logFilePath)
@@ -579,10 +582,6 @@ return PlatformEnum.Apple;
                 var qweqwe = await _billing.GetPurchasesHistoryAsync(ItemType.Subscription);
 
                 var purchases = await _billing.GetPurchasesAsync(ItemType.Subscription);
-                var one = purchases.ToList()[0];
-
-
-                var asd = await _billing.ConsumePurchaseAsync(one.ProductId, one.TransactionIdentifier);
 
                 return purchases != null && purchases.Any();
             }
@@ -646,7 +645,7 @@ return PlatformEnum.Apple;
             }
             catch (TokenExpiredException e)
             {
-                _dataManager.HandleGeneralErrorsAsync(e);
+                await _dataManager.HandleGeneralErrorsAsync(e);
                 return false;
             }
         }
