@@ -186,7 +186,7 @@ return PlatformEnum.Apple;
 #elif ANDROID
             return PlatformEnum.Google;
 #else
-            return DeviceInfo.Platform == DevicePlatform.WinUI ? PlatformEnum.WinUI : throw new PlatformNotSupportedException("Unsupported platform");
+            throw new PlatformNotSupportedException("Unsupported platform");
 #endif
         }
 
@@ -463,7 +463,7 @@ return PlatformEnum.Apple;
                 string logFilePath = Path.Combine(FileSystem.AppDataDirectory, "log.txt");
                 File.WriteAllText(logFilePath, logContent);
 
-                await Share.Default.RequestAsync(new ShareFileRequest
+                await Share.RequestAsync(new ShareFileRequest
                 {
                     Title = "App Log",
                     File = new ShareFile(logFilePath)

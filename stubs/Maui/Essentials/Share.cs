@@ -17,14 +17,19 @@ public interface IShare
     Task RequestAsync(ShareFileRequest request);
 }
 
-public class Share : IShare
+public static class Share
 {
-    public static IShare Default { get; } = new Share();
+    public static IShare Default { get; } = new Recorder();
     public static ShareFileRequest? LastRequest { get; private set; }
 
-    public Task RequestAsync(ShareFileRequest request)
+    public static Task RequestAsync(ShareFileRequest request) => Default.RequestAsync(request);
+
+    class Recorder : IShare
     {
-        LastRequest = request;
-        return Task.CompletedTask;
+        public Task RequestAsync(ShareFileRequest request)
+        {
+            LastRequest = request;
+            return Task.CompletedTask;
+        }
     }
 }
