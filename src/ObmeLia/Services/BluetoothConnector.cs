@@ -21,6 +21,7 @@ using ObmeLia.Models;
 using RootAppNamespace;
 using System.Threading;
 using System.Threading.Tasks;
+using LogLevel = ObmeLia.Enums.LogLevel;
 
 namespace ObmeLia.Services;
 
@@ -200,7 +201,7 @@ public class BluetoothConnector : IBluetoothConnector
             OnErrorOccurred?.Invoke(dex);
             return false;
         }
-        catch (Exception ex)
+        catch (Exception ex) when (ex is not TimeoutException)
         {
             _logManager.LogError("Connect error: " + ex.Message, ex);
             OnErrorOccurred?.Invoke(ex);
@@ -380,7 +381,7 @@ public class BluetoothConnector : IBluetoothConnector
 
                 _logManager.LogChunkSent(packetNumber, totalPackets, size, 0);
 
-                if (_logManager.CurrentLevel >= LogLevel.VERBOSE)
+                if (_logManager.CurrentLevel >= LogLevel.Verbose)
                 {
                     var hex = BitConverter.ToString(packet).Replace("-", " ");
                     _logManager.LogVerbose($"[TX] #{packetNumber} | Op={_currentOperation} | HEX: {hex}");
@@ -390,7 +391,7 @@ public class BluetoothConnector : IBluetoothConnector
                 await _characteristicWrite.WriteAsync(packet);
                 var duration = DateTime.Now - start;
 
-                if (_logManager.CurrentLevel >= LogLevel.FULL)
+                if (_logManager.CurrentLevel >= LogLevel.Full)
                     _logManager.LogSummary($"[TX] #{packetNumber} sent in {duration.TotalMilliseconds:F1}ms");
 
                 packetNumber++;
@@ -438,7 +439,7 @@ public class BluetoothConnector : IBluetoothConnector
                 }
                 _logManager.LogChunkReceived(_packetCounter, 0, "partial", 0);
 
-                if (_logManager.CurrentLevel >= LogLevel.VERBOSE)
+                if (_logManager.CurrentLevel >= LogLevel.Verbose)
                 {
                     var hex = BitConverter.ToString(data).Replace("-", " ");
                     _logManager.LogVerbose($"[RX] Chunk #{_packetCounter++} | {data.Length} bytes | {hex}");
@@ -456,7 +457,7 @@ public class BluetoothConnector : IBluetoothConnector
                     _receivedDataBuffer.SetLength(0);
                     _packetCounter = 1;
                 }
-                else if (_logManager.CurrentLevel >= LogLevel.FULL)
+                else if (_logManager.CurrentLevel >= LogLevel.Full)
                     _logManager.LogSummary($"RX buffer: {buffer.Length} bytes (incomplete)");
             }
         }
@@ -499,7 +500,7 @@ public class BluetoothConnector : IBluetoothConnector
                 byte[] decodedData = null;
                 try
                 {
-                    if (_logManager.CurrentLevel >= LogLevel.VERBOSE)
+                    if (_logManager.CurrentLevel >= LogLevel.Verbose)
                     {
                         var hex = BitConverter.ToString(encoded).Replace("-", " ");
                         _logManager.LogVerbose($"[RX] Decoding: {hex}");
@@ -507,7 +508,7 @@ public class BluetoothConnector : IBluetoothConnector
 
                     decodedData = _protocolHandler.Decode(encoded);
 
-                    if (_logManager.CurrentLevel >= LogLevel.VERBOSE)
+                    if (_logManager.CurrentLevel >= LogLevel.Verbose)
                     {
                         var hex = BitConverter.ToString(decodedData).Replace("-", " ");
                         _logManager.LogVerbose($"[RX] Decoded: {hex}");
@@ -772,7 +773,7 @@ public class BluetoothConnector : IBluetoothConnector
                 var state = root.Main.Flexray.ProgrammerFeedAnswer.StatusAfterFeed.State;
                 var code = root.Main.Flexray.ProgrammerFeedAnswer.StatusAfterFeed.InternalError;
 
-                if (state == FlexrayProgrammerState.FpsLoading || state == FlexrayProgrammerState.FpsError)
+                if (state == FlexrayProgrammerState.FpsError)
                 {
                     _logManager.LogChunkResult(0, 0, false, 0, $"Error {state}, code {code}");
                     _statusReceived?.TrySetResult(false);
@@ -936,12 +937,6 @@ public class BluetoothConnector : IBluetoothConnector
 
         for (int i = 0; i < total; i++)
         {
-            float progress = (float)(i + 1) / total * 100f;
-            FirmwareUploadProgressUpdated?.Invoke(new FirmwareUploadProgressInfo
-            {
-                ProgressPercent = progress, CurrentChunkIndex = i + 1, TotalChunks = total
-            });
-
             int offset = i * chunkSize;
             int size = Math.Min(chunkSize, fw.Length - offset);
             var chunk = new byte[size];
@@ -953,6 +948,12 @@ public class BluetoothConnector : IBluetoothConnector
                 () => new root { Boot = new BootFW_m { Container = ByteString.CopyFrom(chunk) } },
                 i, total, 5000))
                 throw new Exception($"Main chunk {i + 1} failed");
+
+            float progress = (float)(i + 1) / total * 100f;
+            FirmwareUploadProgressUpdated?.Invoke(new FirmwareUploadProgressInfo
+            {
+                ProgressPercent = progress, CurrentChunkIndex = i + 1, TotalChunks = total
+            });
         }
 
         _logManager.LogModuleComplete("Main Firmware", true);

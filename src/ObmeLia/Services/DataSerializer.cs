@@ -1,7 +1,6 @@
 using System;
 using System.Timers;
 using Google.Protobuf;
-using ObmeLia.Exceptions_TostringConvert;
 using ObmeLia.Helpers;
 using RootAppNamespace;
 
