@@ -35,7 +35,7 @@ public static class DeviceEndpoints
             if (store.Users.Any(u => u != user && u.Devices.Any(d => d.Id == uuid))) return Api.FailText(400, "The device is assigned to another user");
             if (user.Devices.Any(d => d.Id != uuid)) return Api.FailText(400, "The user already has another device");
             var known = user.Devices.FirstOrDefault(d => d.Id == uuid);
-            user.Devices.Remove(known!);
+            user.Devices.RemoveAll(d => d.Id == uuid);
             user.Devices.Add(new UserDevice(uuid, ModelId, ModelName, Convert.ToBase64String(Files.Png(ModelId)), version ?? known?.FirmwareVersion));
             return Api.Ok();
         });
