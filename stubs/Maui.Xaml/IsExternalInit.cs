@@ -1,0 +1,5 @@
+// Lets records compile for netstandard2.0.
+namespace System.Runtime.CompilerServices
+{
+    static class IsExternalInit { }
+}
