@@ -32,6 +32,7 @@ sealed class Emitter
     readonly SourceProductionContext _spc;
     readonly string _path, _dir;
     readonly Dictionary<string, string> _sources;
+    readonly Dictionary<string, INamedTypeSymbol> _bases;
     readonly StringBuilder _sb = new();
     readonly List<(string Name, string Type)> _fields = new();
     readonly Dictionary<string, string> _names = new();
@@ -46,12 +47,19 @@ sealed class Emitter
     enum VK { Expr, Runtime, Optional, Binding, Skip }
     sealed record Val(VK Kind, string Code, ITypeSymbol? Type = null);
 
-    public Emitter(Compilation comp, SourceProductionContext spc, string path, string rel, Dictionary<string, string> sources)
+    public Emitter(Compilation comp, SourceProductionContext spc, string path, string rel, Dictionary<string, string> sources, Dictionary<string, INamedTypeSymbol> bases)
     {
-        _comp = comp; _spc = spc; _path = path; _sources = sources;
+        _comp = comp; _spc = spc; _path = path; _sources = sources; _bases = bases;
         var i = rel.LastIndexOf('/');
         _dir = i < 0 ? "" : rel.Substring(0, i + 1);
     }
+
+    public INamedTypeSymbol? RootType(XElement root) => ResolveType(root.Name, root, TypeArgs(root));
+
+    // The base of a type, taking the root element of its .xaml where its code-behind names none.
+    ITypeSymbol? Base(ITypeSymbol t)
+        => (t.BaseType == null || t.BaseType.SpecialType == SpecialType.System_Object) && t.TypeKind == TypeKind.Class
+           && _bases.TryGetValue(t.ToDisplayString(), out var b) ? b : t.BaseType;
 
     public string? Emit(XElement root, string className, bool withConstructor)
     {
@@ -216,7 +224,7 @@ sealed class Emitter
         if (content.Count == 0 && text == null) return;
         if (cp == null) { Error(el, $"'{type.Name}' has no content property for its child elements."); return; }
         if (content.Count == 0) { AssignMember(el, v, type, cp, text!, ctx); return; }
-        SetChildren(el, v, type, cp, content.Select(c => Build(c, ctx)).ToList());
+        SetChildren(el, v, type, cp, content, ctx);
     }
 
     void FillSetter(XElement el, string v, Ctx ctx)
@@ -288,31 +296,35 @@ sealed class Emitter
             else AssignMember(pe, v, type, name, text, ctx);
             return;
         }
-        var built = children.Select(c => Build(c, ctx)).ToList();
-        if (!attached) { SetChildren(pe, v, type, name, built); return; }
+        if (!attached) { SetChildren(pe, v, type, name, children, ctx); return; }
         var propType = AttachedType(owner, name);
         var getter = FindStatic<IMethodSymbol>(owner, "Get" + name);
-        if (propType != null && getter != null && IsCollection(propType) && !(built.Count == 1 && Assignable(built[0].Type, propType)))
-            foreach (var b in built) Line($"{Display(owner)}.Get{name}({v}).Add({b.Var});");
-        else if (built.Count == 1) AssignAttached(pe, v, owner, name, new Val(VK.Expr, built[0].Var, built[0].Type));
+        if (propType != null && getter != null && IsCollection(propType) && !(children.Count == 1 && Assignable(ElementType(children[0]), propType)))
+            foreach (var c in children) Line($"{Display(owner)}.Get{name}({v}).Add({Build(c, ctx).Var});");
+        else if (children.Count == 1) { var b = Build(children[0], ctx); AssignAttached(pe, v, owner, name, new Val(VK.Expr, b.Var, b.Type)); }
         else Error(pe, $"'{owner.Name}.{name}' takes one element.");
     }
 
-    void SetChildren(XElement el, string v, ITypeSymbol type, string name, List<(string Var, ITypeSymbol? Type)> children)
+    // Each child is added as soon as it is built, so that a merged dictionary is there for the next one's lookups.
+    void SetChildren(XElement el, string v, ITypeSymbol type, string name, List<XElement> children, Ctx ctx)
     {
         var prop = FindMember<IPropertySymbol>(type, name);
         if (prop == null) { Error(el, $"'{type.Name}' has no property '{name}'."); return; }
         var settable = prop.SetMethod is { DeclaredAccessibility: Accessibility.Public };
-        if (IsCollection(prop.Type) && !(children.Count == 1 && settable && Assignable(children[0].Type, prop.Type)))
+        if (IsCollection(prop.Type) && !(children.Count == 1 && settable && Assignable(ElementType(children[0]), prop.Type)))
         {
-            foreach (var c in children) Line($"{v}.{name}.Add({c.Var});");
+            foreach (var c in children) Line($"{v}.{name}.Add({Build(c, ctx).Var});");
             return;
         }
         if (children.Count != 1) { Error(el, $"'{type.Name}.{name}' takes one element."); return; }
-        if (settable) Line($"{v}.{name} = {children[0].Var};");
-        else if (FindStatic<IFieldSymbol>(type, name + "Property") is { } bp) Line($"{v}.SetValue({Display(bp.ContainingType)}.{bp.Name}, {children[0].Var});");
+        var child = Build(children[0], ctx).Var;
+        if (settable) Line($"{v}.{name} = {child};");
+        else if (FindStatic<IFieldSymbol>(type, name + "Property") is { } bp) Line($"{v}.SetValue({Display(bp.ContainingType)}.{bp.Name}, {child});");
         else Error(el, $"'{type.Name}.{name}' cannot be set.");
     }
+
+    ITypeSymbol? ElementType(XElement el)
+        => el.Name.NamespaceName == XNs ? Primitive(el.Name.LocalName) : ResolveType(el.Name, el, TypeArgs(el));
 
     // ---- values ----
 
@@ -645,32 +657,32 @@ sealed class Emitter
         _ => null,
     };
 
-    static T? FindMember<T>(ITypeSymbol type, string name) where T : class, ISymbol
+    T? FindMember<T>(ITypeSymbol type, string name) where T : class, ISymbol
     {
-        for (var t = type; t != null; t = t.BaseType)
+        for (var t = type; t != null; t = Base(t))
             if (t.GetMembers(name).OfType<T>().FirstOrDefault(m => !m.IsStatic && m.DeclaredAccessibility == Accessibility.Public) is { } m) return m;
         return null;
     }
 
-    static T? FindStatic<T>(ITypeSymbol type, string name) where T : class, ISymbol
+    T? FindStatic<T>(ITypeSymbol type, string name) where T : class, ISymbol
     {
-        for (var t = type; t != null; t = t.BaseType)
+        for (var t = type; t != null; t = Base(t))
             if (t.GetMembers(name).OfType<T>().FirstOrDefault(m => m.IsStatic && m.DeclaredAccessibility is Accessibility.Public or Accessibility.Internal) is { } m) return m;
         return null;
     }
 
-    static string? ContentProperty(ITypeSymbol type)
+    string? ContentProperty(ITypeSymbol type)
     {
-        for (var t = type; t != null; t = t.BaseType)
+        for (var t = type; t != null; t = Base(t))
             foreach (var a in t.GetAttributes())
                 if (a.AttributeClass?.Name == "ContentPropertyAttribute" && a.ConstructorArguments.Length == 1) return a.ConstructorArguments[0].Value as string;
         return null;
     }
 
-    static bool Derives(ITypeSymbol type, string fullName)
+    bool Derives(ITypeSymbol type, string fullName)
     {
         var name = fullName.StartsWith("global::") ? fullName.Substring(8) : fullName;
-        for (var t = type.WithNullableAnnotation(NullableAnnotation.NotAnnotated); t != null; t = t.BaseType)
+        for (var t = type.WithNullableAnnotation(NullableAnnotation.NotAnnotated); t != null; t = Base(t))
             if (t.OriginalDefinition.ToDisplayString() == name || t.ToDisplayString() == name) return true;
         return type.AllInterfaces.Any(i => i.ToDisplayString() == name);
     }

@@ -49,9 +49,13 @@ public sealed class XamlGenerator : IIncrementalGenerator
             docs.Add((f, rel, doc, cls));
         }
         var sources = docs.ToDictionary(d => d.Rel, d => d.Class, StringComparer.OrdinalIgnoreCase);
+        // The classes that get their base type here, so that members inherited through it are found in other files.
+        var bases = new Dictionary<string, INamedTypeSymbol>();
+        foreach (var d in docs)
+            if (new Emitter(compilation, spc, d.File.Path, d.Rel, sources, bases).RootType(d.Doc.Root!) is { } t) bases[d.Class] = t;
         foreach (var d in docs)
         {
-            var emitter = new Emitter(compilation, spc, d.File.Path, d.Rel, sources);
+            var emitter = new Emitter(compilation, spc, d.File.Path, d.Rel, sources, bases);
             var code = emitter.Emit(d.Doc.Root!, d.Class, d.Doc.Root!.Attribute(XName.Get("Class", Emitter.XNs)) == null);
             if (code != null) spc.AddSource(d.Rel.Replace('/', '.').Replace('\\', '.') + ".g.cs", SourceText.From(code, System.Text.Encoding.UTF8));
         }
