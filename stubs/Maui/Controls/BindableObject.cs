@@ -63,3 +63,10 @@ public abstract class BindableObject : INotifyPropertyChanged
     protected virtual void OnPropertyChanged([CallerMemberName] string? propertyName = null) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
     protected virtual void OnPropertyChanging([CallerMemberName] string? propertyName = null) => PropertyChanging?.Invoke(this, new PropertyChangingEventArgs(propertyName));
 }
+
+public static class BindableObjectExtensions
+{
+    public static void SetBinding(this BindableObject self, BindableProperty targetProperty, string path, BindingMode mode = BindingMode.Default,
+        IValueConverter? converter = null, string? stringFormat = null)
+        => self.SetBinding(targetProperty, new Binding(path, mode, converter, stringFormat: stringFormat));
+}
