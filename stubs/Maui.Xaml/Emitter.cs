@@ -35,7 +35,7 @@ sealed class Emitter
     readonly Dictionary<string, INamedTypeSymbol> _bases;
     readonly StringBuilder _sb = new();
     readonly List<(string Name, string Type)> _fields = new();
-    readonly Dictionary<string, string> _names = new();
+    Dictionary<string, string> _names = new();
     int _n, _indent = 2;
     bool _failed;
 
@@ -112,7 +112,10 @@ sealed class Emitter
             if (content.Count != 1) { Error(el, "A DataTemplate needs exactly one element."); return ("null", null); }
             Line($"var {v} = new {Display(type)}(() =>");
             Line("{"); _indent++;
+            var outer = _names;
+            _names = new Dictionary<string, string>(outer);
             var inner = Build(content[0], ctx with { InTemplate = true });
+            _names = outer;
             Line($"return {inner.Var};");
             _indent--; Line("});");
             return (v, type);
