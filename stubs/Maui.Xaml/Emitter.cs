@@ -64,7 +64,12 @@ sealed class Emitter
     public string? Emit(XElement root, string className, bool withConstructor)
     {
         var rootType = ResolveType(root.Name, root, TypeArgs(root));
-        if (rootType == null) { Error(root, $"The root type '{root.Name.LocalName}' (xmlns '{root.Name.NamespaceName}') could not be found."); return null; }
+        if (rootType == null)
+        {
+            foreach (var el in new[] { root }.Concat(root.Descendants()).Where(e => PropertyName(e) == null && e.Name.NamespaceName != XNs))
+                if (ElementType(el) == null) Error(el, $"The {(el == root ? "root " : "")}type '{el.Name.LocalName}' (xmlns '{el.Name.NamespaceName}') could not be found.");
+            return null;
+        }
         var bindable = Derives(rootType, C + "BindableObject");
         if (bindable)
         {

@@ -1,7 +1,6 @@
 // The XAML step of the stand-in build (stand-in for MAUI's XAML compiler): for each .xaml given as AdditionalFiles,
 // the class of x:Class gets its base type (the root element), one field per x:Name and InitializeComponent().
-// A .xaml without x:Class becomes the class <RootNamespace>.<folders>.<FileName> with a constructor that fills it;
-// App.xaml merges such a dictionary with <ResourceDictionary Source="Resources/Styles/X.xaml" />, as in the MAUI build.
+// A .xaml without x:Class becomes public class <RootNamespace>.<folders>.<FileName>, filled by its constructor: merge it with <ResourceDictionary Source="Resources/Styles/X.xaml" /> (as in the MAUI build) or new it.
 namespace Maui.Xaml;
 
 using System;
