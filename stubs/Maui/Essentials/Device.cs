@@ -1,4 +1,5 @@
-// Stand-in for Essentials' AppInfo, DeviceInfo and Connectivity: a Windows desktop with Internet access.
+// Stand-in for Essentials' AppInfo, DeviceInfo, DeviceDisplay and Connectivity: a Windows desktop in landscape,
+// with Internet access.
 namespace Microsoft.Maui.ApplicationModel
 {
     public static class AppInfo
@@ -19,10 +20,50 @@ namespace Microsoft.Maui.Devices
         public override string ToString() => Name;
     }
 
+    public readonly record struct DeviceIdiom(string Name)
+    {
+        public static DeviceIdiom Phone { get; } = new("Phone");
+        public static DeviceIdiom Tablet { get; } = new("Tablet");
+        public static DeviceIdiom Desktop { get; } = new("Desktop");
+        public override string ToString() => Name;
+    }
+
+    public interface IDeviceInfo
+    {
+        DeviceIdiom Idiom { get; }
+    }
+
     public static class DeviceInfo
     {
+        public static IDeviceInfo Current { get; } = new Desktop();
         public static DevicePlatform Platform => DevicePlatform.WinUI;
-        public static string VersionString => Environment.OSVersion.Version.ToString();
+        public static DeviceIdiom Idiom => Current.Idiom;
+        public static Version Version => Environment.OSVersion.Version;
+        public static string VersionString => Version.ToString();
+
+        sealed class Desktop : IDeviceInfo
+        {
+            public DeviceIdiom Idiom => DeviceIdiom.Desktop;
+        }
+    }
+
+    public enum DisplayOrientation { Unknown, Portrait, Landscape }
+
+    public record DisplayInfo(DisplayOrientation Orientation);
+
+    public interface IDeviceDisplay
+    {
+        DisplayInfo MainDisplayInfo { get; }
+    }
+
+    public static class DeviceDisplay
+    {
+        public static IDeviceDisplay Current { get; } = new Screen();
+
+        sealed class Screen : IDeviceDisplay
+        {
+            public DisplayInfo MainDisplayInfo { get; } = new(DisplayOrientation.Landscape);
+        }
     }
 }
 

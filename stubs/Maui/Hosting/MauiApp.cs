@@ -9,6 +9,11 @@ public interface IFontCollection
     IFontCollection AddFont(string filename, string? alias = null);
 }
 
+public interface IMauiInitializeService
+{
+    void Initialize(IServiceProvider services);
+}
+
 public interface IMauiHandlersCollection : IList<ServiceDescriptor> { }
 
 sealed class FontCollection : List<(string File, string? Alias)>, IFontCollection
@@ -40,7 +45,10 @@ public sealed class MauiApp : IDisposable
 {
     readonly List<Action<MauiApp, Application>> _start, _started;
     internal MauiApp(ServiceProvider services, List<Action<MauiApp, Application>> start, List<Action<MauiApp, Application>> started)
-    { Services = services; _start = start; _started = started; }
+    {
+        Services = services; _start = start; _started = started;
+        foreach (var service in services.GetServices<IMauiInitializeService>()) service.Initialize(services);
+    }
     public IServiceProvider Services { get; }
     public static MauiAppBuilder CreateBuilder() => new();
 

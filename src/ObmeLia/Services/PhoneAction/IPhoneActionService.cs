@@ -4,11 +4,11 @@ namespace ObmeLia.Services.PhoneAction;
 
 public interface IPhoneActionService
 {
-    Task<bool> RequestBluetoothAccessAsync(bool promptInformation);
+    Task<bool> RequestBluetoothAccessAsync(bool promptInformation = true);
     Task<bool> HaveBluetoothAccessAsync();
     
     Task<bool> HaveLocationAccessAsync();
-    Task<bool> RequestLocationAccessAsync(bool promptInformation);
+    Task<bool> RequestLocationAccessAsync(bool promptInformation = true);
     bool IsLocationAvailable();
     Task OpenLocationSettingsAsync();
     
