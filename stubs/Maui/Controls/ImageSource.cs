@@ -8,4 +8,6 @@ public class ImageSource
 
     public static ImageSource FromFile(string file) => new() { File = file };
     public static ImageSource FromStream(Func<Stream> stream) => new() { Stream = stream };
+
+    public static implicit operator ImageSource(string file) => FromFile(file);
 }

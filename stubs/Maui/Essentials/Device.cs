@@ -6,6 +6,17 @@ namespace Microsoft.Maui.ApplicationModel
     {
         public static string VersionString => "1.0";
         public static string BuildString => "1";
+        public static IAppInfo Current { get; } = new Info();
+
+        sealed class Info : IAppInfo
+        {
+            public string VersionString => AppInfo.VersionString;
+        }
+    }
+
+    public interface IAppInfo
+    {
+        string VersionString { get; }
     }
 }
 
@@ -17,6 +28,7 @@ namespace Microsoft.Maui.Devices
         public static DevicePlatform iOS { get; } = new("iOS");
         public static DevicePlatform MacCatalyst { get; } = new("MacCatalyst");
         public static DevicePlatform WinUI { get; } = new("WinUI");
+        public static DevicePlatform macOS { get; } = new("macOS");
         public override string ToString() => Name;
     }
 

@@ -11,7 +11,6 @@ using ObmeLia.API.Requests;
 using ObmeLia.API.Responses;
 using ObmeLia.Enums;
 using ObmeLia.Helpers;
-using ObmeLia.Managers;
 using ObmeLia.Models;
 using ObmeLia.ViewModels.Base;
 using System.Collections.Generic;
@@ -181,11 +180,13 @@ namespace ObmeLia.ViewModels.Help
                 }
                 else
                 {
+                    IsValid = true;
                     NegPopupHelper.ShowPopup();
                 }
             }
             catch (Exception ex)
             {
+                IsValid = true;
                 NegPopupHelper.ShowPopup();
                 await DataManager.HandleGeneralErrorsAsync(ex);
             }
