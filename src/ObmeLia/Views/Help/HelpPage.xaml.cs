@@ -1,7 +1,11 @@
+using ObmeLia.ViewModels.Help;
+using CommunityToolkit.Maui.Views;
+using Microsoft.Maui.Controls;
+using ObmeLia.Constants;
+
 namespace ObmeLia.Views.Help;
 
 using ObmeLia.Views.Base;
-using ObmeLia.Models.AppData.JsonObject;
 using Microsoft.Maui.Storage;
 using Microsoft.Maui.Graphics;
 using System.Text.Json;
@@ -12,4 +16,36 @@ using Microsoft.Maui.Layouts;
 /// </summary>
 public partial class HelpPage : BaseContentPage
 {
+    #region Constructor =============================================================================================
+    public HelpPage(HelpViewModel viewModel)
+    {
+        InitializeComponent();
+
+        BindingContext = viewModel;
+        
+        PosPopup.SetPopupHelper(viewModel.PosPopupHelper);
+        NegPopup.SetPopupHelper(viewModel.NegPopupHelper);
+    }
+    #endregion Constructor ===========================================================================================
+
+    
+    private void ShortTitleEntry_OnTextChanged(object sender, TextChangedEventArgs e)
+    {
+        if (BindingContext is not HelpViewModel viewModel) return;
+
+        viewModel.HasShortTitleWarnings = e.NewTextValue?.Length > Constants.Constants.MaxHelpTitleChars;
+
+        if (!viewModel.IsSoftCheck) return;
+        viewModel.IsValid = !viewModel.HasFeedbackWarnings && !viewModel.HasShortTitleWarnings; 
+    }
+
+    private void FeedbackEditor_OnTextChanged(object sender, TextChangedEventArgs e)
+    {
+        if (BindingContext is not HelpViewModel viewModel) return;
+
+        viewModel.HasFeedbackWarnings = e.NewTextValue?.Length > Constants.Constants.MaxHelpFeedbackChars;
+
+        if (!viewModel.IsSoftCheck) return;
+        viewModel.IsValid = !viewModel.HasFeedbackWarnings && !viewModel.HasShortTitleWarnings;
+    }
 }
