@@ -87,7 +87,7 @@ public partial class LoginViewModel : BaseViewModel, IInitializable, INavigatedA
     public async void OnNavigatedTo(IDictionary<string, object> navigationParameters)
     {
         SettingsService.LogUserNavigateFrom = "App starts";
-        SettingsService.LogUserNavigateTo = "Help Page (Login)";
+        SettingsService.LogUserNavigateTo = "Login Page (Login)";
         LogManager.LogUserActions();
 
         if (navigationParameters != null && navigationParameters.TryGetValue("ProfileWelcomeBack", out var data))
@@ -106,7 +106,7 @@ public partial class LoginViewModel : BaseViewModel, IInitializable, INavigatedA
 
     public void OnNavigatedFrom(IDictionary<string, object> navigationParameters)
     {
-        SettingsService.LogUserNavigateFrom = "Help Page (Login)";
+        SettingsService.LogUserNavigateFrom = "Login Page (Login)";
     }
 
     public void OnNavigatingFrom(IDictionary<string, object> navigationParameters)
@@ -172,10 +172,6 @@ public partial class LoginViewModel : BaseViewModel, IInitializable, INavigatedA
         {
             HandleSignUpFailure(e);
             await DataManager.HandleGeneralErrorsAsync(e);
-        }
-        finally
-        {
-            DataState = "Login";
         }
     }
 
@@ -264,20 +260,20 @@ public partial class LoginViewModel : BaseViewModel, IInitializable, INavigatedA
             return false;
         }
 
+        if (string.IsNullOrWhiteSpace(SignCredentials.Email))
+        {
+            IsSignAllValid = false;
+            HasSignEmailWarnings = true;
+            EmailSignWarningMessage = AppResources.EmailRequired;
+            return false;
+        }
+
         if (!StringHelper.IsValidEmail(SignCredentials.Email))
         {
             IsSignAllValid = false;
             EmailSignWarningMessage = AppResources.EmailNotValid;
             IsSignEmailWarningMessageVisible = true;
             HasSignEmailWarnings = true;
-            return false;
-        }
-
-        if (string.IsNullOrWhiteSpace(SignCredentials.Email))
-        {
-            IsSignAllValid = false;
-            HasSignEmailWarnings = true;
-            EmailSignWarningMessage = AppResources.EmailRequired;
             return false;
         }
 

@@ -116,6 +116,7 @@ public partial class ResetPasswordViewModel : BaseViewModel, IInitializable, INa
 
                 PopupHelper.ShowPopup();
             }
+            else IsServerWarningMessageVisible = true;
         }
         catch (CommonWrongServerDataException)
         {

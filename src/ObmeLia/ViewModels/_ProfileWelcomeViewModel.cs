@@ -138,7 +138,7 @@ public partial class ProfileWelcomeViewModel : BaseViewModel, IInitializable, IP
 
     public void SetLegalTypeFromServer(string legalType)
     {
-        if (legalType == "I")
+        if (legalType != "C")
         {
             SelectedOption = Options.FirstOrDefault(i => i.Text.Equals(AppResources.Individual));
             IsIndividualSelected = true;
