@@ -118,7 +118,7 @@ public class Entry : InputView, IEntry
     public TextAlignment HorizontalTextAlignment { get => (TextAlignment)GetValue(HorizontalTextAlignmentProperty)!; set => SetValue(HorizontalTextAlignmentProperty, value); }
 }
 
-public class Editor : InputView { }
+public class Editor : InputView, IEditor { }
 
 [ContentProperty(nameof(Content))]
 public class Border : View

@@ -55,3 +55,4 @@ public interface IElement { }
 public interface IView : IElement { }
 public interface ITextInput : IView { }
 public interface IEntry : ITextInput { }
+public interface IEditor : ITextInput { }

@@ -42,4 +42,14 @@ namespace Microsoft.Maui.Handlers
     {
         public static PropertyMapper<IEntry, IEntryHandler> Mapper { get; } = new();
     }
+
+    public interface IEditorHandler : IElementHandler
+    {
+        new Microsoft.UI.Xaml.Controls.TextBox PlatformView { get; }
+    }
+
+    public partial class EditorHandler
+    {
+        public static PropertyMapper<IEditor, IEditorHandler> Mapper { get; } = new();
+    }
 }

@@ -1,0 +1,9 @@
+namespace ObmeLia;
+
+public partial class AppShell : Shell
+{
+    public AppShell()
+    {
+        InitializeComponent();
+    }
+}
