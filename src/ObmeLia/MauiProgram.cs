@@ -105,9 +105,9 @@ public static class MauiProgram
 					if (settingsService.UserProfile != null)
 					{
 						if (!settingsService.UserProfile.IsReadyToPay && settingsService.IsRememberMe)
-							await Shell.Current.GoToAsync("//ProfileWelcome");
+							await Shell.Current.GoToAsync("ProfileWelcomePage");
 						else if (settingsService.UserProfile.IsReadyToPay && settingsService.IsRememberMe)
-							await Shell.Current.GoToAsync("//Drives");
+							await Shell.Current.GoToAsync("//Tabs/Drives");
 						else
 							await Shell.Current.GoToAsync("//Login");
 					}

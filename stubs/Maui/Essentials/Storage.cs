@@ -21,9 +21,17 @@ public static class FileSystem
     public static string CacheDirectory => Folder("cache");
 }
 
+public interface IPreferences
+{
+    T Get<T>(string key, T defaultValue);
+    void Set<T>(string key, T value);
+}
+
 public static class Preferences
 {
     static readonly object Gate = new();
+
+    public static IPreferences Default { get; } = new FilePreferences();
 
     static string FilePath => Path.Combine(FileSystem.AppDataDirectory, "preferences.json");
 
@@ -50,9 +58,9 @@ public static class Preferences
         }
     }
 
-    public static bool ContainsKey(string key) { lock (Gate) return Load().ContainsKey(key); }
-
-    public static void Remove(string key) => Set<string?>(key, null);
-
-    public static void Clear() { lock (Gate) File.WriteAllText(FilePath, "{}"); }
+    sealed class FilePreferences : IPreferences
+    {
+        public T Get<T>(string key, T defaultValue) => Preferences.Get(key, defaultValue);
+        public void Set<T>(string key, T value) => Preferences.Set(key, value);
+    }
 }
