@@ -86,6 +86,10 @@ public abstract class VisualElement : Element, IAnimatable
     public event EventHandler? SizeChanged;
 
     protected virtual void OnSizeAllocated(double width, double height) { }
+
+    public bool IsFocused { get; private set; }
+    public bool Focus() => IsFocused = true;
+    public void Unfocus() => IsFocused = false;
 }
 
 public class View : VisualElement, IView

@@ -21,4 +21,11 @@ public sealed class TapGestureRecognizer : GestureRecognizer
     public object? CommandParameter { get => GetValue(CommandParameterProperty); set => SetValue(CommandParameterProperty, value); }
     public int NumberOfTapsRequired { get => (int)GetValue(NumberOfTapsRequiredProperty)!; set => SetValue(NumberOfTapsRequiredProperty, value); }
     public event EventHandler<TappedEventArgs>? Tapped;
+
+    // Internal in MAUI; public here so that a test can tap.
+    public void SendTapped(View sender)
+    {
+        if (Command?.CanExecute(CommandParameter) == true) Command.Execute(CommandParameter);
+        Tapped?.Invoke(sender, new TappedEventArgs(CommandParameter));
+    }
 }

@@ -72,6 +72,12 @@ public class Button : View
     public object? CommandParameter { get => GetValue(CommandParameterProperty); set => SetValue(CommandParameterProperty, value); }
 
     public event EventHandler? Clicked;
+
+    public void SendClicked()
+    {
+        if (Command?.CanExecute(CommandParameter) == true) Command.Execute(CommandParameter);
+        Clicked?.Invoke(this, EventArgs.Empty);
+    }
 }
 
 public class Image : View
