@@ -543,16 +543,16 @@ public partial class RoutineControl : ContentView
                         {
                             if (item.Type == "button")
                             {
-                                ButtonSettings button = item.Settings as ButtonSettings;
+                                ButtonSettings gridButton = item.Settings as ButtonSettings;
 
                                 var gridItem = new RoutineGridItem
                                 {
                                     
                                     HorizontalOptions = LayoutOptions.Fill,
-                                    Value = button.Label,
-                                    IsSelected = button.State == "selected",
-                                    BindingContext = button,
-                                    IsEnabled = button.State != "disabled",
+                                    Value = gridButton.Label,
+                                    IsSelected = gridButton.State == "selected",
+                                    BindingContext = gridButton,
+                                    IsEnabled = gridButton.State != "disabled",
                                     CommandParameter = new RoutineCommandParameter()
                                     {
                                         ControlId = item.Id,
@@ -668,15 +668,15 @@ public partial class RoutineControl : ContentView
                     {
                         if (item.Type == "button")
                         {
-                            ButtonSettings button = item.Settings as ButtonSettings;
+                            ButtonSettings gridButton = item.Settings as ButtonSettings;
 
                             var gridItem = new RoutineGridItem
                             {
                                 HorizontalOptions = LayoutOptions.Fill,
-                                Value = button.Label,
-                                IsSelected = button.State == "selected",
-                                IsEnabled = button.State != "disabled",
-                                BindingContext = button,
+                                Value = gridButton.Label,
+                                IsSelected = gridButton.State == "selected",
+                                IsEnabled = gridButton.State != "disabled",
+                                BindingContext = gridButton,
                                 CommandParameter = new RoutineCommandParameter()
                                 {
                                     ControlId = item.Id,

@@ -178,7 +178,6 @@ namespace ObmeLia.Controls.AnimationPopups
 
         private async void CloseAnimationPopup_OnTapped(object sender, TappedEventArgs e)
         {
-            await HideAnimationPopupAsync();
             PopupHelper?.OnCloseButtonClicked();
         }
     }

@@ -160,8 +160,6 @@ public partial class NegativePopup
 
     private async void CloseAnimationPopup_OnTapped(object sender, TappedEventArgs e)
     {
-        await HideAnimationPopupAsync();
-
         PopupHelper?.OnCloseButtonClicked();
     }
 }

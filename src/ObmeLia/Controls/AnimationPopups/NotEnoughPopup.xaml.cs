@@ -132,7 +132,7 @@ public partial class NotEnoughPopup
     private async void OnPrimaryButtonClicked(object sender, EventArgs e)
     {
         await HideAnimationPopupAsync();
-        PopupHelper.OnPrimaryButtonClicked();
+        PopupHelper?.OnPrimaryButtonClicked();
     }
     
     public async Task ShowAnimationPopupAsync()
@@ -211,7 +211,6 @@ public partial class NotEnoughPopup
 
     private async void CloseAnimationPopup_OnTapped(object sender, TappedEventArgs e)
     {
-        await HideAnimationPopupAsync();
-        PopupHelper.OnCloseButtonClicked();
+        PopupHelper?.OnCloseButtonClicked();
     }
 }

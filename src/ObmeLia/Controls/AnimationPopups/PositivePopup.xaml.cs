@@ -92,7 +92,7 @@ public partial class PositivePopup
     private async void OnPrimaryButtonClicked(object sender, EventArgs e)
     {
         await HideAnimationPopupAsync();
-        PopupHelper.OnPrimaryButtonClicked();
+        PopupHelper?.OnPrimaryButtonClicked();
     }
 
     public async Task ShowAnimationPopupAsync()
@@ -168,7 +168,6 @@ public partial class PositivePopup
 
     private async void CloseAnimationPopup_OnTapped(object sender, TappedEventArgs e)
     {
-        await HideAnimationPopupAsync();
-        PopupHelper.OnCloseButtonClicked();
+        PopupHelper?.OnCloseButtonClicked();
     }
 }

@@ -127,7 +127,7 @@ public partial class UnassignPopup : Grid
     {
         await HideAnimationPopupAsync();
 
-        PopupHelper.OnPrimaryButtonClicked();
+        PopupHelper?.OnPrimaryButtonClicked();
     }
 
     /// <summary>
@@ -202,8 +202,6 @@ public partial class UnassignPopup : Grid
 
     private async void CloseAnimationPopup_OnTapped(object sender, TappedEventArgs e)
     {
-        await HideAnimationPopupAsync();
-
-        PopupHelper.OnCloseButtonClicked();
+        PopupHelper?.OnCloseButtonClicked();
     }
 }
