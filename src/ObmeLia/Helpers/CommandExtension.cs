@@ -34,7 +34,7 @@ public static class CommandExtension
             typeof(object),
             typeof(CommandExtension),
             default(object),
-            propertyChanged: null);
+            propertyChanged: (b, o, n) => { if (b is View v) foreach (var t in v.Behaviors.OfType<TouchBehavior>()) t.CommandParameter = n; });
 
     public static object GetCommandParameter(BindableObject view) => view.GetValue(CommandParameterProperty);
     public static void SetCommandParameter(BindableObject view, object? value) => view.SetValue(CommandParameterProperty, value);
