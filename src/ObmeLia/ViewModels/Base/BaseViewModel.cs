@@ -54,6 +54,7 @@ public partial class BaseViewModel : ObservableObject
         LogManager = IoCProvider.Resolve<ILogManager>();
         DataManager = IoCProvider.Resolve<IDataManager>();
         DeviceManager = IoCProvider.Resolve<IDeviceManager>();
+        DataManager.InternetStateChanged += OnInternetStateChanged;
 
         _adapter = CrossBluetoothLE.Current.Adapter;
         _adapter.DeviceConnectionLost += DeviceManager_DeviceDisconnected;
