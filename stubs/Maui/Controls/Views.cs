@@ -148,3 +148,20 @@ public class ActivityIndicator : View
     public bool IsRunning { get => (bool)GetValue(IsRunningProperty)!; set => SetValue(IsRunningProperty, value); }
     public Color Color { get => (Color)GetValue(ColorProperty)!; set => SetValue(ColorProperty, value); }
 }
+
+public class Picker : View
+{
+    public static readonly BindableProperty TitleProperty = BP.Of<Picker, string>(nameof(Title));
+    public static readonly BindableProperty ItemsSourceProperty = BP.Of<Picker, System.Collections.IList>(nameof(ItemsSource));
+    public static readonly BindableProperty SelectedItemProperty = BP.Of<Picker, object>(nameof(SelectedItem), null, BindingMode.TwoWay);
+    public string? Title { get => (string?)GetValue(TitleProperty); set => SetValue(TitleProperty, value); }
+    public System.Collections.IList? ItemsSource { get => (System.Collections.IList?)GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
+    public object? SelectedItem { get => GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
+    public BindingBase? ItemDisplayBinding { get; set; }
+}
+
+public class CheckBox : View
+{
+    public static readonly BindableProperty IsCheckedProperty = BP.Of<CheckBox, bool>(nameof(IsChecked), false, BindingMode.TwoWay);
+    public bool IsChecked { get => (bool)GetValue(IsCheckedProperty)!; set => SetValue(IsCheckedProperty, value); }
+}

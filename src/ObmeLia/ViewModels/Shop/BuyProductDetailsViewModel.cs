@@ -3,8 +3,10 @@ using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
+using ObmeLia.Core;
 using ObmeLia.Enums;
 using ObmeLia.Helpers;
+using ObmeLia.Interfaces;
 using ObmeLia.Models;
 using ObmeLia.ViewModels.Base;
 using ObmeLia.Views.Shop;
@@ -85,6 +87,7 @@ public partial class BuyProductDetailsViewModel(INavigationService navigationSer
     private async Task AddToCart()
     {
         DeviceKit!.Quantity = 1;
+        IoCProvider.Resolve<IStorageManager>().AddDeviceKitToCart(DeviceKit);
     }
 
     /// <summary>

@@ -136,6 +136,7 @@ public partial class CartViewModel(INavigationService navigationService, IStorag
 
         CartState = CartDeviceKits!.HasAny() ? "Items" : "NoItems";
 
+        CartModel!.CartDeviceKits = storageManager.GetCartDeviceKits().ToObservableCollection();
         CartModel!.UpdateTotal();
     }
     

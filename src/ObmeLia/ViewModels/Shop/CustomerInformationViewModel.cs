@@ -9,7 +9,6 @@ using ObmeLia.Helpers;
 using ObmeLia.Interfaces;
 using ObmeLia.Models;
 using ObmeLia.Services;
-using ObmeLia.Validators;
 using ObmeLia.ViewModels.Base;
 using ObmeLia.Views.Shop;
 using System.Collections.ObjectModel;
@@ -399,6 +398,7 @@ public partial class CustomerInformationViewModel : BaseViewModel, Mvvm.Nucleus.
                 catch (Exception exception)
                 {
                     await DataManager.HandleGeneralErrorsAsync(exception);
+                    return;
                 }
                 
       
@@ -430,7 +430,7 @@ public partial class CustomerInformationViewModel : BaseViewModel, Mvvm.Nucleus.
                         { "OrderModel", OrderModel }
                     };
 
-                    await NavigationService.NavigateAsync<OrderPage>(data, animated: true);
+                    await NavigationService.NavigateAsync<OrderPage>(data, true);
                 }
             }
         }
@@ -460,7 +460,7 @@ public partial class CustomerInformationViewModel : BaseViewModel, Mvvm.Nucleus.
                         { "OrderModel", OrderModel }
                     };
 
-                    await NavigationService.NavigateAsync<OrderPage>(data, animated: true);
+                    await NavigationService.NavigateAsync<OrderPage>(data, true);
                 }
                 else
                 {

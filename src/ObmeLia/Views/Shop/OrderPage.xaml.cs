@@ -4,12 +4,25 @@ using Microsoft.Maui.Graphics;
 using ObmeLia.Controls;
 using ObmeLia.Controls.AnimationPopups;
 using ObmeLia.Controls.State;
+using ObmeLia.ViewModels.Shop;
 using ObmeLia.Views.Base;
+using SkiaSharp;
+using SkiaSharp.Views.Maui.Controls;
 
 namespace ObmeLia.Views.Shop;
 
 public partial class OrderPage : BaseContentPage
 {
+	public OrderPage(OrderViewModel viewModel)
+	{
+		Resources.Add("OrderItemTemplate", LoadDataTemplate());
+		InitializeComponent();
+		BindingContext = viewModel;
+
+		PosPopup.SetPopupHelper(viewModel.PositivePopupHelper);
+		NegPopup.SetPopupHelper(viewModel.NegativePopupHelper);
+	}
+
         private DataTemplate LoadDataTemplate() => new(delegate
         {
             Grid grid = new Grid
