@@ -155,12 +155,6 @@ public class ActivityIndicator : View
     public Color Color { get => (Color)GetValue(ColorProperty)!; set => SetValue(ColorProperty, value); }
 }
 
-public class CheckBox : View
-{
-    public static readonly BindableProperty IsCheckedProperty = BP.Of<CheckBox, bool>(nameof(IsChecked), false, BindingMode.TwoWay);
-    public bool IsChecked { get => (bool)GetValue(IsCheckedProperty)!; set => SetValue(IsCheckedProperty, value); }
-}
-
 public class Picker : View
 {
     public static readonly BindableProperty TitleProperty = BP.Of<Picker, string>(nameof(Title));
@@ -170,4 +164,10 @@ public class Picker : View
     public System.Collections.IList? ItemsSource { get => (System.Collections.IList?)GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
     public object? SelectedItem { get => GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
     public BindingBase? ItemDisplayBinding { get; set; }
+}
+
+public class CheckBox : View
+{
+    public static readonly BindableProperty IsCheckedProperty = BP.Of<CheckBox, bool>(nameof(IsChecked), false, BindingMode.TwoWay);
+    public bool IsChecked { get => (bool)GetValue(IsCheckedProperty)!; set => SetValue(IsCheckedProperty, value); }
 }
