@@ -9,16 +9,10 @@ using Microsoft.Maui.ApplicationModel;
 using Mvvm.Nucleus.Maui;
 using ObmeLia.Enums;
 using ObmeLia.Helpers;
-using ObmeLia.Resources.Strings;
 using ObmeLia.ViewModels.Base;
 using ObmeLia.Core;
-using ObmeLia.Core.Attributes;
-using ObmeLia.Enums.Device;
 using ObmeLia.Interfaces;
-using ObmeLia.MsgPacks;
-using static ObmeLia.Core.SettingsService;
 using Microsoft.Extensions.Caching.Memory;
-using ObmeLia.Settings;
 
 namespace ObmeLia.ViewModels
 {

@@ -11,8 +11,6 @@ using ObmeLia.Enums;
 using ObmeLia.Helpers;
 using ObmeLia.Interfaces;
 using ObmeLia.Models;
-using ObmeLia.Models.ServerRequests;
-using ObmeLia.Models.ServerResponse;
 using ObmeLia.ViewModels.Base;
 using ObmeLia.Views;
 using ObmeLia.Views.Drives;

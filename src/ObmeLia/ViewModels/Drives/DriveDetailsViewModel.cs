@@ -6,11 +6,9 @@ using Mvvm.Nucleus.Maui;
 using ObmeLia.Constants;
 using ObmeLia.Core;
 using ObmeLia.Enums;
-using ObmeLia.Exceptions;
 using ObmeLia.Helpers;
 using ObmeLia.Interfaces;
 using ObmeLia.Models;
-using ObmeLia.Models.ServerResponse;
 using ObmeLia.ViewModels.Base;
 using ObmeLia.Views.Shop;
 

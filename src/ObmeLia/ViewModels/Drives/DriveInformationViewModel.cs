@@ -3,7 +3,6 @@ using CommunityToolkit.Mvvm.Input;
 using Mvvm.Nucleus.Maui;
 using ObmeLia.API;
 using ObmeLia.API.Responses;
-using ObmeLia.API.Static;
 using ObmeLia.ApplicationResources;
 using ObmeLia.Constants;
 using ObmeLia.Core;
@@ -17,7 +16,6 @@ using ObmeLia.Views.Drives;
 using System.Collections.ObjectModel;
 using System.Text.Json;
 
-using static ERMTool.ERMLib.ERMExecutor;
 using static Microsoft.Maui.ApplicationModel.Permissions;
 
 namespace ObmeLia.ViewModels.Drives

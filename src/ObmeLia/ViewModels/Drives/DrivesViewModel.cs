@@ -14,7 +14,6 @@ using ObmeLia.Enums;
 using ObmeLia.Helpers;
 using ObmeLia.Interfaces;
 using ObmeLia.Models;
-using ObmeLia.Services.BleDevice.Mappers;
 using ObmeLia.Views.Drives;
 using System.Diagnostics.CodeAnalysis;
 using Microsoft.Maui.ApplicationModel;

@@ -10,7 +10,6 @@ using ObmeLia.Core;
 using ObmeLia.Enums;
 using ObmeLia.Helpers;
 using ObmeLia.Interfaces;
-using ObmeLia.Messaging;
 using ObmeLia.Models;
 using ObmeLia.Models.Settings;
 using ObmeLia.ViewModels.Base;

@@ -11,7 +11,6 @@ using ObmeLia.Models;
 using ObmeLia.Services.PhoneAction;
 using ObmeLia.Constants;
 using ObmeLia.API;
-using ObmeLia.Services.BleDevice;
 
 namespace ObmeLia.ViewModels.Drives;
 

@@ -4,7 +4,6 @@ using System.Collections.Specialized;
 using System.Diagnostics.CodeAnalysis;
 using Base;
 using CommunityToolkit.Maui.Layouts;
-using Configuration;
 using Controls;
 using Controls.AnimationPopups;
 using Converters;
@@ -29,20 +28,13 @@ public partial class DriveInformationPage : BaseContentPage
     {
         InitializeComponent();
         this.BindingContext = driveInfoViewModel;
-        driveInfoViewModel.CurrentDevice.LoadLatestFirmware();
-        if(driveInfoViewModel.CurrentDevice.File.Count > 0)
-            driveInfoViewModel.CurrentDevice.File.CollectionChanged += OnCollectionChanged;
-
-        driveInfoViewModel.FilterChange += (s, e) =>
-        {
-            if (driveInfoViewModel.CurrentDevice.File.Count < 1 && driveInfoViewModel.CurrentDevice.File is INotifyCollectionChanged observableCollection)
-                observableCollection.CollectionChanged += OnCollectionChanged;
-        };
+        NegPopup.SetPopupHelper(driveInfoViewModel.NegativePopupHelper);
+        ConnectionLostNegPopup.SetPopupHelper(driveInfoViewModel.ConnectionLostNegPopupHelper);
     }
 
-    private void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+    public DriveInformationPage()
     {
-        ((DriveInformationViewModel)BindingContext).CurrentDevice.LoadLatestFirmware();
+        InitializeComponent();
     }
 
     [MemberNotNull(nameof(MainGrid), nameof(NegPopup), nameof(ConnectionLostNegPopup))]
@@ -56,7 +48,7 @@ public partial class DriveInformationPage : BaseContentPage
             ColorFalse = (Color)GetStaticResource("IconDisabled"),
             ColorTrue = Colors.White
         });
-        Resources.Add("CarModelTemplate", new DataTemplate(LoadCarModelTemplate));
+        Resources.Add("CarModelTemplate", CreateBrandItemTemplate());
 
         SetValue(Microsoft.Maui.Controls.PlatformConfiguration.iOSSpecific.Page.UseSafeAreaProperty, false);
         Shell.SetBackButtonBehavior(this, new BackButtonBehavior { IsVisible = false });
@@ -364,7 +356,7 @@ public partial class DriveInformationPage : BaseContentPage
         loadingState.SetValue(StateView.StateKeyProperty, "Loading");
         var connectionView = new ConnectionView { VerticalOptions = LayoutOptions.Fill };
         connectionView.SetValue(ConnectionView.ImageProperty, "bluetooth_blue.png");
-        connectionView.SetBinding(ConnectionView.IsRunningProperty, "IsRunning");
+        connectionView.SetBinding(ConnectionView.IsRunningProperty, "IsLoading");
         loadingState.Children.Add(connectionView);
         StateContainer.GetStateViews(stateLayout).Add(loadingState);
 
@@ -411,6 +403,90 @@ public partial class DriveInformationPage : BaseContentPage
         rootGrid.Children.Add(noInternetView);
 
         Content = rootGrid;
+    }
+
+    private DataTemplate CreateBrandItemTemplate()
+    {
+        return new DataTemplate(() =>
+        {
+            var contentViewCell = new Border
+            {
+                StyleId = "ContentViewCell",
+                Margin = new Thickness(2),
+                StrokeShape = new RoundRectangle { CornerRadius = new CornerRadius(12, 12, 12, 12) },
+                StrokeThickness = 1
+            };
+
+            contentViewCell.SetBinding(CommandExtension.CommandProperty,
+                new Binding("OpenBrandDetailsCommand",
+                    source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestorBindingContext, typeof(DriveInformationViewModel))));
+            contentViewCell.SetBinding(CommandExtension.CommandParameterProperty,
+                new Binding("BindingContext", source: contentViewCell));
+            contentViewCell.SetValue(VisualElement.BackgroundColorProperty, FindResource("SurfaceSurfacemain"));
+            contentViewCell.SetValue(Border.StrokeProperty, FindResource("SeparatorColor"));
+
+            var grid = new Grid
+            {
+                Padding = new Thickness(12, 16),
+                RowDefinitions =
+                {
+                    new RowDefinition(GridLength.Auto),
+                    new RowDefinition(GridLength.Auto),
+                    new RowDefinition(GridLength.Star)
+                }
+            };
+
+            var icon = new SvgImageView
+            {
+                HeightRequest = 48,
+                WidthRequest = 48,
+                HorizontalOptions = LayoutOptions.Center
+            };
+            Grid.SetRow(icon, 0);
+            icon.SetBinding(SvgImageView.Base64SourceProperty, new Binding("Icon"));
+            grid.Children.Add(icon);
+
+            var nameLabel = new Label
+            {
+                Margin = new Thickness(0, 10, 0, 0),
+                FontSize = DeviceInfo.Idiom == DeviceIdiom.Phone ? 14 : 22,
+                HorizontalOptions = LayoutOptions.Center
+            };
+            Grid.SetRow(nameLabel, 1);
+            nameLabel.SetValue(VisualElement.StyleProperty, FindResource("Label600Style"));
+            nameLabel.SetBinding(Label.TextProperty, new Binding("Name"));
+            nameLabel.SetValue(Label.TextColorProperty, FindResource("White"));
+            grid.Children.Add(nameLabel);
+
+            var modelCountLabel = new Label
+            {
+                FontSize = DeviceInfo.Idiom == DeviceIdiom.Phone ? 10 : 16,
+                HorizontalOptions = LayoutOptions.Center
+            };
+            Grid.SetRow(modelCountLabel, 2);
+            modelCountLabel.SetValue(VisualElement.StyleProperty, FindResource("Label400Style"));
+            modelCountLabel.SetBinding(Label.TextProperty, new Binding("ModelCountString"));
+            modelCountLabel.TextColor = Colors.White;
+            grid.Children.Add(modelCountLabel);
+
+            contentViewCell.Content = grid;
+            return contentViewCell;
+        });
+    }
+
+    private object FindResource(string key)
+    {
+        if (Resources.TryGetValue(key, out var value))
+        {
+            return value;
+        }
+
+        if (Application.Current != null && Application.Current.Resources.TryGetValue(key, out var appValue))
+        {
+            return appValue;
+        }
+
+        return null;
     }
 
     private DataTrigger CreateSignalTrigger(SignalStrength strength, string image)
