@@ -399,8 +399,7 @@ public partial class DrivesViewModel : BasePermissionsViewModel, IInitializable,
             State = MyDeviceState.DevicesList;
             NegConnectFailedPopupHelper.ShowPopup();
         }
-
-        if (ex != null)
+        else if (ex != null)
         {
             NegativePopupDescription = string.Format(AppResources.ConnectionFailed, CurrentDevice.Name);
             State = MyDeviceState.DevicesList;
@@ -478,7 +477,8 @@ public partial class DrivesViewModel : BasePermissionsViewModel, IInitializable,
                     var response = data.Data;
                     _logManager.LogMinimal($"Device {id} configuration received successfully.");
                     CurrentDevice.ConfigurationModel = response.Configuration;
-                    CurrentDevice.Name = (string)$"Station 1: Drive {DeviceHelper.GetKnownDevicesCount(_storageManager) + 1}";
+                    if (DeviceHelper.GetKnownDevicesFromManager(_storageManager).All(d => d.Id != CurrentDevice.Id))
+                        CurrentDevice.Name = (string)$"Station 1: Drive {DeviceHelper.GetKnownDevicesCount(_storageManager) + 1}";
                     if (fwVersion != null) CurrentDevice.Version = fwVersion.ToString();
 
                     // Model update
