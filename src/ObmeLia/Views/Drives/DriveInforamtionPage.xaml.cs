@@ -41,7 +41,7 @@ public partial class DriveInformationPage : BaseContentPage
     private void InitializeComponent()
     {
         Resources = new ResourceDictionary();
-        Resources.Add("StringNotEmptyConverter", new StringNotEmptyConverter());
+        Resources.Add("StringNotEmptyConverter", new TextToBooleanConverter());
         Resources.Add("TextToBooleanConverter", new TextToBooleanConverter());
         Resources.Add("BoolToColorConverter", new BoolToColorConverter
         {

@@ -42,8 +42,8 @@ public partial class SearchPartNumberPage : BaseContentPage
         NameScope.SetNameScope(this, nameScope);
 
         var isPhone = DeviceInfo.Idiom == DeviceIdiom.Phone;
-        var stringNotEmptyConverter = new StringNotEmptyConverter();
-        var stringEqualsConverter = new StringEqualsConverter();
+        var stringNotEmptyConverter = new TextToBooleanConverter();
+        var stringEqualsConverter = new EnumEqualsConverter();
 
         Resources = new ResourceDictionary
         {
