@@ -13,7 +13,6 @@ using ObmeLia.Interfaces;
 using ObmeLia.Views.Account;
 using ObmeLia.Constants;
 using ObmeLia.Models;
-using ObmeLia.Services.Managers;
 using ObmeLia.ViewModels.Base;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Networking;

@@ -1,3 +1,14 @@
+using CommunityToolkit.Mvvm.Input;
+using Mvvm.Nucleus.Maui;
+using ObmeLia.API;
+using ObmeLia.API.Exceptions;
+using ObmeLia.ApplicationResources;
+using ObmeLia.Core;
+using ObmeLia.Enums;
+using ObmeLia.Helpers;
+using ObmeLia.Interfaces;
+using ObmeLia.ViewModels.Base;
+
 namespace ObmeLia.ViewModels.Account;
 
 [TabParent(TabItemEnum.Account)]
@@ -90,7 +101,7 @@ public partial class EditPasswordViewModel : BaseViewModel, IInitializable, IPag
     {
         CheckYourEmailMessage = string.Format(AppResources.CheckYourEmail_D, _settingsService.UserProfile.Email);
         await GetVerificationCodeAsync(_settingsService.UserProfile.Email);
-        await StartCountdownAsync(Constants.ResendNewCodeTime);
+        await StartCountdownAsync(Constants.Constants.ResendNewCodeTime);
     }
 
     public void Refresh(IDictionary<string, object> navigationParameters)
@@ -103,7 +114,7 @@ public partial class EditPasswordViewModel : BaseViewModel, IInitializable, IPag
         ActivationCode = string.Empty;
         try
         {
-            var countdownTask = StartCountdownAsync(Constants.ResendNewCodeTime);
+            var countdownTask = StartCountdownAsync(Constants.Constants.ResendNewCodeTime);
             var data = await _apiService.GetVerificationCodeAsync(_settingsService.UserProfile.Email);
             await countdownTask;
         }

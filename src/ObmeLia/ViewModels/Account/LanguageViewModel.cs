@@ -8,7 +8,6 @@ using ObmeLia.Helpers;
 using ObmeLia.Interfaces;
 using ObmeLia.Models;
 using ObmeLia.ViewModels.Base;
-using ObmeLia.Services.Model;
 
 namespace ObmeLia.ViewModels.Account;
 

@@ -7,7 +7,6 @@ using ObmeLia.Enums;
 using ObmeLia.Helpers;
 using ObmeLia.Interfaces;
 using ObmeLia.Models;
-using ObmeLia.Services.Model;
 using ObmeLia.ViewModels.Base;
 using ObmeLia.Views.Account;
 
@@ -100,7 +99,7 @@ public partial class MyOrdersViewModel : BaseViewModel, IInitializable, INavigat
                                         .Where(o => o.Status == 4 || o.Status == 5)
                                         .OrderByDescending(o => o.CreatedAt));
 
-            DataState = ActiveOrders.Any() || HistoryOrders.Any() ? DataState.Success : DataState.NoInternet;
+            DataState = ActiveOrders.Any() || HistoryOrders.Any() ? DataState.Idle : DataState.Empty;
         }
         else
         {

@@ -111,7 +111,7 @@ public partial class MySubscriptionsViewModel : BaseViewModel, IInitializable, I
             }
 
 
-            State = mySubs.Any() ? ShopSubscriptionsState.Stable : ShopSubscriptionsState.Empty;
+            State = mySubs.Any() ? ShopSubscriptionsState.Subscriptions : ShopSubscriptionsState.NoAnySubscriptions;
 
             Subscriptions = new ObservableCollection<SubscriptionModel>(mySubs);
 

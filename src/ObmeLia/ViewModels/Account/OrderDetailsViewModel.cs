@@ -120,13 +120,13 @@ namespace ObmeLia.ViewModels.Account
             Model = model;
             CurrencySymbol = CurrencyHelper.GetCurrencySymbol(model.Currency);
             TaxString = string.Format(ApplicationResources.AppResources.Tax,
-                SettingsService.UserProfile.VatValueForGoods);
+                model.TaxPercentage);
             TaxValue = $"{model.TaxAmount}";
             if (model.DiscountAmount.HasValue)
             {
                 var amountOff = model.DiscountAmount.GetValueOrDefault();
                 IsDiscountPercentage = false;
-                DiscountAmount = $"{amountOff:F2}";
+                DiscountAmount = $"-{amountOff:F2}";
             }
             else if (model.DiscountPercentage.HasValue)
             {

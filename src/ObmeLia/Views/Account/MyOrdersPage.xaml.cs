@@ -4,7 +4,10 @@ using Microsoft.Maui.Devices;
 using ObmeLia.ApplicationResources;
 using ObmeLia.Controls;
 using ObmeLia.Controls.State;
+using Microsoft.Maui.Controls.Shapes;
 using ObmeLia.Converters;
+using ObmeLia.Enums;
+using ObmeLia.Helpers;
 using ObmeLia.MarkupExtensions;
 using ObmeLia.ViewModels.Account;
 using ObmeLia.Views.Base;
@@ -16,6 +19,8 @@ namespace ObmeLia.Views.Account;
 /// </summary>
 public partial class MyOrdersPage : BaseContentPage
 {
+	private Grid MainGrid;
+
 	public MyOrdersPage()
 	{
         InitializeComponent();
@@ -250,6 +255,75 @@ public partial class MyOrdersPage : BaseContentPage
 		rootGrid.Children.Add(noConnectionView);
 
 		Content = rootGrid;
+	}
+
+	private object LoadOrderTemplate()
+	{
+		bool isPhone = DeviceInfo.Idiom == DeviceIdiom.Phone;
+		var card = new Border
+		{
+			HorizontalOptions = LayoutOptions.Fill,
+			VerticalOptions = LayoutOptions.End,
+			StrokeShape = new RoundRectangle { CornerRadius = new CornerRadius(12) },
+			StrokeThickness = 1
+		};
+		card.SetValue(VisualElement.BackgroundColorProperty, FindResource("BorderBGColor"));
+		card.SetValue(Border.StrokeProperty, FindResource("SeparatorColor"));
+		card.SetBinding(CommandExtension.CommandProperty, new Binding("OpenOrderDetailsCommand",
+			source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestorBindingContext, typeof(MyOrdersViewModel))));
+		card.SetBinding(CommandExtension.CommandParameterProperty, new Binding("BindingContext", source: card));
+
+		var grid = new Grid
+		{
+			Padding = isPhone ? new Thickness(12, 16, 14, 16) : new Thickness(28, 28, 28, 32),
+			ColumnDefinitions = { new ColumnDefinition(GridLength.Star), new ColumnDefinition(GridLength.Auto) },
+			RowDefinitions = { new RowDefinition(GridLength.Auto), new RowDefinition(GridLength.Auto), new RowDefinition(GridLength.Auto), new RowDefinition(GridLength.Auto) },
+			RowSpacing = 8
+		};
+		Label AddLabel(string path, int row, int column, double fontSize, string style, object textColor)
+		{
+			var label = new Label { FontSize = isPhone ? fontSize : fontSize * 1.5, Style = FindResource(style) as Style, MaxLines = 1, LineBreakMode = LineBreakMode.TailTruncation };
+			if (path != null) label.SetBinding(Label.TextProperty, path);
+			if (textColor != null) label.SetValue(Label.TextColorProperty, textColor);
+			grid.Add(label, column, row);
+			return label;
+		}
+
+		AddLabel(null, 0, 0, 16, "Label600Style", Colors.White).SetBinding(Label.TextProperty,
+			new Binding("Number", stringFormat: AppResources.OrderValue + "{0}"));
+		AddLabel(null, 0, 1, 12, "Label400Style", null).SetBinding(Label.TextProperty,
+			new Binding("CreatedAt", converter: (IValueConverter)FindResource("TimestampToShortDateConverter")));
+
+		var statusLabel = AddLabel(null, 1, 0, 12, "Label400Style", null);
+		foreach (var (status, text, color) in new[]
+		{
+			(OrderStatus.WaitForPayment, AppResources.WaitingPayment, "CoreSemanticPrimary300"),
+			(OrderStatus.InDelivery, AppResources.InDelivery, "CoreSemanticSuccess300"),
+			(OrderStatus.Paid, AppResources.Paid, "CoreSemanticSuccess300"),
+			(OrderStatus.Completed, AppResources.Completed, "TextTextDisabled"),
+			(OrderStatus.Canceled, AppResources.Canceled, "TextTextDisabled")
+		})
+		{
+			var trigger = new DataTrigger(typeof(Label))
+			{
+				Binding = new Binding("Status", converter: (IValueConverter)FindResource("EnumEqualsConverter"), converterParameter: status),
+				Value = true
+			};
+			trigger.Setters.Add(new Setter { Property = Label.TextProperty, Value = text });
+			trigger.Setters.Add(new Setter { Property = Label.TextColorProperty, Value = FindResource(color) });
+			statusLabel.Triggers.Add(trigger);
+		}
+
+		AddLabel("AddressString", 2, 0, 12, "Label400Style", FindResource("TextSecondaryColor")).Margin = new Thickness(0, 8, 0, 0);
+		AddLabel("ItemsCountString", 3, 0, 12, "Label400Style", FindResource("TextSecondaryColor"));
+		var totalLabel = new CurrencyLabel { FontSize = isPhone ? 16 : 24, TextColor = Colors.White };
+		totalLabel.SetValue(CurrencyLabel.StyleProperty, FindResource("Label600Style"));
+		totalLabel.SetBinding(CurrencyLabel.CurrencySymbolProperty, "CurrencySymbol");
+		totalLabel.SetBinding(CurrencyLabel.PriceProperty, "Total");
+		grid.Add(totalLabel, 1, 3);
+
+		card.Content = grid;
+		return card;
 	}
 
 	private object FindResource(string key)

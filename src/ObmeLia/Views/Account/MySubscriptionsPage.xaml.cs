@@ -8,14 +8,29 @@ using ObmeLia.ApplicationResources;
 using ObmeLia.Controls;
 using ObmeLia.Controls.AnimationPopups;
 using ObmeLia.Controls.State;
+using Microsoft.Maui.Controls.Shapes;
 using ObmeLia.Converters;
+using ObmeLia.Enums;
 using ObmeLia.MarkupExtensions;
+using ObmeLia.ViewModels.Account;
 using ObmeLia.Views.Base;
 
 namespace ObmeLia.Views.Account;
 
+[Microsoft.Maui.Controls.Xaml.XamlFilePath("Views\\Account\\MySubscriptionsPage.xaml")]
 public partial class MySubscriptionsPage : BaseContentPage
 {
+    private Grid MainGrid;
+    private StateCondition Parent;
+    private CustomPopup CustomPopup;
+
+    public MySubscriptionsPage(MySubscriptionsViewModel viewModel)
+    {
+        InitializeComponent();
+        BindingContext = viewModel;
+        CustomPopup.SetPopupHelper(viewModel.CustomPopupHelper);
+    }
+
     [MemberNotNull("MainGrid")]
     [MemberNotNull("Parent")]
     [MemberNotNull("CustomPopup")]
@@ -225,5 +240,116 @@ public partial class MySubscriptionsPage : BaseContentPage
         CustomPopup = customPopup;
 
         Content = rootGrid;
+    }
+
+    private sealed class SubscriptionItemTemplate
+    {
+        public MySubscriptionsPage root;
+
+        internal object LoadDataTemplate()
+        {
+            bool isPhone = DeviceInfo.Idiom == DeviceIdiom.Phone;
+            var app = Application.Current!.Resources;
+            var enumEquals = (IValueConverter)app["EnumEqualsConverter"];
+            var toDate = (IValueConverter)root.Resources["TimestampToDateConverter"];
+            var command = (string path) => new Binding(path,
+                source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestorBindingContext, typeof(MySubscriptionsViewModel)));
+
+            var layout = new VerticalStackLayout { Spacing = 8 };
+            var card = new Border
+            {
+                Margin = new Thickness(0, 0, 0, 12),
+                Padding = isPhone ? new Thickness(16) : new Thickness(28),
+                StrokeShape = new RoundRectangle { CornerRadius = new CornerRadius(12) },
+                StrokeThickness = 1,
+                Content = layout
+            };
+            card.SetValue(VisualElement.BackgroundColorProperty, app["BorderBGColor"]);
+            card.SetValue(Border.StrokeProperty, app["SeparatorColor"]);
+
+            Label AddLabel(string path, double fontSize, string style, object textColor)
+            {
+                var label = new Label { FontSize = isPhone ? fontSize : fontSize * 1.5, Style = app[style] as Style, TextColor = textColor as Color };
+                if (path != null) label.SetBinding(Label.TextProperty, path);
+                layout.Children.Add(label);
+                return label;
+            }
+
+            AddLabel("Title", 16, "Label600Style", app["White"]);
+            var stateLabel = AddLabel(null, 12, "Label400Style", null);
+            foreach (var (state, text, color) in new[]
+            {
+                (SubStateEnum.Active, AppResources.Active, "CoreSemanticSuccess300"),
+                (SubStateEnum.Pending, AppResources.Pending, "CoreSemanticPrimary300"),
+                (SubStateEnum.Canceled, AppResources.Canceled, "TextTextDisabled")
+            })
+            {
+                var trigger = new DataTrigger(typeof(Label))
+                {
+                    Binding = new Binding("SubState", converter: enumEquals, converterParameter: state),
+                    Value = true
+                };
+                trigger.Setters.Add(new Setter { Property = Label.TextProperty, Value = text });
+                trigger.Setters.Add(new Setter { Property = Label.TextColorProperty, Value = app[color] });
+                stateLabel.Triggers.Add(trigger);
+            }
+            AddLabel(null, 12, "Label400Style", app["TextSecondaryColor"]).SetBinding(Label.TextProperty,
+                new Binding("ActiveTill", converter: toDate, stringFormat: AppResources.Till + " {0}"));
+            var cancelOnLabel = AddLabel(null, 12, "Label400Style", app["CoreSemanticPrimary300"]);
+            cancelOnLabel.SetBinding(Label.TextProperty, new Binding("ScheduledToCancel", converter: toDate, stringFormat: AppResources.ScheduledToCancelOn + " {0}"));
+            cancelOnLabel.SetBinding(VisualElement.IsVisibleProperty, "IsCanceling");
+
+            var descriptions = new VerticalStackLayout { Spacing = 4 };
+            descriptions.SetBinding(BindableLayout.ItemsSourceProperty, "Descriptions");
+            BindableLayout.SetItemTemplate(descriptions, new DataTemplate(() =>
+            {
+                var line = new Label { FontSize = isPhone ? 12 : 18, Style = app["Label400Style"] as Style, TextColor = app["White"] as Color };
+                line.SetBinding(Label.TextProperty, ".");
+                return line;
+            }));
+            layout.Children.Add(descriptions);
+
+            var moreLabel = AddLabel(null, 12, "Label500Style", app["CoreSemanticAccent300"]);
+            moreLabel.Text = AppResources.More;
+            moreLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding("FullDescriptionLink", converter: (IValueConverter)root.Resources["TextToBooleanConverter"]));
+            var moreTap = new TapGestureRecognizer();
+            moreTap.SetBinding(TapGestureRecognizer.CommandProperty, command("ShowFullDescriptionCommand"));
+            moreTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
+            moreLabel.GestureRecognizers.Add(moreTap);
+
+            Button AddButton(string commandPath, string text)
+            {
+                var button = new Button
+                {
+                    Margin = new Thickness(0, 8, 0, 0),
+                    CornerRadius = isPhone ? 28 : 40,
+                    FontSize = isPhone ? 16 : 24,
+                    HeightRequest = isPhone ? 56 : 80,
+                    Text = text,
+                    TextColor = Colors.White,
+                    BackgroundColor = app["CoreSemanticAccent300"] as Color
+                };
+                button.SetBinding(Button.CommandProperty, command(commandPath));
+                button.SetBinding(Button.CommandParameterProperty, ".");
+                layout.Children.Add(button);
+                return button;
+            }
+
+            var payButton = AddButton("PaySubscriptionCommand", null);
+            payButton.SetBinding(Button.TextProperty, "ButtonText");
+            payButton.SetBinding(VisualElement.IsVisibleProperty, new Binding("SubState", converter: enumEquals, converterParameter: SubStateEnum.Pending));
+
+            var cancelButton = AddButton("CancelCommand", AppResources.Cancel);
+            cancelButton.IsVisible = false;
+            var canCancel = new MultiTrigger(typeof(Button));
+            canCancel.Conditions.Add(new BindingCondition { Binding = new Binding("SubState", converter: enumEquals, converterParameter: SubStateEnum.Active), Value = true });
+            canCancel.Conditions.Add(new BindingCondition { Binding = new Binding("IsCanceling"), Value = false });
+            canCancel.Setters.Add(new Setter { Property = VisualElement.IsVisibleProperty, Value = true });
+            cancelButton.Triggers.Add(canCancel);
+
+            AddButton("RestoreCommand", AppResources.Resubscribe).SetBinding(VisualElement.IsVisibleProperty, "IsCanceling");
+
+            return card;
+        }
     }
 }

@@ -11,6 +11,16 @@ namespace ObmeLia.Views.Account;
 
 public partial class OrderDetailsPage : BaseContentPage
 {
+    public OrderDetailsPage(OrderDetailsViewModel viewmodel)
+    {
+        InitializeComponent();
+        BindingContext = viewmodel;
+        #pragma warning disable BDI1005
+        NavigationPage.SetHasBackButton(this, false);
+        #pragma warning restore BDI1005
+        BindableLayout.SetItemTemplate(DeviceKitsLayout, new DataTemplate(new OrderItemTemplate().LoadDataTemplate));
+    }
+
     private sealed partial class OrderItemTemplate
     {
         internal object LoadDataTemplate()

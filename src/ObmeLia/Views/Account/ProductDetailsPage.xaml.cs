@@ -7,12 +7,6 @@ using Microsoft.Maui.Graphics;
 using ObmeLia.ApplicationResources;
 using ObmeLia.Controls;
 using ObmeLia.Converters;
-using ObmeLia.Events;
-using ObmeLia.Managers.Account;
-using ObmeLia.Managers.Events;
-using ObmeLia.Models.Account;
-using ObmeLia.Models.Error;
-using ObmeLia.Utils;
 using ObmeLia.ViewModels.Account;
 using ObmeLia.Views.Base;
 
@@ -27,19 +21,6 @@ public partial class ProductDetailsPage : BaseContentPage
     public ProductDetailsPage()
     {
         InitializeComponent();
-    }
-
-    protected override async Task OnLoad()
-    {
-        await base.OnLoad();
-        await ViewModel.Initialize();
-
-        EventManager.AddHandler<EventMobileProductChanged>(OnProductDetailsChanged); 
-    }
-
-    private void OnProductDetailsChanged(EventMobileProductChanged eventData)
-    {
-        IV1.UpdateIndicators();
     }
 
     private void InitializeComponent()
@@ -250,7 +231,7 @@ public partial class ProductDetailsPage : BaseContentPage
         {
             FontSize = isPhone ? 12 : 18
         };
-        discountLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding("DisscountLabel", converter: textToBooleanConverter));
+        discountLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding("DeviceKit.DisscountLabel", converter: textToBooleanConverter));
         SetStaticResource(discountLabel, VisualElement.StyleProperty, "Label400Style");
         discountLabel.SetBinding(Label.TextProperty, "DeviceKit.DisscountLabel");
         SetStaticResource(discountLabel, Label.TextColorProperty, "CoreSemanticSuccess300");
@@ -300,7 +281,7 @@ public partial class ProductDetailsPage : BaseContentPage
 
         var propertiesLayout = new StackLayout();
         propertiesLayout.SetBinding(BindableLayout.ItemsSourceProperty, "DeviceKit.Properties");
-        BindableLayout.SetItemTemplate(propertiesLayout, new DataTemplate(LoadPropertyTemplate));
+        BindableLayout.SetItemTemplate(propertiesLayout, LoadDataTemplate());
         detailsLayout.Children.Add(propertiesLayout);
 
         contentGrid.Children.Add(detailsLayout);
@@ -336,6 +317,67 @@ public partial class ProductDetailsPage : BaseContentPage
         rootGrid.Children.Add(offlineView);
 
         Content = rootGrid;
+    }
+
+    private object LoadTabletImageTemplate() => LoadPhoneImageTemplate();
+
+    private object LoadPhoneImageTemplate()
+    {
+        var image = new Image { Aspect = Aspect.AspectFit, HorizontalOptions = LayoutOptions.Fill, VerticalOptions = LayoutOptions.Fill };
+        image.SetBinding(Image.SourceProperty, "ImageURL");
+        return image;
+    }
+
+    private DataTemplate LoadDataTemplate()
+    {
+        return new DataTemplate(() =>
+        {
+            var grid = new Grid
+            {
+                Padding = new Thickness(0, 16),
+                ColumnDefinitions = new ColumnDefinitionCollection
+                {
+                    new ColumnDefinition { Width = GridLength.Star },
+                    new ColumnDefinition { Width = GridLength.Auto }
+                }
+            };
+
+            var label1 = new Label
+            {
+                FontSize = DeviceInfo.Idiom == DeviceIdiom.Phone ? 14 : 22,
+                Style = (Style)FindResource("Label600Style"),
+                TextColor = (Color)FindResource("White")
+            };
+            label1.SetBinding(Label.TextProperty, new Binding("Name"));
+            grid.Add(label1, 0);
+
+            var label2 = new Label
+            {
+                FontSize = DeviceInfo.Idiom == DeviceIdiom.Phone ? 14 : 22,
+                Style = (Style)FindResource("Label400Style"),
+                TextColor = (Color)FindResource("White"),
+                VerticalOptions = LayoutOptions.Start
+            };
+            label2.SetBinding(Label.TextProperty, new Binding("Value"));
+            grid.Add(label2, 1);
+
+            var line = new BoxView
+            {
+                BackgroundColor = (Color)FindResource("SeparatorColor"),
+                HeightRequest = 1,
+                HorizontalOptions = LayoutOptions.Fill,
+                VerticalOptions = LayoutOptions.End
+            };
+
+            var layout = new VerticalStackLayout { grid, line };
+            
+            return layout;
+        });
+    }
+
+    private object FindResource(string key)
+    {
+        return Resources.TryGetValue(key, out var value) ? value : Application.Current.Resources[key];
     }
 
     private static void SetStaticResource(BindableObject target, BindableProperty property, string key)
