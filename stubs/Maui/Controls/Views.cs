@@ -72,6 +72,12 @@ public class Button : View
     public object? CommandParameter { get => GetValue(CommandParameterProperty); set => SetValue(CommandParameterProperty, value); }
 
     public event EventHandler? Clicked;
+
+    public void SendClicked()
+    {
+        if (Command?.CanExecute(CommandParameter) == true) Command.Execute(CommandParameter);
+        Clicked?.Invoke(this, EventArgs.Empty);
+    }
 }
 
 public class Image : View
@@ -118,7 +124,7 @@ public class Entry : InputView, IEntry
     public TextAlignment HorizontalTextAlignment { get => (TextAlignment)GetValue(HorizontalTextAlignmentProperty)!; set => SetValue(HorizontalTextAlignmentProperty, value); }
 }
 
-public class Editor : InputView { }
+public class Editor : InputView, IEditor { }
 
 [ContentProperty(nameof(Content))]
 public class Border : View
