@@ -6,6 +6,19 @@ namespace Microsoft.Maui.ApplicationModel
     {
         public static string VersionString => "1.0";
         public static string BuildString => "1";
+        public static IAppInfo Current { get; } = new Info();
+
+        sealed class Info : IAppInfo
+        {
+            public string VersionString => AppInfo.VersionString;
+            public Version Version => new(AppInfo.VersionString + "." + AppInfo.BuildString);
+        }
+    }
+
+    public interface IAppInfo
+    {
+        string VersionString { get; }
+        Version Version { get; }
     }
 }
 
