@@ -11,12 +11,14 @@ namespace Microsoft.Maui.ApplicationModel
         sealed class Info : IAppInfo
         {
             public string VersionString => AppInfo.VersionString;
+            public Version Version => new(AppInfo.VersionString + "." + AppInfo.BuildString);
         }
     }
 
     public interface IAppInfo
     {
         string VersionString { get; }
+        Version Version { get; }
     }
 }
 
