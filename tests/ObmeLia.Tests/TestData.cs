@@ -1,4 +1,5 @@
 using DriveService;
+using Microsoft.Maui.Hosting;
 using ObmeLia.API;
 using ObmeLia.Services;
 
@@ -19,18 +20,30 @@ public static class TestData
 
     public static ServerHost Backend => Server.Value;
 
-    public static string NewFolder()
+    public static string NewFolder() => UseFolder(Path.Combine(Path.GetTempPath(), "obmelia-tests", Guid.NewGuid().ToString("N")));
+
+    static string UseFolder(string folder)
     {
-        var folder = Path.Combine(Path.GetTempPath(), "obmelia-tests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(folder);
         Environment.SetEnvironmentVariable("OBMELIA_DATA_DIR", folder);
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", folder);
         return folder;
     }
 
+    /// <summary>Starts the app as the host does, on the given data folder (a fresh one when none is given).</summary>
+    public static MauiApp StartApp(string folder = null)
+    {
+        _ = Backend;
+        UseFolder(folder ?? NewFolder());
+        var app = MauiProgram.CreateMauiApp();
+        app.Start();
+        return app;
+    }
+
     /// <summary>The app's services over a fresh data folder, wired as the app's container wires them.</summary>
     public sealed class App
     {
+        public string Folder { get; }
         public SettingsService Settings { get; } = new();
         public StorageManager Storage { get; }
         public LogManager Log { get; }
@@ -40,7 +53,7 @@ public static class TestData
         public App()
         {
             _ = Backend;
-            NewFolder();
+            Folder = NewFolder();
             Storage = new StorageManager();
             Log = new LogManager(Settings);
             Api = new ApiService(Settings, Log, Storage);

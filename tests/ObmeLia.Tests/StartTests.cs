@@ -1,0 +1,85 @@
+using Microsoft.Maui.Controls;
+using Microsoft.Extensions.DependencyInjection;
+using ObmeLia.API.Requests;
+using ObmeLia.Enums;
+using ObmeLia.ViewModels.Account;
+using ObmeLia.ViewModels.Base;
+using ObmeLia.Views;
+using ObmeLia.Views.Account;
+using ObmeLia.Views.Base;
+using ObmeLia.Views.Drives;
+using ObmeLia.Views.Shop;
+using Xunit;
+
+namespace ObmeLia.Tests;
+
+[Collection("app")]
+public class StartTests
+{
+    static Page Shown => Shell.Current.CurrentPage;
+
+    static async Task<string> RememberedUserAsync(bool completeProfile)
+    {
+        var signedIn = new TestData.App();
+        await signedIn.SignInAsync();
+        if (completeProfile)
+            await signedIn.Api.UpdateUserAsync(new UpdateUserRequest { Name = "Test User", LegalType = "I", Country = "DE", City = "Berlin", Address = "Hauptstr. 1", Zip = "10115" });
+        signedIn.Settings.IsRememberMe = true;
+        return signedIn.Folder;
+    }
+
+    [Fact]
+    public void AFreshDataFolderShowsLogin()
+    {
+        using var app = TestData.StartApp();
+        Assert.IsType<LoginPage>(Shown);
+    }
+
+    [Fact]
+    public async Task ARememberedUserWithACompleteProfileLandsOnTheDrivesTab()
+    {
+        using var app = TestData.StartApp(await RememberedUserAsync(completeProfile: true));
+        Assert.IsType<DrivesPage>(Shown);
+        Assert.Equal("//Tabs/Drives", Shell.Current.CurrentState.Location.ToString());
+    }
+
+    [Fact]
+    public async Task ARememberedUserWithoutACompleteProfileLandsOnProfileWelcome()
+    {
+        using var app = TestData.StartApp(await RememberedUserAsync(completeProfile: false));
+        Assert.IsType<ProfileWelcomePage>(Shown);
+    }
+
+    [Fact]
+    public async Task EachTabKeepsThePageItWasOn()
+    {
+        using var app = TestData.StartApp(await RememberedUserAsync(completeProfile: true));
+
+        await ((BaseViewModel)Shown.BindingContext).SwitchTab(TabItemEnum.Account);
+        Assert.IsType<AccountPage>(Shown);
+        await ((AccountViewModel)Shown.BindingContext).OpenPersonalCommand.ExecuteAsync(null);
+        Assert.IsType<PersonalPage>(Shown);
+
+        await ((BaseViewModel)Shown.BindingContext).SwitchTab(TabItemEnum.Shop);
+        Assert.IsType<ShopPage>(Shown);
+        await ((BaseViewModel)Shown.BindingContext).SwitchTab(TabItemEnum.Account);
+
+        Assert.IsType<PersonalPage>(Shown);
+    }
+
+    [Fact]
+    public async Task EveryPageIsCreatedAsNavigationCreatesIt()
+    {
+        using var app = TestData.StartApp(await RememberedUserAsync(completeProfile: true));
+        var types = typeof(MauiProgram).Assembly.GetTypes();
+        var pages = types.Where(t => t.IsSubclassOf(typeof(BaseContentPage))).ToList();
+
+        Assert.Equal(27, pages.Count);
+        foreach (var type in pages)
+        {
+            var page = (Page)app.Services.GetRequiredService(type);
+            var viewModel = app.Services.GetRequiredService(types.Single(t => t.Name == type.Name.Replace("Page", "ViewModel")));
+            page.BindingContext = viewModel;
+        }
+    }
+}
