@@ -1,3 +1,4 @@
+// Part of the XAML step of the stand-in build (stand-in for MAUI's XAML compiler): see XamlGenerator.cs.
 namespace Maui.Xaml;
 
 // The helpers the generated InitializeComponent() methods call, added once to the app's compilation.
