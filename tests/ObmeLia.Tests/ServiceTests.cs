@@ -34,6 +34,19 @@ public class ServiceTests
     }
 
     [Fact]
+    public async Task AnErrorAnswerGivesTheServersMessage()
+    {
+        await _app.SignInAsync();
+        Assert.True((await _app.Api.RegisterDeviceAsync("drive-1", "0.4.3")).IsSuccess);
+        await _app.SignInAsync();
+
+        var taken = await _app.Api.RegisterDeviceAsync("drive-1", "0.4.3");
+
+        Assert.False(taken.IsSuccess);
+        Assert.Equal("The device is assigned to another user", taken.Message);
+    }
+
+    [Fact]
     public async Task AWrongActivationCodeOrPasswordIsRefused()
     {
         var email = $"user{Guid.NewGuid():N}@example.com";
