@@ -150,7 +150,7 @@ public class Shell : Page
 
         var source = target != _current ? ShellNavigationSource.ShellSectionChanged
             : push.Count > 0 ? ShellNavigationSource.Push
-            : keep.Count == 0 && target!.Stack.Count > 2 ? ShellNavigationSource.PopToRoot
+            : keep.Count == 0 && target!.Stack.Count > (location.StartsWith("//") ? 1 : 2) ? ShellNavigationSource.PopToRoot
             : ShellNavigationSource.Pop;
         var newLocation = "//" + string.Join('/', RouteOf(target!).Concat(keep).Concat(push));
         var args = new ShellNavigatingEventArgs(CurrentState, newLocation, source, true);
