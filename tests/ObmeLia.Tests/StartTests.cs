@@ -1,6 +1,5 @@
 using Microsoft.Maui.Controls;
 using Microsoft.Extensions.DependencyInjection;
-using ObmeLia.API.Requests;
 using ObmeLia.Enums;
 using ObmeLia.ViewModels.Account;
 using ObmeLia.ViewModels.Base;
@@ -18,16 +17,6 @@ public class StartTests
 {
     static Page Shown => Shell.Current.CurrentPage;
 
-    static async Task<string> RememberedUserAsync(bool completeProfile)
-    {
-        var signedIn = new TestData.App();
-        await signedIn.SignInAsync();
-        if (completeProfile)
-            await signedIn.Api.UpdateUserAsync(new UpdateUserRequest { Name = "Test User", LegalType = "I", Country = "DE", City = "Berlin", Address = "Hauptstr. 1", Zip = "10115" });
-        signedIn.Settings.IsRememberMe = true;
-        return signedIn.Folder;
-    }
-
     [Fact]
     public void AFreshDataFolderShowsLogin()
     {
@@ -38,7 +27,7 @@ public class StartTests
     [Fact]
     public async Task ARememberedUserWithACompleteProfileLandsOnTheDrivesTab()
     {
-        using var app = TestData.StartApp(await RememberedUserAsync(completeProfile: true));
+        using var app = TestData.StartApp(await TestData.RememberedUserAsync(completeProfile: true));
         Assert.IsType<DrivesPage>(Shown);
         Assert.Equal("//Tabs/Drives", Shell.Current.CurrentState.Location.ToString());
     }
@@ -46,14 +35,14 @@ public class StartTests
     [Fact]
     public async Task ARememberedUserWithoutACompleteProfileLandsOnProfileWelcome()
     {
-        using var app = TestData.StartApp(await RememberedUserAsync(completeProfile: false));
+        using var app = TestData.StartApp(await TestData.RememberedUserAsync(completeProfile: false));
         Assert.IsType<ProfileWelcomePage>(Shown);
     }
 
     [Fact]
     public async Task EachTabKeepsThePageItWasOn()
     {
-        using var app = TestData.StartApp(await RememberedUserAsync(completeProfile: true));
+        using var app = TestData.StartApp(await TestData.RememberedUserAsync(completeProfile: true));
 
         await ((BaseViewModel)Shown.BindingContext).SwitchTab(TabItemEnum.Account);
         Assert.IsType<AccountPage>(Shown);
@@ -70,7 +59,7 @@ public class StartTests
     [Fact]
     public async Task EveryPageIsCreatedAsNavigationCreatesIt()
     {
-        using var app = TestData.StartApp(await RememberedUserAsync(completeProfile: true));
+        using var app = TestData.StartApp(await TestData.RememberedUserAsync(completeProfile: true));
         var types = typeof(MauiProgram).Assembly.GetTypes();
         var pages = types.Where(t => t.IsSubclassOf(typeof(BaseContentPage))).ToList();
 

@@ -1,6 +1,7 @@
 using DriveService;
 using Microsoft.Maui.Hosting;
 using ObmeLia.API;
+using ObmeLia.API.Requests;
 using ObmeLia.Services;
 
 namespace ObmeLia.Tests;
@@ -38,6 +39,17 @@ public static class TestData
         var app = MauiProgram.CreateMauiApp();
         app.Start();
         return app;
+    }
+
+    /// <summary>A data folder where a signed-in user is remembered, with or without a complete profile.</summary>
+    public static async Task<string> RememberedUserAsync(bool completeProfile)
+    {
+        var signedIn = new App();
+        await signedIn.SignInAsync();
+        if (completeProfile)
+            await signedIn.Api.UpdateUserAsync(new UpdateUserRequest { Name = "Test User", LegalType = "I", Country = "DE", City = "Berlin", Address = "Hauptstr. 1", Zip = "10115" });
+        signedIn.Settings.IsRememberMe = true;
+        return signedIn.Folder;
     }
 
     /// <summary>The app's services over a fresh data folder, wired as the app's container wires them.</summary>
