@@ -153,7 +153,7 @@ public class ShopJobTests
     }
 
     [Fact]
-    public async Task MyOrdersListsTheOrderAndItsDetailsShowLinesAndTotals()
+    public async Task MyOrdersListsTheOrderAndItsDetailsShowLinesTotalsAndTheKit()
     {
         var (app, shop, user) = await OpenShopAsync();
         using var _app = app;
@@ -172,6 +172,11 @@ public class ShopJobTests
         await Until(() => details.Model != null);
         Assert.Equal(("kit1", 2), (details.DeviceKits.Single().Id, details.DeviceKits.Single().Quantity));
         Assert.Equal((held.Total.ToString(), "9.90"), (details.Total, details.Shipping));
+        await details.DownloadReceiptCommand.ExecuteAsync(null);
+        Assert.Contains(held.InvoiceUrl, Launcher.Opened);
+
+        await details.OpenDeviceKitDetailsCommand.ExecuteAsync(details.DeviceKits.Single());
+        Assert.Equal("kit1", ViewModel<ProductDetailsViewModel>().DeviceKit.Id);
     }
 
     [Fact]
