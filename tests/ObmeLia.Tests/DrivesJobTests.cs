@@ -4,7 +4,6 @@ using ObmeLia.Helpers;
 using ObmeLia.Models;
 using ObmeLia.Services;
 using ObmeLia.ViewModels;
-using ObmeLia.ViewModels.Base;
 using ObmeLia.ViewModels.Drives;
 using ObmeLia.Views;
 using ObmeLia.Views.Drives;
@@ -38,9 +37,9 @@ public class DrivesJobTests
     }
 
     /// <summary>The app started on the Drives tab of a signed-in user, after its first scan.</summary>
-    static async Task<(IDisposable App, DrivesViewModel Drives)> DrivesTabAsync(string folder = null)
+    static async Task<(IDisposable App, DrivesViewModel Drives)> DrivesTabAsync(string folder = null, SimulatedDrive drive = null)
     {
-        CrossBluetoothLE.Current = new BluetoothLE(new SimulatedDrive());
+        CrossBluetoothLE.Current = new BluetoothLE(drive ?? new SimulatedDrive());
         var app = TestData.StartApp(folder ?? await TestData.RememberedUserAsync(completeProfile: true));
         var drives = (DrivesViewModel)Assert.IsType<DrivesPage>(Shown).BindingContext;
         await Until(() => drives.State == MyDeviceState.DevicesList);
@@ -241,5 +240,27 @@ public class DrivesJobTests
         await details.BuyDriveCommand.ExecuteAsync(null);
 
         await Shows<CartPage>();
+    }
+
+    [Fact]
+    public async Task AKnownDriveInRangeIsReadyToWorkAndItsDetailsConnectIt()
+    {
+        var drive = new SimulatedDrive();
+        var folder = await TestData.RememberedUserAsync(completeProfile: true);
+        DeviceHelper.AddDeviceToKnownDevices(new StorageManager(), new DriveModel { Id = drive.Id.ToString(), Name = "Station 1: Drive 1" });
+        var (app, drives) = await DrivesTabAsync(folder, drive);
+        using var _ = app;
+        var known = Assert.Single(drives.ReadyToWorkDrives);
+        Assert.Empty(drives.NewDrives);
+        var connected = Watch(drives.PositivePopupHelper);
+
+        await drives.OpenDriveInfoCommand.ExecuteAsync(known);
+        await Shows<DriveDetailsPage>();
+        await ViewModel<DriveDetailsViewModel>().ConnectDriveCommand.ExecuteAsync(null);
+
+        await Until(connected);
+        Assert.IsType<DrivesPage>(Shown);
+        Assert.Equal("Station 1: Drive 1", drives.CurrentDevice.Name);
+        Assert.Single(DeviceHelper.GetKnownDevicesFromManager(new StorageManager()));
     }
 }
