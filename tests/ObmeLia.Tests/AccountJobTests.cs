@@ -46,6 +46,13 @@ public class AccountJobTests
         return (app, (T)Shown.BindingContext, user);
     }
 
+    /// <summary>Another tab and back, as a user may do in the middle of a job: the tab keeps its page.</summary>
+    static async Task AwayAndBackAsync(TabItemEnum tab)
+    {
+        await ((BaseViewModel)Shown.BindingContext).SwitchTab(TabItemEnum.Help);
+        await ((BaseViewModel)Shown.BindingContext).SwitchTab(tab);
+    }
+
     [Fact]
     public async Task TheAccountOverviewShowsTheUserBalanceAndCounts()
     {
@@ -76,12 +83,31 @@ public class AccountJobTests
         await account.OpenPersonalCommand.ExecuteAsync(null);
         var personal = (PersonalViewModel)Assert.IsType<PersonalPage>(Shown).BindingContext;
         await Until(() => personal.Address != null);
+        await AwayAndBackAsync(TabItemEnum.Account);
         personal.Address.City = "Hamburg";
         await personal.SaveCommand.ExecuteAsync(null);
         personal.PopupHelper.OnPrimaryButtonClicked();
 
         await Until(() => Shown is AccountPage);
         Assert.Equal("Hamburg", user.City);
+    }
+
+    [Fact]
+    public async Task PersonalDataCannotBeLeftWithAnEmptyCity()
+    {
+        var (app, account, user) = await OnTabAsync<AccountViewModel>(TabItemEnum.Account);
+        using var _ = app;
+
+        await account.OpenPersonalCommand.ExecuteAsync(null);
+        var personal = (PersonalViewModel)Shown.BindingContext;
+        await Until(() => personal.Address != null);
+        personal.Address.City = "";
+        await personal.BackCommand.ExecuteAsync(null);
+        Assert.IsType<PersonalPage>(Shown);
+
+        personal.Address.City = "Berlin";
+        await personal.BackCommand.ExecuteAsync(null);
+        Assert.IsType<AccountPage>(Shown);
     }
 
     [Fact]
@@ -93,6 +119,7 @@ public class AccountJobTests
 
         await account.ChangePassCommand.ExecuteAsync(null);
         var edit = (EditPasswordViewModel)Assert.IsType<EditPasswordPage>(Shown).BindingContext;
+        await AwayAndBackAsync(TabItemEnum.Account);
         await Until(() => TestData.Backend.LastCodeFor(user.Email) != activationCode);
         edit.ActivationCode = "000000";
         await edit.RequestChangePasswordCommand.ExecuteAsync(null);

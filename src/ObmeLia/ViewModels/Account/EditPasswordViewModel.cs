@@ -93,8 +93,6 @@ public partial class EditPasswordViewModel : BaseViewModel, IInitializable, IPag
         _apiService = IoCProvider.Resolve<IApiService>();
         PopupHelper = new PopupHelper();
         
-        PopupHelper.HidePopupRequested += OnBackToAccountClicked;
-        PopupHelper.PrimaryButtonClicked += OnBackToAccountClicked;
     }
 
     public async void Init(IDictionary<string, object> navigationParameters)
@@ -151,7 +149,8 @@ public partial class EditPasswordViewModel : BaseViewModel, IInitializable, IPag
     
     public void OnAppearing()
     {
-        
+        PopupHelper.HidePopupRequested += OnBackToAccountClicked;
+        PopupHelper.PrimaryButtonClicked += OnBackToAccountClicked;
     }
 
     public void OnDisappearing()

@@ -32,7 +32,6 @@ public partial class PersonalViewModel : BaseViewModel, IInitializable, IPageLif
         };
         SelectedOption = Options.First();
         IsIndividualSelected = true;
-        PopupHelper.PrimaryButtonClicked += PopupHelperOnPrimaryButtonClicked;
     }
     #endregion
 
@@ -109,6 +108,7 @@ public partial class PersonalViewModel : BaseViewModel, IInitializable, IPageLif
     public void OnAppearing()
     {
         Shell.Current.Navigating += Shell_Navigating;
+        PopupHelper.PrimaryButtonClicked += PopupHelperOnPrimaryButtonClicked;
     }
     public void OnDisappearing()
     {
