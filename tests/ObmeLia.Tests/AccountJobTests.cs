@@ -95,8 +95,8 @@ public class AccountJobTests
     [Fact]
     public async Task PersonalDataCannotBeLeftWithAnEmptyCity()
     {
-        var (app, account, user) = await OnTabAsync<AccountViewModel>(TabItemEnum.Account);
-        using var _ = app;
+        var (app, account, _) = await OnTabAsync<AccountViewModel>(TabItemEnum.Account);
+        using var __ = app;
 
         await account.OpenPersonalCommand.ExecuteAsync(null);
         var personal = (PersonalViewModel)Shown.BindingContext;
@@ -278,6 +278,8 @@ public class AccountJobTests
         await help.SendFeedbackCommand.ExecuteAsync(null);
 
         Assert.Contains(TestData.Backend.Store.Feedback, f => f.UserId == user.Id && f.Title == "Cannot connect" && f.Screenshots == 2);
+        help.PosPopupHelper.OnPrimaryButtonClicked();
+        Assert.Empty(help.FeedbackModel.Files);
     }
 
     [Fact]
