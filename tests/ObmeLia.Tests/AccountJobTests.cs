@@ -15,6 +15,7 @@ using ObmeLia.Views;
 using ObmeLia.Views.Account;
 using ObmeLia.Views.Drives;
 using LocalizationResourceManager.Maui;
+using ObmeLia.ViewModels.Drives;
 using Xunit;
 
 namespace ObmeLia.Tests;
@@ -288,7 +289,8 @@ public class AccountJobTests
         var (app, _, _) = await OnTabAsync<HelpViewModel>(TabItemEnum.Help);
         using var __ = app;
 
-        await app.Services.GetRequiredService<ILogManager>().ShareLogAsync();
+        await ((BaseViewModel)Shown.BindingContext).SwitchTab(TabItemEnum.Drives);
+        await ((DrivesViewModel)Shown.BindingContext).SendLogCommand.ExecuteAsync(null);
 
         Assert.Contains("Help Page", File.ReadAllText(Share.LastRequest!.File!.FullPath));
     }

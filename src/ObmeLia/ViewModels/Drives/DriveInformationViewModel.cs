@@ -255,6 +255,7 @@ namespace ObmeLia.ViewModels.Drives
         [RelayCommand]
         private async Task SendLog()
         {
+            await LogManager.ShareLogAsync();
         }
 
         private async void HandleDeviceError(Exception ex)

@@ -94,7 +94,7 @@ public partial class DrivesViewModel : BasePermissionsViewModel, IInitializable,
 
     // Email us button logic
     [RelayCommand]
-    private async Task SendLog() { }
+    private async Task SendLog() => await LogManager.ShareLogAsync();
 
     public override async Task DoLogicWhenICChange(bool isConnected)
     {

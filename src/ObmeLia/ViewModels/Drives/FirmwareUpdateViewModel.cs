@@ -347,6 +347,7 @@ namespace ObmeLia.ViewModels.Drives
         [RelayCommand]
         private async Task SendLog()
         {
+            await LogManager.ShareLogAsync();
         }
         
         [RelayCommand]

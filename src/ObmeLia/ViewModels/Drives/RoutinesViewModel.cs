@@ -374,6 +374,7 @@ public partial class RoutinesViewModel : BaseViewModel, IInitializable, INavigat
     [RelayCommand]
     private async Task SendLog()
     {
+        await LogManager.ShareLogAsync();
     }
 
     private async void OnNegativePrimaryButtonClicked(object sender, EventArgs e)
