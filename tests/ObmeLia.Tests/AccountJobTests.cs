@@ -17,20 +17,14 @@ using ObmeLia.Views.Drives;
 using LocalizationResourceManager.Maui;
 using ObmeLia.ViewModels.Drives;
 using Xunit;
+using static ObmeLia.Tests.TestData;
 
 namespace ObmeLia.Tests;
 
 [Collection("app")]
 public class AccountJobTests
 {
-    static Page Shown => Shell.Current.CurrentPage;
 
-    /// <summary>Waits for what a page's async start (Init, OnAppearing) or a popup's handler fills in.</summary>
-    static async Task Until(Func<bool> done)
-    {
-        for (var i = 0; i < 200 && !done(); i++) await Task.Delay(50);
-        Assert.True(done());
-    }
 
     /// <summary>A remembered user with a complete profile (prepared on the server first), the app started and a tab opened as the tab bar does.</summary>
     static async Task<(MauiApp App, T ViewModel, User User)> OnTabAsync<T>(TabItemEnum tab, Func<TestData.App, User, Task> prepare = null)

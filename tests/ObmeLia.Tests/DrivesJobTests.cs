@@ -10,6 +10,7 @@ using ObmeLia.Views.Drives;
 using ObmeLia.Views.Shop;
 using Plugin.BLE;
 using Xunit;
+using static ObmeLia.Tests.TestData;
 
 namespace ObmeLia.Tests;
 
@@ -17,14 +18,8 @@ namespace ObmeLia.Tests;
 [Collection("app")]
 public class DrivesJobTests
 {
-    static Page Shown => Shell.Current.CurrentPage;
     static T ViewModel<T>() => (T)Shown.BindingContext;
 
-    static async Task Until(Func<bool> done, int seconds = 30)
-    {
-        for (var end = DateTime.UtcNow.AddSeconds(seconds); !done(); await Task.Delay(50))
-            if (DateTime.UtcNow > end) throw new TimeoutException("the view model did not get there");
-    }
 
     static async Task Shows<TPage>() => await Until(() => Shown is TPage);
 

@@ -11,13 +11,13 @@ using ObmeLia.ViewModels.Shop;
 using ObmeLia.Views.Account;
 using ObmeLia.Views.Shop;
 using Xunit;
+using static ObmeLia.Tests.TestData;
 
 namespace ObmeLia.Tests;
 
 [Collection("app")]
 public class ShopJobTests
 {
-    static Page Shown => Shell.Current.CurrentPage;
 
     static T ViewModel<T>() => (T)Shown.BindingContext;
 
@@ -48,12 +48,6 @@ public class ShopJobTests
         return ViewModel<OrderViewModel>();
     }
 
-    /// <summary>Waits for what a page loads on its own (its Init / OnAppearing run unawaited, as in the app).</summary>
-    static async Task Until(Func<bool> condition)
-    {
-        for (var i = 0; i < 200 && !condition(); i++) await Task.Delay(50);
-        Assert.True(condition());
-    }
 
     [Fact]
     public async Task TheShopListsDeviceKitsSubscriptionsAndQuants()

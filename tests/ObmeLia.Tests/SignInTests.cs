@@ -4,13 +4,13 @@ using ObmeLia.ViewModels;
 using ObmeLia.Views;
 using ObmeLia.Views.Drives;
 using Xunit;
+using static ObmeLia.Tests.TestData;
 
 namespace ObmeLia.Tests;
 
 [Collection("app")]
 public class SignInTests
 {
-    static Page Shown => Shell.Current.CurrentPage;
 
     [Fact]
     public async Task SignUpThenActivateWithTheEmailedCode()

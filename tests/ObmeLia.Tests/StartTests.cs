@@ -9,13 +9,13 @@ using ObmeLia.Views.Base;
 using ObmeLia.Views.Drives;
 using ObmeLia.Views.Shop;
 using Xunit;
+using static ObmeLia.Tests.TestData;
 
 namespace ObmeLia.Tests;
 
 [Collection("app")]
 public class StartTests
 {
-    static Page Shown => Shell.Current.CurrentPage;
 
     [Fact]
     public void AFreshDataFolderShowsLogin()

@@ -1,4 +1,5 @@
 using DriveService;
+using Microsoft.Maui.Controls;
 using Microsoft.Maui.Hosting;
 using ObmeLia.API;
 using ObmeLia.API.Requests;
@@ -20,6 +21,20 @@ public static class TestData
     });
 
     public static ServerHost Backend => Server.Value;
+
+    /// <summary>The page the started app shows.</summary>
+    public static Page Shown => Shell.Current.CurrentPage;
+
+    /// <summary>Waits for what a page's async start (Init, OnAppearing) or a popup's handler fills in.</summary>
+    public static async Task Until(Func<bool> done, int seconds = 30)
+    {
+        var end = DateTime.UtcNow.AddSeconds(seconds);
+        while (!done())
+        {
+            Xunit.Assert.True(DateTime.UtcNow < end, "the app did not get there in time");
+            await Task.Delay(50);
+        }
+    }
 
     public static string NewFolder() => UseFolder(Path.Combine(Path.GetTempPath(), "obmelia-tests", Guid.NewGuid().ToString("N")));
 
