@@ -115,6 +115,7 @@ public class DeviceManager : IDeviceManager
         try
         {
             _logManager.LogMinimal("Starting routine: " + req.Routine + " | Device: " + deviceId);
+            _settingsService.IsRoutineRunning = true;
 
             // First request to the server
             req.Payload.Command = "SET";
@@ -227,6 +228,7 @@ public class DeviceManager : IDeviceManager
         }
         finally
         {
+            _settingsService.IsRoutineRunning = false;
             _logManager.LogMinimal("Routine execution completed.");
         }
     }
