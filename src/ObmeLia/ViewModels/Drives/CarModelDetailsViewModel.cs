@@ -37,8 +37,6 @@ namespace ObmeLia.ViewModels.Drives
             _dataManager = IoCProvider.Resolve<IDataManager>();
 
             ConnectionLostNegPopupHelper = new PopupHelper();
-            ConnectionLostNegPopupHelper.PrimaryButtonClicked += NegativePopupHelper_PrimaryButtonClicked;
-            ConnectionLostNegPopupHelper.HidePopupRequested += NegativePopupHelper_PrimaryButtonClicked;
         }
 
         private async void NegativePopupHelper_PrimaryButtonClicked(object sender, EventArgs e)
@@ -85,6 +83,8 @@ namespace ObmeLia.ViewModels.Drives
 
         public void OnAppearing()
         {
+            ConnectionLostNegPopupHelper.PrimaryButtonClicked += NegativePopupHelper_PrimaryButtonClicked;
+            ConnectionLostNegPopupHelper.HidePopupRequested += NegativePopupHelper_PrimaryButtonClicked;
         }
 
         public void OnDisappearing()

@@ -32,8 +32,6 @@ namespace ObmeLia.ViewModels.Drives
             _storageManager = IoCProvider.Resolve<IStorageManager>();
 
             ConnectionLostNegPopupHelper = new PopupHelper();
-            ConnectionLostNegPopupHelper.PrimaryButtonClicked += NegativePopupHelper_PrimaryButtonClicked;
-            ConnectionLostNegPopupHelper.HidePopupRequested += NegativePopupHelper_PrimaryButtonClicked;
         }
 
         private async void NegativePopupHelper_PrimaryButtonClicked(object sender, EventArgs e)
@@ -70,6 +68,8 @@ namespace ObmeLia.ViewModels.Drives
 
         public void OnAppearing()
         {
+            ConnectionLostNegPopupHelper.PrimaryButtonClicked += NegativePopupHelper_PrimaryButtonClicked;
+            ConnectionLostNegPopupHelper.HidePopupRequested += NegativePopupHelper_PrimaryButtonClicked;
         }
 
         public void OnDisappearing()

@@ -61,11 +61,7 @@ public partial class RoutinesViewModel : BaseViewModel, IInitializable, INavigat
         PopupHelper = new PopupHelper();
         IssueMessage = AppResources.UnexpectedErrorOccurred;
 
-        RoutineIsLockedNegPopupHelper.PrimaryButtonClicked += OnNegativePrimaryButtonClicked;
-
         ConnectionLostNegPopupHelper = new PopupHelper();
-        ConnectionLostNegPopupHelper.PrimaryButtonClicked += NegativePopupHelper_PrimaryButtonClicked;
-        ConnectionLostNegPopupHelper.HidePopupRequested += NegativePopupHelper_PrimaryButtonClicked;
     }
 
     private double SetBalanceHeightRequest()
@@ -404,11 +400,6 @@ public partial class RoutinesViewModel : BaseViewModel, IInitializable, INavigat
         if (navigationParameters != null &&
             navigationParameters.TryGetValue("RoutineDetailsBack", out var routines))
         {
-            RoutineIsLockedNegPopupHelper.PrimaryButtonClicked += OnNegativePrimaryButtonClicked;
-            ConnectionLostNegPopupHelper.PrimaryButtonClicked += NegativePopupHelper_PrimaryButtonClicked;
-            ConnectionLostNegPopupHelper.HidePopupRequested += NegativePopupHelper_PrimaryButtonClicked;
-
-
             if (routines is List<RoutineModel> routinesList)
                 Routines = routinesList.ToObservableCollection();
         }
@@ -425,6 +416,9 @@ public partial class RoutinesViewModel : BaseViewModel, IInitializable, INavigat
 
     public async void OnAppearing()
     {
+        RoutineIsLockedNegPopupHelper.PrimaryButtonClicked += OnNegativePrimaryButtonClicked;
+        ConnectionLostNegPopupHelper.PrimaryButtonClicked += NegativePopupHelper_PrimaryButtonClicked;
+        ConnectionLostNegPopupHelper.HidePopupRequested += NegativePopupHelper_PrimaryButtonClicked;
         SettingsService.IsRoutineRunning = false;
         if (!string.IsNullOrWhiteSpace(_partModelId))
             SetRoutines();
