@@ -27,7 +27,8 @@ public sealed record StripePlan(string Id, int Price, string Currency, string Na
 public sealed record QuantsPackage(string Id, int Amount, int Discount, decimal Price, string Currency, string? GoogleProductId);
 public sealed record QuantsPrice(string Id, int Amount, decimal Price, string Currency);
 public sealed record PromoCode(string Code, decimal? PercentOff, decimal? AmountOff);
-public sealed record Firmware(string Version, string Description);
+/// <summary>The newest firmware; a drive below <see cref="DeprecatedBelow"/> must update, and it needs an app of at least <see cref="MinAppVersion"/>.</summary>
+public sealed record Firmware(string Version, string Description, string DeprecatedBelow, string MinAppVersion);
 
 public sealed record Catalogue(
     List<Brand> Brands,

@@ -1,15 +1,17 @@
 // Stand-in for the vendor's REST service: the drives of a user (register, configuration, firmware,
 // unassign) and routines. A routine runs as adapter_functions FuncCtrl steps for the drive, each sent as
 // base64 of 0x00 and the message, whose answer (the same form, status in field 1) the app relays back.
+// A run costs the launched control's price in quants; a finished toggle run answers the routines with its toggle flipped.
 using System.Buffers.Binary;
 using System.Text.Json;
+using System.Text.Json.Nodes;
 
 namespace DriveService;
 
 public static class DeviceEndpoints
 {
     record Registration(string? FirmwareVersion);
-    record RoutineCall(string? Routine, RoutinePayload? Payload);
+    record RoutineCall(string? Routine, string? ControlId, RoutinePayload? Payload);
     record RoutinePayload(string? Command, string? AdapterMsg, JsonElement? Routines);
 
     const string ModelId = "qda-drive", ModelName = "QDA Drive";
@@ -45,6 +47,7 @@ public static class DeviceEndpoints
             var device = ctx.Me().Devices.FirstOrDefault(d => d.Id == uuid);
             if (device == null) return Api.Fail(404, "Device not found");
             var newer = !Version.TryParse(device.FirmwareVersion, out var has) || has < Version.Parse(cat.Firmware.Version);
+            var deprecated = has != null && has < Version.Parse(cat.Firmware.DeprecatedBelow);
             return Api.Ok(new
             {
                 Configuration = new
@@ -52,7 +55,7 @@ public static class DeviceEndpoints
                     Device = new
                     {
                         device.Id, device.ModelId, device.ModelName, device.ModelIcon, device.FirmwareVersion,
-                        FirmwareDeprecated = false, FirmwareMinAppVersion = "1.0",
+                        FirmwareDeprecated = deprecated, FirmwareMinAppVersion = cat.Firmware.MinAppVersion,
                     },
                     PartModels = cat.PartModels.Select(p => new { p.Name, Routines = cat.Routines.Select(r => r.Rid) }),
                 },
@@ -87,13 +90,16 @@ public static class DeviceEndpoints
             if (req.Payload.Command == "SET")
             {
                 if (!store.AllowedRoutines(user).Contains(req.Routine ?? "")) return Api.Fail(403, "The routine is not allowed");
+                var price = Price(cat.Routines.Single(r => r.Rid == req.Routine).UiConfiguration, req.ControlId) ?? 0;
+                if (user.Balance < price) return Api.Fail(400, "The balance is too low for this routine");
+                user.Balance -= price;
                 step = 0;
             }
             else if (!runs.Remove(key, out var sent)) return Api.Fail(400, "No routine is running on this device");
             else if (Answer(req.Payload.AdapterMsg) is not { } answer || answer.Field != Steps[sent].Answer || answer.Status != 1)
                 return RoutineStep("error", $"The drive failed: {Steps[sent].Message}", sent * 100 / Steps.Length, routines, null);
             else step = sent + 1;
-            if (step == Steps.Length) return RoutineStep("finished", "Done", 100, routines, null);
+            if (step == Steps.Length) return RoutineStep("finished", "Done", 100, Toggled(routines, req.Routine, req.ControlId), null);
             runs[key] = step;
             return RoutineStep("working", Steps[step].Message, step * 100 / Steps.Length, routines, Steps[step].Payload);
         });
@@ -131,7 +137,33 @@ public static class DeviceEndpoints
         return date == "" && time == "" ? "PT0S" : $"P{date}{(time == "" ? "" : "T" + time)}";
     }
 
-    static IResult RoutineStep(string state, string message, int progress, JsonElement? routines, byte[]? payload) =>
+    /// <summary>The price of the control with this id among a routine's ui_configuration and the items inside it.</summary>
+    static int? Price(JsonElement controls, string? id)
+    {
+        foreach (var control in controls.EnumerateArray())
+        {
+            var settings = control.GetProperty("settings");
+            if (control.GetProperty("id").GetString() == id) return settings.GetProperty("price").GetInt32();
+            if (settings.TryGetProperty("items", out var items) && Price(items, id) is { } price) return price;
+        }
+        return null;
+    }
+
+    /// <summary>The app's routines after the run: a launched toggle_on item sets its toggle's is_toggled, a toggle_off clears it.</summary>
+    static JsonNode? Toggled(JsonElement? routines, string? routine, string? controlId)
+    {
+        var all = routines is { ValueKind: JsonValueKind.Array } list ? JsonNode.Parse(list.GetRawText())!.AsArray() : null;
+        var toggles = all?.Where(r => (string?)r?["routine_id"] == routine).SelectMany(r => r?["state"]?.AsArray() ?? []) ?? [];
+        foreach (var toggle in toggles.Where(c => (string?)c?["type"] == "toggle"))
+        {
+            var item = toggle!["settings"]?["items"]?.AsArray().FirstOrDefault(i => (string?)i?["id"] == controlId);
+            if ((string?)item?["type"] is "toggle_on" or "toggle_off")
+                toggle["settings"]!["is_toggled"] = (string?)item!["type"] == "toggle_on";
+        }
+        return all;
+    }
+
+    static IResult RoutineStep(string state, string message, int progress, object? routines, byte[]? payload) =>
         Api.Ok(new
         {
             Result = JsonSerializer.Serialize(new
