@@ -1,5 +1,6 @@
-// Stand-in for Plugin.BLE's entry point and the phone's radio: Bluetooth is on, a scan finds the simulated
-// drives in range, connect and disconnect work on them, and a drive that reboots drops its link.
+// Stand-in for Plugin.BLE's entry point and the phone's radio: Bluetooth is on until a test switches it, a scan
+// finds the simulated drives in range, connecting takes a moment and can be cancelled, disconnect works on them,
+// and a drive that reboots drops its link.
 using Plugin.BLE.Abstractions;
 using Plugin.BLE.Abstractions.Contracts;
 using Plugin.BLE.Abstractions.EventArgs;
@@ -14,8 +15,21 @@ public static class CrossBluetoothLE
 
 public sealed class BluetoothLE(params SimulatedDrive[] inRange) : IBluetoothLE
 {
-    public event EventHandler<BluetoothStateChangedArgs> StateChanged { add { } remove { } }
-    public BluetoothState State => BluetoothState.On;
+    BluetoothState _state = BluetoothState.On;
+
+    public event EventHandler<BluetoothStateChangedArgs>? StateChanged;
+
+    /// <summary>The radio's state; a test may switch it off and on, which raises StateChanged.</summary>
+    public BluetoothState State
+    {
+        get => _state;
+        set
+        {
+            _state = value;
+            StateChanged?.Invoke(this, new BluetoothStateChangedArgs { NewState = value });
+        }
+    }
+
     public bool IsOn => State == BluetoothState.On;
     public IAdapter Adapter { get; } = new Adapter(inRange);
 }
@@ -42,11 +56,10 @@ sealed class Adapter(SimulatedDrive[] inRange) : IAdapter
 
     public Task StopScanningForDevicesAsync() => Task.CompletedTask;
 
-    public Task ConnectToDeviceAsync(IDevice device, ConnectParameters connectParameters = default, CancellationToken cancellationToken = default)
+    public async Task ConnectToDeviceAsync(IDevice device, ConnectParameters connectParameters = default, CancellationToken cancellationToken = default)
     {
-        cancellationToken.ThrowIfCancellationRequested();
+        await Task.Delay(TimeSpan.FromSeconds(1), cancellationToken);
         ((SimulatedDrive)device).Connect(this);
-        return Task.CompletedTask;
     }
 
     public Task DisconnectDeviceAsync(IDevice device)
