@@ -1,7 +1,9 @@
 using Microsoft.Maui.Controls;
+using ObmeLia.ApplicationResources;
 using ObmeLia.Enums;
 using ObmeLia.Helpers;
 using ObmeLia.Models;
+using ObmeLia.Models.Settings;
 using ObmeLia.Services;
 using ObmeLia.ViewModels;
 using ObmeLia.ViewModels.Drives;
@@ -9,6 +11,8 @@ using ObmeLia.Views;
 using ObmeLia.Views.Drives;
 using ObmeLia.Views.Shop;
 using Plugin.BLE;
+using Plugin.BLE.Abstractions;
+using Plugin.BLE.Abstractions.Contracts;
 using Xunit;
 using static ObmeLia.Tests.TestData;
 
@@ -56,8 +60,8 @@ public class DrivesJobTests
 
     static Brand WithAManual(IEnumerable<Brand> brands) => brands.First(b => b.Models.Any(m => TestData.Backend.Store.Catalogue.PartModels.Single(p => p.Id == m.PartModelId).HasManual));
 
-    /// <summary>Connected, with the given balance: the routines of a brand's first model.</summary>
-    static async Task<(IDisposable App, RoutinesViewModel Routines)> RoutinesAsync(int balance)
+    /// <summary>Connected, with the given balance on the service: the routines of a brand's first model.</summary>
+    static async Task<(IDisposable App, RoutinesViewModel Routines, DriveService.User Owner)> RoutinesAsync(int balance)
     {
         var (app, drives) = await DrivesTabAsync();
         var info = await ConnectAsync(drives);
@@ -69,7 +73,7 @@ public class DrivesJobTests
         var routines = ViewModel<RoutinesViewModel>();
         Owner(info.CurrentDevice).Balance = balance; // read again once the page has appeared
         await Until(() => routines.CurrentBalance == balance);
-        return (app, routines);
+        return (app, routines, Owner(info.CurrentDevice));
     }
 
     static RoutineCommandParameter Tap(RoutineModel routine) => new() { RoutineId = routine.RoutineId, ControlId = routine.UIConfigurations.First().Id };
@@ -179,7 +183,7 @@ public class DrivesJobTests
     [Fact]
     public async Task RoutinesRunWhenAllowedAndPaidForAndOtherwiseShowTheirPopup()
     {
-        var (app, routines) = await RoutinesAsync(balance: 3);
+        var (app, routines, _) = await RoutinesAsync(balance: 3);
         using var _ = app;
         var free = routines.Routines.First(r => r.IsAllowed && r.UIConfigurations.First().Settings.Price == 0);
         var dear = routines.Routines.First(r => r.IsAllowed && r.UIConfigurations.First().Settings.Price > 3);
@@ -204,9 +208,10 @@ public class DrivesJobTests
     [Fact]
     public async Task ARoutineWithAProgressBarShowsItsDetailsToTheEnd()
     {
-        var (app, routines) = await RoutinesAsync(balance: 10);
+        var (app, routines, owner) = await RoutinesAsync(balance: 10);
         using var _ = app;
         var routine = routines.Routines.First(r => r.IsAllowed && r.UIConfigurations.First().Settings.ProgressBar);
+        var price = (int)routine.UIConfigurations.First().Settings.Price;
 
         await routines.LaunchRoutineCommand.ExecuteAsync(Tap(routine));
 
@@ -219,6 +224,65 @@ public class DrivesJobTests
         Assert.NotEmpty(details.Updates);
         details.PositivePopupHelper.OnPrimaryButtonClicked();
         await Shows<RoutinesPage>();
+        Assert.Equal(10 - price, owner.Balance);
+    }
+
+    [Fact]
+    public async Task AToggleRoutineLeavesItsToggleInTheStateItSwitchedTo()
+    {
+        var (app, routines, owner) = await RoutinesAsync(balance: 10);
+        using var _ = app;
+        var eco = routines.Routines.Single(r => r.UIConfigurations.First().Type == "toggle");
+        var package = TestData.Backend.Store.Catalogue.RoutinePackages.First(p => p.Routines.Contains(eco.RoutineId));
+        owner.Subscriptions.Add(new DriveService.Subscription { Id = "s1", PackageId = package.Id, PlanId = "p1", Currency = "EUR", Paid = true });
+        var on = new RoutineCommandParameter { RoutineId = eco.RoutineId, ControlId = ((ToggleSettings)eco.UIConfigurations.First().Settings).Items.Single(i => i.Type == "toggle_on").Id };
+        bool IsOn() => ((ToggleSettings)eco.ConfigurationsToPage.First().Settings).IsToggled;
+
+        owner.Balance = 9; // below its price on the service, which refuses the run; the app still shows 10
+        await routines.ChangeSwitchSelectionCommand.ExecuteAsync(on);
+        Assert.False(IsOn());
+
+        owner.Balance = 10;
+        await routines.ChangeSwitchSelectionCommand.ExecuteAsync(on);
+        Assert.True(IsOn());
+    }
+
+    [Fact]
+    public async Task ADriveOnADeprecatedFirmwareIsSentToTheFirmwareUpdate()
+    {
+        var (app, drives) = await DrivesTabAsync(drive: new SimulatedDrive(version: 0x00_03_09));
+        using var _ = app;
+        var prompt = Watch(drives.NegUpdatePopupHelper);
+
+        await drives.ConnectCommand.ExecuteAsync(drives.NewDrives.Single());
+        await Until(prompt);
+        Assert.Equal(AppResources.UpdateFirmware, drives.NegativePopupButton);
+        drives.NegUpdatePopupHelper.OnPrimaryButtonClicked();
+
+        await Shows<FirmwareUpdatePage>();
+    }
+
+    [Fact]
+    public async Task TheDrivesTabFollowsTheRadioAndACancelledConnectionRegistersNothing()
+    {
+        var drive = new SimulatedDrive();
+        var (app, drives) = await DrivesTabAsync(drive: drive);
+        using var _ = app;
+        var radio = (BluetoothLE)CrossBluetoothLE.Current;
+
+        radio.State = BluetoothState.Off;
+        Assert.Equal(MyDeviceState.BluetoothDisabled, drives.State);
+        radio.State = BluetoothState.On;
+        await Until(() => drives.State == MyDeviceState.DevicesList);
+
+        var connecting = drives.ConnectCommand.ExecuteAsync(drives.NewDrives.Single());
+        await Until(() => drives.State == MyDeviceState.ConnectionView);
+        drives.CancelConnectionCommand.Execute(null);
+        await connecting;
+
+        Assert.Equal(MyDeviceState.DevicesList, drives.State);
+        Assert.Equal(DeviceState.Disconnected, drive.State);
+        Assert.Empty(DeviceHelper.GetKnownDevicesFromManager(new StorageManager()));
     }
 
     [Fact]
