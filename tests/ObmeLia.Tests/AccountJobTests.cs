@@ -134,16 +134,25 @@ public class AccountJobTests
     public async Task SelectALanguage()
     {
         var (app, account, _) = await OnTabAsync<AccountViewModel>(TabItemEnum.Account);
-        using var __ = app;
+        var folder = Environment.GetEnvironmentVariable("OBMELIA_DATA_DIR");
+        using (app)
+        {
+            await account.OpenLanguageCommand.ExecuteAsync(null);
+            var language = (LanguageViewModel)Assert.IsType<LanguagePage>(Shown).BindingContext;
+            await Until(() => language.Languages != null);
+            await language.SelectLanguageCommand.ExecuteAsync(language.Languages.Single(l => l.LanguageCode == "nb-NO"));
 
-        await account.OpenLanguageCommand.ExecuteAsync(null);
-        var language = (LanguageViewModel)Assert.IsType<LanguagePage>(Shown).BindingContext;
-        await Until(() => language.Languages != null);
-        await language.SelectLanguageCommand.ExecuteAsync(language.Languages.Single(l => l.LanguageCode == "de-DE"));
+            Assert.True(language.SelectedLanguage.IsSelected);
+            Assert.Equal("Norwegian", app.Services.GetRequiredService<ISettingsService>().LanguageEnglishName);
+            await account.OpenPersonalCommand.ExecuteAsync(null);
+            Assert.Equal("Privatperson", ((PersonalViewModel)Shown.BindingContext).Options[0].Text);
+        }
 
-        Assert.True(language.SelectedLanguage.IsSelected);
-        Assert.Equal("German", app.Services.GetRequiredService<ISettingsService>().LanguageEnglishName);
-        Assert.Equal("de-DE", app.Services.GetRequiredService<ILocalizationResourceManager>().CurrentCulture.Name);
+        using var again = TestData.StartApp(folder);
+        await ((BaseViewModel)Shown.BindingContext).SwitchTab(TabItemEnum.Account);
+        await ((AccountViewModel)Shown.BindingContext).OpenPersonalCommand.ExecuteAsync(null);
+        Assert.Equal("Privatperson", ((PersonalViewModel)Shown.BindingContext).Options[0].Text);
+        again.Services.GetRequiredService<ILocalizationResourceManager>().CurrentCulture = new("en"); // for the tests that follow
     }
 
     [Fact]

@@ -4,6 +4,7 @@ using Xunit;
 
 namespace ObmeLia.Tests;
 
+[Collection("app")]
 public class ResourceTests
 {
     [Fact]
