@@ -198,7 +198,12 @@ public class AccountJobTests
     [Fact]
     public async Task CompleteTheProfileThenLandOnTheDrivesTab()
     {
-        using var app = TestData.StartApp(await TestData.RememberedUserAsync(completeProfile: false));
+        var user = new TestData.App();
+        var email = await user.SignInAsync();
+        using var app = TestData.StartApp(user.Folder);
+        var login = (LoginViewModel)Shown.BindingContext;
+        (login.Credentials.Email, login.Credentials.Password) = (email, "secret123");
+        await login.LoginCommand.ExecuteAsync(null);
         var welcome = (ProfileWelcomeViewModel)Assert.IsType<ProfileWelcomePage>(Shown).BindingContext;
         await Until(() => welcome.Address != null);
 
@@ -209,6 +214,13 @@ public class AccountJobTests
 
         await Until(() => Shown is DrivesPage);
         Assert.True(Store.IsReadyToPay(TestData.Backend.Store.UserByEmail(welcome.UserProfile.Email)));
+
+        await ((BaseViewModel)Shown.BindingContext).SwitchTab(TabItemEnum.Account);
+        var account = (AccountViewModel)Shown.BindingContext;
+        await account.LogoutCommand.ExecuteAsync(null);
+        account.LogOutNegPopupHelper.OnPrimaryButtonClicked();
+        await Until(() => Shown is LoginPage);
+        Assert.Equal("Login", login.DataState);
     }
 
     [Fact]

@@ -402,6 +402,7 @@ public partial class LoginViewModel : BaseViewModel, IInitializable, INavigatedA
         else
         {
             await NavigationService.NavigateAsync<ProfileWelcomePage>();
+            DataState = "Login";
         }
     }
 }
