@@ -114,6 +114,9 @@ public class ShopJobTests
         Assert.Equal(("DE", "Berlin", "Hauptstr. 1"), (customer.SelectedCountry.Code, customer.ResidenceCity, customer.ResidenceAddress1));
 
         customer.SelectedCountry = customer.Countries.Single(c => c.Code == "FR");
+        customer.ResidenceCity = "";
+        await customer.ConfirmAddressCommand.ExecuteAsync(null);
+        Assert.Equal(("DE", "Berlin"), (user.Country, user.City));
         customer.ResidenceCity = "Paris";
         await customer.ConfirmAddressCommand.ExecuteAsync(null);
 

@@ -328,6 +328,11 @@ public partial class CustomerInformationViewModel : BaseViewModel, Mvvm.Nucleus.
                 }
             }
 
+            if (IsDeliveryResidenceAddressTheSame && !IsResidenceAddressValidate())
+            {
+                return;
+            }
+
             if (HasUserProfileChanges())
             {
                 try
@@ -350,11 +355,6 @@ public partial class CustomerInformationViewModel : BaseViewModel, Mvvm.Nucleus.
             if (IsDeliveryResidenceAddressTheSame)
             {
                 _address.Country = SelectedCountry;
-
-                if (!IsResidenceAddressValidate())
-                {
-                    return;
-                }
             }
             else
             {
