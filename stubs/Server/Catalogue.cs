@@ -20,8 +20,8 @@ public sealed record AppleProduct(string Id, string? AdTag);
 public sealed record RoutinePackage(string Id, string Name, string? LinkToFullDescription, List<string> Description,
     string? GoogleProductId, List<string> RelatedCarModels, string? Image, bool IsFree, List<string> Routines,
     List<GooglePlan> GooglePlans, List<AppleProduct> AppleProducts);
-/// <summary>A Stripe plan; <see cref="Price"/> is in cents, the interval is "day", "week", "month" or "year".</summary>
-public sealed record StripePlan(string Id, int Price, string Currency, string Name, string? AdTag,
+/// <summary>A Stripe plan; <see cref="Price"/> is in currency units, the interval is "day", "week", "month" or "year".</summary>
+public sealed record StripePlan(string Id, decimal Price, string Currency, string Name, string? AdTag,
     string RecurringInterval, int RecurringIntervalCount);
 
 public sealed record QuantsPackage(string Id, int Amount, int Discount, decimal Price, string Currency, string? GoogleProductId);

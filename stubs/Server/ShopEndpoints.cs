@@ -167,7 +167,7 @@ public static class ShopEndpoints
         {
             var line = store.Users.SelectMany(u =>
                 u.Orders.Where(o => o.Id == id).Select(o => $"Order {o.Number}: {o.Total:F2} {o.Currency}")
-                .Concat(u.Subscriptions.Where(s => s.Id == id).Select(s => $"Subscription {s.PackageId}/{s.PlanId}: {s.Amount / 100m:F2} {s.Currency}"))
+                .Concat(u.Subscriptions.Where(s => s.Id == id).Select(s => $"Subscription {s.PackageId}/{s.PlanId}: {s.Amount:F2} {s.Currency}"))
                 .Concat(u.QuantsOrders.Where(q => q.Id == id).Select(q => $"{q.Amount} quants: {q.Price:F2} {q.Currency}")))
                 .FirstOrDefault();
             return line == null

@@ -75,7 +75,7 @@ public sealed class Subscription
     public long? InvoiceDueDate { get; set; }
     public string? InvoiceUrl { get; set; }
     public bool Paid { get; set; }
-    public int Amount { get; init; }
+    public decimal Amount { get; init; }
     public required string Currency { get; init; }
 
     /// <summary>1 Pending (unpaid), 2 Active, 3 Inactive (unpaid past its due date), 4 Expired (ended after a cancel).</summary>

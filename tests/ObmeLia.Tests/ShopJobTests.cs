@@ -57,6 +57,7 @@ public class ShopJobTests
 
         Assert.Equal(TestData.Backend.Store.Catalogue.DeviceKits.Select(k => k.Id), shop.DeviceKits.Select(k => k.Id));
         Assert.Contains(shop.Subscriptions, s => s.PackageId == "pkg_pro");
+        Assert.Equal($"{9.99}eur", shop.Subscriptions.Single(s => s.PackageId == "pkg_pro").Plans[0].Price);
         Assert.Equal(new[] { 100, 500, 1000 }, shop.QuantsOptions.Select(o => o.Amount));
         Assert.Equal(ShopModelState.Drives, shop.State);
     }
