@@ -107,7 +107,7 @@ public static class ShopEndpoints
                 InvoiceUrl = free ? null : ctx.Link($"pay/{id}"),
                 InvoiceDueDate = free ? null : now + PaymentDays * 86400,
             };
-            user.Subscriptions.Add(sub);
+            user.Subscriptions.Insert(0, sub); // newest first, as the service lists them
             return Api.Ok(store.SubscriptionJson(sub));
         });
 

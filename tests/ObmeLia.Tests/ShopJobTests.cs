@@ -182,10 +182,11 @@ public class ShopJobTests
     {
         var (app, shop, user) = await OpenShopAsync();
         using var _app = app;
+        user.Subscriptions.Add(new DriveService.Subscription { Id = "sub_expired", PackageId = "pkg_pro", PlanId = "price_pro_month", Currency = "eur", Paid = true, CancelAtPeriodEnd = true });
         var pro = shop.Subscriptions.Single(s => s.PackageId == "pkg_pro");
 
         await shop.SubscribeCommand.ExecuteAsync(pro);
-        var held = Assert.Single(user.Subscriptions);
+        var held = Assert.Single(user.Subscriptions, s => !s.Paid);
         Assert.Equal(1, held.StatusAt(TestData.Backend.Store.Now));
         Assert.Equal(SubStateEnum.Pending, shop.Subscriptions.Single(s => s.PackageId == "pkg_pro").SubState);
 
