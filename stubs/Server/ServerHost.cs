@@ -25,8 +25,6 @@ public sealed class ServerHost : IAsyncDisposable
     /// <summary>The client's base address: http://127.0.0.1:PORT/api</summary>
     public string BaseUrl => Url + "/api";
 
-    public int Port => new Uri(Url).Port;
-
     /// <summary>The last activation or verification code "e-mailed" to this address, or null.</summary>
     public string? LastCodeFor(string email) => Store.LastCodeFor(email);
 
@@ -69,8 +67,6 @@ public sealed class ServerHost : IAsyncDisposable
     }
 
     public Task WaitForShutdownAsync() => _app.WaitForShutdownAsync();
-
-    public Task StopAsync() => _app.StopAsync();
 
     public async ValueTask DisposeAsync()
     {
