@@ -36,8 +36,6 @@ public static class AnimationExtensions
     public static void Animate(this IAnimatable self, string name, Animation animation, uint rate = 16, uint length = 250,
         Easing? easing = null, Action<double, bool>? finished = null, Func<bool>? repeat = null)
         => animation.Commit(self, name, rate, length, easing, finished, repeat);
-
-    public static bool AbortAnimation(this IAnimatable self, string handle) => false;
 }
 
 public static class ViewExtensions

@@ -42,22 +42,7 @@ public abstract class BindableObject : INotifyPropertyChanged
         OnPropertyChanged(property.PropertyName);
     }
 
-    public void ClearValue(BindableProperty property)
-    {
-        if (!_values.ContainsKey(property)) return;
-        var old = _values[property];
-        _values.Remove(property);
-        var now = GetValue(property);
-        if (Equals(old, now)) return;
-        property.PropertyChanged?.Invoke(this, old!, now!);
-        OnPropertyChanged(property.PropertyName);
-    }
-
-    public bool IsSet(BindableProperty property) => _values.ContainsKey(property);
-
     public void SetBinding(BindableProperty targetProperty, BindingBase binding) => _bindings[targetProperty] = binding;
-    public void RemoveBinding(BindableProperty property) => _bindings.Remove(property);
-    public BindingBase? GetBinding(BindableProperty property) => _bindings.GetValueOrDefault(property);
 
     protected virtual void OnBindingContextChanged() => BindingContextChanged?.Invoke(this, EventArgs.Empty);
     protected virtual void OnPropertyChanged([CallerMemberName] string? propertyName = null) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));

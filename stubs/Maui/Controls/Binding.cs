@@ -19,8 +19,6 @@ public abstract class BindingBase
 {
     public BindingMode Mode { get; set; }
     public string? StringFormat { get; set; }
-    public object? FallbackValue { get; set; }
-    public object? TargetNullValue { get; set; }
 }
 
 public sealed class Binding : BindingBase

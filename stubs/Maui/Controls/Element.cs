@@ -9,7 +9,6 @@ public abstract class Element : BindableObject, IElement
     Element? _parent;
     public Element? Parent { get => _parent; set { if (_parent == value) return; _parent = value; OnParentSet(); OnPropertyChanged(nameof(Parent)); } }
     public string? StyleId { get; set; }
-    public string? AutomationId { get; set; }
     public IElementHandler? Handler { get; set; }
     protected virtual void OnParentSet() { }
 

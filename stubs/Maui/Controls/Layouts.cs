@@ -83,13 +83,9 @@ public class Grid : Layout
         Children.Add(view);
     }
 
-    public static int GetRow(BindableObject b) => (int)b.GetValue(RowProperty)!;
     public static void SetRow(BindableObject b, int value) => b.SetValue(RowProperty, value);
-    public static int GetColumn(BindableObject b) => (int)b.GetValue(ColumnProperty)!;
     public static void SetColumn(BindableObject b, int value) => b.SetValue(ColumnProperty, value);
-    public static int GetRowSpan(BindableObject b) => (int)b.GetValue(RowSpanProperty)!;
     public static void SetRowSpan(BindableObject b, int value) => b.SetValue(RowSpanProperty, value);
-    public static int GetColumnSpan(BindableObject b) => (int)b.GetValue(ColumnSpanProperty)!;
     public static void SetColumnSpan(BindableObject b, int value) => b.SetValue(ColumnSpanProperty, value);
 }
 
@@ -130,5 +126,4 @@ public class ScrollView : View
     public ScrollOrientation Orientation { get; set; }
     public ScrollBarVisibility VerticalScrollBarVisibility { get; set; }
     public ScrollBarVisibility HorizontalScrollBarVisibility { get; set; }
-    public Task ScrollToAsync(double x, double y, bool animated) => Task.CompletedTask;
 }

@@ -29,7 +29,6 @@ public class Page : VisualElement
     protected virtual void OnDisappearing() { }
     protected virtual void OnNavigatedTo(NavigatedToEventArgs args) { }
     protected virtual void OnNavigatedFrom(NavigatedFromEventArgs args) { }
-    protected virtual bool OnBackButtonPressed() => false;
 
     internal void SendAppearing() { OnAppearing(); Appearing?.Invoke(this, EventArgs.Empty); }
     internal void SendDisappearing() { OnDisappearing(); Disappearing?.Invoke(this, EventArgs.Empty); }
@@ -47,16 +46,11 @@ public class ContentPage : Page
 public class NavigationPage : Page
 {
     public static readonly BindableProperty HasBackButtonProperty = BindableProperty.CreateAttached("HasBackButton", typeof(bool), typeof(NavigationPage), true);
-    public static bool GetHasBackButton(Page page) => (bool)page.GetValue(HasBackButtonProperty)!;
     public static void SetHasBackButton(Page page, bool value) => page.SetValue(HasBackButtonProperty, value);
 }
 
-public interface IActivationState { }
-
 public class Window : Element
 {
-    public Window() { }
-    public Window(Page page) => Page = page;
     public Page? Page { get; set; }
 }
 
@@ -77,7 +71,6 @@ public class Application : Element
 
     public IReadOnlyList<Window> Windows => _windows;
 
-    protected virtual Window CreateWindow(IActivationState? activationState) => new(MainPage!);
     protected virtual void OnStart() { }
     protected virtual void OnSleep() { }
     protected virtual void OnResume() { }

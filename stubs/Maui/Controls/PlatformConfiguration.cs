@@ -4,7 +4,6 @@ namespace Microsoft.Maui.Controls.PlatformConfiguration.iOSSpecific
     public static class Page
     {
         public static readonly BindableProperty UseSafeAreaProperty = BindableProperty.CreateAttached("UseSafeArea", typeof(bool), typeof(Page), false);
-        public static bool GetUseSafeArea(BindableObject element) => (bool)element.GetValue(UseSafeAreaProperty)!;
         public static void SetUseSafeArea(BindableObject element, bool value) => element.SetValue(UseSafeAreaProperty, value);
     }
 }
@@ -14,7 +13,6 @@ namespace Microsoft.Maui.Controls
     public static class HandlerProperties
     {
         public static readonly BindableProperty DisconnectPolicyProperty = BindableProperty.CreateAttached("DisconnectPolicy", typeof(HandlerDisconnectPolicy), typeof(HandlerProperties), HandlerDisconnectPolicy.Automatic);
-        public static HandlerDisconnectPolicy GetDisconnectPolicy(BindableObject target) => (HandlerDisconnectPolicy)target.GetValue(DisconnectPolicyProperty)!;
         public static void SetDisconnectPolicy(BindableObject target, HandlerDisconnectPolicy value) => target.SetValue(DisconnectPolicyProperty, value);
     }
 }

@@ -39,7 +39,6 @@ public class BackButtonBehavior : BindableObject
     public bool IsVisible { get; set; } = true;
     public bool IsEnabled { get; set; } = true;
     public ICommand? Command { get; set; }
-    public string? TextOverride { get; set; }
 }
 
 public abstract class BaseShellItem : Element
@@ -85,13 +84,9 @@ public class Shell : Page
     public static readonly BindableProperty FlyoutItemIsVisibleProperty = BindableProperty.CreateAttached("FlyoutItemIsVisible", typeof(bool), typeof(Shell), true);
     public static readonly BindableProperty NavBarIsVisibleProperty = BindableProperty.CreateAttached("NavBarIsVisible", typeof(bool), typeof(Shell), true);
     public static readonly BindableProperty TabBarIsVisibleProperty = BindableProperty.CreateAttached("TabBarIsVisible", typeof(bool), typeof(Shell), true);
-    public static BackButtonBehavior? GetBackButtonBehavior(BindableObject obj) => (BackButtonBehavior?)obj.GetValue(BackButtonBehaviorProperty);
     public static void SetBackButtonBehavior(BindableObject obj, BackButtonBehavior? behavior) => obj.SetValue(BackButtonBehaviorProperty, behavior);
-    public static bool GetFlyoutItemIsVisible(BindableObject obj) => (bool)obj.GetValue(FlyoutItemIsVisibleProperty)!;
     public static void SetFlyoutItemIsVisible(BindableObject obj, bool isVisible) => obj.SetValue(FlyoutItemIsVisibleProperty, isVisible);
-    public static bool GetNavBarIsVisible(BindableObject obj) => (bool)obj.GetValue(NavBarIsVisibleProperty)!;
     public static void SetNavBarIsVisible(BindableObject obj, bool value) => obj.SetValue(NavBarIsVisibleProperty, value);
-    public static bool GetTabBarIsVisible(BindableObject obj) => (bool)obj.GetValue(TabBarIsVisibleProperty)!;
     public static void SetTabBarIsVisible(BindableObject obj, bool value) => obj.SetValue(TabBarIsVisibleProperty, value);
 
     public static Shell? Current => Application.Current?.MainPage as Shell;

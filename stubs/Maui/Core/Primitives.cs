@@ -7,8 +7,6 @@ public struct Thickness : IEquatable<Thickness>
     public Thickness(double uniform) : this(uniform, uniform, uniform, uniform) { }
     public Thickness(double horizontal, double vertical) : this(horizontal, vertical, horizontal, vertical) { }
     public Thickness(double left, double top, double right, double bottom) { Left = left; Top = top; Right = right; Bottom = bottom; }
-    public double HorizontalThickness => Left + Right;
-    public double VerticalThickness => Top + Bottom;
     public static Thickness Zero => default;
     public static implicit operator Thickness(double uniform) => new(uniform);
     public bool Equals(Thickness o) => Left == o.Left && Top == o.Top && Right == o.Right && Bottom == o.Bottom;
@@ -35,9 +33,6 @@ public readonly struct GridLength
     public GridLength(double value, GridUnitType type) { Value = value; GridUnitType = type; }
     public double Value { get; }
     public GridUnitType GridUnitType { get; }
-    public bool IsAbsolute => GridUnitType == GridUnitType.Absolute;
-    public bool IsAuto => GridUnitType == GridUnitType.Auto;
-    public bool IsStar => GridUnitType == GridUnitType.Star;
     public static readonly GridLength Auto = new(1, GridUnitType.Auto);
     public static readonly GridLength Star = new(1, GridUnitType.Star);
     public static implicit operator GridLength(double absoluteValue) => new(absoluteValue);

@@ -28,8 +28,6 @@ public static class Browser
 
 public static class MainThread
 {
-    public static bool IsMainThread => true;
-
     public static void BeginInvokeOnMainThread(Action action) => action();
 
     public static Task InvokeOnMainThreadAsync(Action action)

@@ -27,7 +27,6 @@ namespace CommunityToolkit.Maui.Layouts
         public static readonly BindableProperty CurrentStateProperty = BindableProperty.CreateAttached("CurrentState", typeof(string), typeof(StateContainer), null);
         public static readonly BindableProperty StateViewsProperty = BindableProperty.CreateAttached("StateViews", typeof(IList<View>), typeof(StateContainer), null,
             defaultValueCreator: _ => new List<View>());
-        public static string? GetCurrentState(BindableObject b) => (string?)b.GetValue(CurrentStateProperty);
         public static void SetCurrentState(BindableObject b, string? value) => b.SetValue(CurrentStateProperty, value);
         public static IList<View> GetStateViews(BindableObject b) => (IList<View>)b.GetValue(StateViewsProperty)!;
     }
@@ -35,7 +34,6 @@ namespace CommunityToolkit.Maui.Layouts
     public static class StateView
     {
         public static readonly BindableProperty StateKeyProperty = BindableProperty.CreateAttached("StateKey", typeof(string), typeof(StateView), null);
-        public static string? GetStateKey(BindableObject b) => (string?)b.GetValue(StateKeyProperty);
         public static void SetStateKey(BindableObject b, string? value) => b.SetValue(StateKeyProperty, value);
     }
 }
