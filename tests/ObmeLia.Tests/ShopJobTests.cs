@@ -19,8 +19,6 @@ namespace ObmeLia.Tests;
 public class ShopJobTests
 {
 
-    static T ViewModel<T>() => (T)Shown.BindingContext;
-
     /// <summary>Starts the app for a remembered user and opens the Shop tab, loaded.</summary>
     static async Task<(MauiApp App, ShopViewModel Shop, DriveService.User User)> OpenShopAsync()
     {

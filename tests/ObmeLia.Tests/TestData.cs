@@ -25,6 +25,9 @@ public static class TestData
     /// <summary>The page the started app shows.</summary>
     public static Page Shown => Shell.Current.CurrentPage;
 
+    /// <summary>The view model of the page shown.</summary>
+    public static T ViewModel<T>() => (T)Shown.BindingContext;
+
     /// <summary>Waits for what a page's async start (Init, OnAppearing) or a popup's handler fills in.</summary>
     public static async Task Until(Func<bool> done, int seconds = 30)
     {
