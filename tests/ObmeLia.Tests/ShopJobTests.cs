@@ -19,8 +19,6 @@ namespace ObmeLia.Tests;
 public class ShopJobTests
 {
 
-    static T ViewModel<T>() => (T)Shown.BindingContext;
-
     /// <summary>Starts the app for a remembered user and opens the Shop tab, loaded.</summary>
     static async Task<(MauiApp App, ShopViewModel Shop, DriveService.User User)> OpenShopAsync()
     {
@@ -57,6 +55,7 @@ public class ShopJobTests
 
         Assert.Equal(TestData.Backend.Store.Catalogue.DeviceKits.Select(k => k.Id), shop.DeviceKits.Select(k => k.Id));
         Assert.Contains(shop.Subscriptions, s => s.PackageId == "pkg_pro");
+        Assert.Equal($"{9.99}eur", shop.Subscriptions.Single(s => s.PackageId == "pkg_pro").Plans[0].Price);
         Assert.Equal(new[] { 100, 500, 1000 }, shop.QuantsOptions.Select(o => o.Amount));
         Assert.Equal(ShopModelState.Drives, shop.State);
     }
@@ -114,6 +113,9 @@ public class ShopJobTests
         Assert.Equal(("DE", "Berlin", "Hauptstr. 1"), (customer.SelectedCountry.Code, customer.ResidenceCity, customer.ResidenceAddress1));
 
         customer.SelectedCountry = customer.Countries.Single(c => c.Code == "FR");
+        customer.ResidenceCity = "";
+        await customer.ConfirmAddressCommand.ExecuteAsync(null);
+        Assert.Equal(("DE", "Berlin"), (user.Country, user.City));
         customer.ResidenceCity = "Paris";
         await customer.ConfirmAddressCommand.ExecuteAsync(null);
 
@@ -178,10 +180,11 @@ public class ShopJobTests
     {
         var (app, shop, user) = await OpenShopAsync();
         using var _app = app;
+        user.Subscriptions.Add(new DriveService.Subscription { Id = "sub_expired", PackageId = "pkg_pro", PlanId = "price_pro_month", Currency = "eur", Paid = true, CancelAtPeriodEnd = true });
         var pro = shop.Subscriptions.Single(s => s.PackageId == "pkg_pro");
 
         await shop.SubscribeCommand.ExecuteAsync(pro);
-        var held = Assert.Single(user.Subscriptions);
+        var held = Assert.Single(user.Subscriptions, s => !s.Paid);
         Assert.Equal(1, held.StatusAt(TestData.Backend.Store.Now));
         Assert.Equal(SubStateEnum.Pending, shop.Subscriptions.Single(s => s.PackageId == "pkg_pro").SubState);
 
