@@ -145,13 +145,13 @@ public class AccountJobTests
             Assert.True(language.SelectedLanguage.IsSelected);
             Assert.Equal("Norwegian", app.Services.GetRequiredService<ISettingsService>().LanguageEnglishName);
             await account.OpenPersonalCommand.ExecuteAsync(null);
-            Assert.Equal("Privatperson", ((PersonalViewModel)Shown.BindingContext).Options[0].Text);
+            Assert.Equal("Privatperson", ViewModel<PersonalViewModel>().Options[0].Text);
         }
 
         using var again = TestData.StartApp(folder);
         await ((BaseViewModel)Shown.BindingContext).SwitchTab(TabItemEnum.Account);
-        await ((AccountViewModel)Shown.BindingContext).OpenPersonalCommand.ExecuteAsync(null);
-        Assert.Equal("Privatperson", ((PersonalViewModel)Shown.BindingContext).Options[0].Text);
+        await ViewModel<AccountViewModel>().OpenPersonalCommand.ExecuteAsync(null);
+        Assert.Equal("Privatperson", ViewModel<PersonalViewModel>().Options[0].Text);
         again.Services.GetRequiredService<ILocalizationResourceManager>().CurrentCulture = new("en"); // for the tests that follow
     }
 

@@ -22,9 +22,6 @@ namespace ObmeLia.Tests;
 [Collection("app")]
 public class DrivesJobTests
 {
-    static T ViewModel<T>() => (T)Shown.BindingContext;
-
-
     static async Task Shows<TPage>() => await Until(() => Shown is TPage);
 
     /// <summary>Waits for a popup of the helper to be shown.</summary>
