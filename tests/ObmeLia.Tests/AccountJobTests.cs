@@ -5,6 +5,7 @@ using Microsoft.Maui.ApplicationModel.DataTransfer;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Hosting;
 using Microsoft.Maui.Storage;
+using Mvvm.Nucleus.Maui;
 using ObmeLia.Enums;
 using ObmeLia.Interfaces;
 using ObmeLia.ViewModels;
@@ -215,6 +216,10 @@ public class AccountJobTests
         await login.LoginCommand.ExecuteAsync(null);
         var welcome = (ProfileWelcomeViewModel)Assert.IsType<ProfileWelcomePage>(Shown).BindingContext;
         await Until(() => welcome.Address != null);
+        Assert.DoesNotContain("secret123", File.ReadAllText(Path.Combine(FileSystem.AppDataDirectory, "preferences.json")));
+        // The app goes to the background and comes back: the page disappears and appears again.
+        ((IPageLifecycleAware)welcome).OnDisappearing();
+        ((IPageLifecycleAware)welcome).OnAppearing();
 
         welcome.SelectedCountry = welcome.Countries.Single(c => c.Code == "DE");
         (welcome.Address.City, welcome.Address.AddressLine1, welcome.Address.ZipCode) = ("Berlin", "Hauptstr. 1", "10115");

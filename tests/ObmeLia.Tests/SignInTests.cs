@@ -1,4 +1,5 @@
 using Microsoft.Maui.Controls;
+using Mvvm.Nucleus.Maui;
 using ObmeLia.API.Requests;
 using ObmeLia.ViewModels;
 using ObmeLia.Views;
@@ -30,9 +31,14 @@ public class SignInTests
         await verify.ActivateAccountCommand.ExecuteAsync(null);
         Assert.True(verify.IsActivationCodeWarningMessageVisible);
 
+        // The app goes to the background and comes back: the page disappears and appears again.
+        ((IPageLifecycleAware)verify).OnDisappearing();
+        ((IPageLifecycleAware)verify).OnAppearing();
         verify.ActivationCode = TestData.Backend.LastCodeFor(email);
         await verify.ActivateAccountCommand.ExecuteAsync(null);
         Assert.Contains(TestData.Backend.Store.Users, u => u.Email == email && u.IsActive);
+        verify.PopupHelper.OnPrimaryButtonClicked();
+        await Until(() => Shown is LoginPage);
     }
 
     [Fact]

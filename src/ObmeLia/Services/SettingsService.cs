@@ -77,8 +77,8 @@ namespace ObmeLia.Services
         }
         public string Password
         {
-            get => Preferences.Get(nameof(Password), string.Empty);
-            set => Preferences.Set(nameof(Password), value);
+            get => Task.Run(() => SecureStorage.Default.GetAsync(nameof(Password))).GetAwaiter().GetResult() ?? string.Empty;
+            set => Task.Run(() => SecureStorage.Default.SetAsync(nameof(Password), value)).GetAwaiter().GetResult();
         }
 
         public int MaxPacketSize

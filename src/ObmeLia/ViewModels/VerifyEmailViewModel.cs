@@ -74,8 +74,6 @@ namespace ObmeLia.ViewModels
             FromActivateUser = false;
             ButtonText = AppResources.LogIn;
             ButtonDescription = AppResources.YourAccountNowVerified;
-            PopupHelper.PrimaryButtonClicked += OnButtonClicked;
-            PopupHelper.HidePopupRequested += OnButtonClicked;
         }
         #endregion
         #region IInitializable
@@ -127,6 +125,8 @@ namespace ObmeLia.ViewModels
         #region IPageLifecycleAware
         public void OnAppearing()
         {
+            PopupHelper.PrimaryButtonClicked += OnButtonClicked;
+            PopupHelper.HidePopupRequested += OnButtonClicked;
         }
 
         public void OnDisappearing()

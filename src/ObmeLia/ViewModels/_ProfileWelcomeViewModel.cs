@@ -104,8 +104,6 @@ public partial class ProfileWelcomeViewModel : BaseViewModel, IInitializable, IP
 
         IsIndividualSelected = true;
 
-        PopupHelper.PrimaryButtonClicked += PopupHelperOnPrimaryButtonClicked;
-
         LogOutNegPopupHelper = new();
     }
 
@@ -169,6 +167,7 @@ public partial class ProfileWelcomeViewModel : BaseViewModel, IInitializable, IP
     public void OnAppearing()
     {
         LogOutNegPopupHelper.PrimaryButtonClicked += OnLogoutButtonClicked;
+        PopupHelper.PrimaryButtonClicked += PopupHelperOnPrimaryButtonClicked;
     }
 
     public void OnDisappearing()

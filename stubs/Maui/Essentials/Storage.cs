@@ -1,5 +1,5 @@
-// Stand-in for Microsoft.Maui.Storage (Essentials): Preferences and FileSystem, kept in files under the
-// folder that the OBMELIA_DATA_DIR setting (environment variable) names.
+// Stand-in for Microsoft.Maui.Storage (Essentials): Preferences, SecureStorage and FileSystem, kept in files
+// under the folder that the OBMELIA_DATA_DIR setting (environment variable) names.
 using System.Text.Json;
 using System.Text.Json.Nodes;
 
@@ -33,28 +33,31 @@ public static class Preferences
 
     public static IPreferences Default { get; } = new FilePreferences();
 
-    static string FilePath => Path.Combine(FileSystem.AppDataDirectory, "preferences.json");
+    static JsonObject Load(string path) =>
+        File.Exists(path) ? JsonNode.Parse(File.ReadAllText(path)) as JsonObject ?? new() : new();
 
-    static JsonObject Load() =>
-        File.Exists(FilePath) ? JsonNode.Parse(File.ReadAllText(FilePath)) as JsonObject ?? new() : new();
+    public static T Get<T>(string key, T defaultValue) => Get("preferences.json", key, defaultValue);
 
-    public static T Get<T>(string key, T defaultValue)
+    public static void Set<T>(string key, T value) => Set("preferences.json", key, value);
+
+    internal static T Get<T>(string file, string key, T defaultValue)
     {
         lock (Gate)
         {
-            var node = Load()[key];
+            var node = Load(Path.Combine(FileSystem.AppDataDirectory, file))[key];
             return node == null ? defaultValue : node.Deserialize<T>()!;
         }
     }
 
-    public static void Set<T>(string key, T value)
+    internal static void Set<T>(string file, string key, T value)
     {
         lock (Gate)
         {
-            var all = Load();
+            var path = Path.Combine(FileSystem.AppDataDirectory, file);
+            var all = Load(path);
             if (value == null) all.Remove(key);
             else all[key] = JsonSerializer.SerializeToNode(value);
-            File.WriteAllText(FilePath, all.ToJsonString());
+            File.WriteAllText(path, all.ToJsonString());
         }
     }
 
@@ -62,5 +65,29 @@ public static class Preferences
     {
         public T Get<T>(string key, T defaultValue) => Preferences.Get(key, defaultValue);
         public void Set<T>(string key, T value) => Preferences.Set(key, value);
+    }
+}
+
+public interface ISecureStorage
+{
+    Task<string?> GetAsync(string key);
+    Task SetAsync(string key, string value);
+}
+
+/// <summary>The platform's protected store (keystore, keychain), kept here in a file of its own beside the
+/// preferences, without encryption.</summary>
+public static class SecureStorage
+{
+    public static ISecureStorage Default { get; } = new FileSecureStorage();
+
+    sealed class FileSecureStorage : ISecureStorage
+    {
+        public Task<string?> GetAsync(string key) => Task.FromResult(Preferences.Get<string?>("secure-storage.json", key, null));
+
+        public Task SetAsync(string key, string value)
+        {
+            Preferences.Set("secure-storage.json", key, value);
+            return Task.CompletedTask;
+        }
     }
 }
