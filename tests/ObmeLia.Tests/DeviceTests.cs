@@ -112,6 +112,27 @@ public class DeviceTests
     }
 
     [Fact]
+    public async Task AnImageTheDriveRefusesFailsTheUpdateAndARoutineOnItsBootloaderFailsWithTheServiceMessage()
+    {
+        var (uid, _) = await ConnectAndRegisterAsync();
+        var bin = (await _api.GetNewFirmwareBinAsync(uid, (await _api.GetDeviceConfigurationAsync(uid)).Data.NewerFirmware)).Data;
+        var image = Convert.FromBase64String(bin.MainFirmwareData);
+        image[0] ^= 0xFF; // a broken header: the drive will not start the image and stays in its bootloader
+        (bin.MainFirmwareData, bin.FlexRayFirmware1Data, bin.FlexRayFirmware2Data) = (Convert.ToBase64String(image), null, null);
+        var result = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+        _devices.FirmwareUploadResult += ok => result.TrySetResult(ok);
+
+        Assert.True(await _devices.SwitchToBootFW());
+        await _devices.UploadFirmwareAsync(bin, Modules.All);
+
+        Assert.False(await result.Task.WaitAsync(TimeSpan.FromSeconds(10)));
+        var request = new LaunchRoutineRequest { Routine = _app.Settings.UserAllowedRoutines.First(), Payload = new Payload() };
+        request.ControlId = request.Routine + "_run";
+        var error = await Assert.ThrowsAsync<ControlledServerErrorException>(() => _devices.ExecuteRoutineAsync(uid, request));
+        Assert.StartsWith("The drive failed", error.Message);
+    }
+
+    [Fact]
     public async Task ARoutineRunsItsStepsToTheEndAndALockedOneFails()
     {
         var (uid, _) = await ConnectAndRegisterAsync();

@@ -245,6 +245,26 @@ public class DrivesJobTests
     }
 
     [Fact]
+    public async Task ABootloaderSwitchTheDriveDoesNotConfirmShowsTheErrorPopup()
+    {
+        var drive = new SimulatedDrive();
+        var (app, drives) = await DrivesTabAsync(drive: drive);
+        using var _ = app;
+        var info = await ConnectAsync(drives);
+        await info.UpdateFirmwareCommand.ExecuteAsync(null);
+        await Shows<FirmwareUpdatePage>();
+        var update = ViewModel<FirmwareUpdateViewModel>();
+        var failed = Watch(update.NegativePopupHelper);
+        drive.GarbleNextReply = true; // the drive's confirmation is lost on the link
+
+        await Until(() => { update.InstallCommand.Execute(null); return update.State != FirmwareUpdateState.UpdateNeeded; });
+        await Until(failed, 70);
+        update.NegativePopupHelper.OnPrimaryButtonClicked();
+
+        await Shows<DrivesPage>();
+    }
+
+    [Fact]
     public async Task ADriveOnADeprecatedFirmwareIsSentToTheFirmwareUpdate()
     {
         var (app, drives) = await DrivesTabAsync(drive: new SimulatedDrive(version: 0x00_03_09));

@@ -957,7 +957,7 @@ public class BluetoothConnector : IBluetoothConnector
         }
 
         _logManager.LogModuleComplete("Main Firmware", true);
-        await SwitchToWorkFW();
+        if (!await SwitchToWorkFW()) throw new Exception("WorkFW switch failed");
     }
 
     private async Task UploadFlexrayChannelAsync(int channel, string firmwareBase64)

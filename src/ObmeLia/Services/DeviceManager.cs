@@ -221,7 +221,7 @@ public class DeviceManager : IDeviceManager
                 }
             }
         }
-        catch (Exception ex)
+        catch (Exception ex) when (ex is not ControlledServerErrorException)
         {
             _logManager.LogError("Unexpected error:", ex);
             throw new CommonWrongMobileDataException("Unexpected error occurred during routine execution: " + ex.Message);

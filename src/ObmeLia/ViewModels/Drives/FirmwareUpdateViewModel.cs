@@ -325,7 +325,10 @@ namespace ObmeLia.ViewModels.Drives
                                 await _deviceManager.UploadFirmwareAsync(_data, _selectedModule);
                             }
                             else
+                            {
                                 _logManager.LogSummary($"Install = SwitchToBootFW fail");
+                                DeviceManagerOnFirmwareUploadResult(false);
+                            }
                         }
                         else if (_selectedModule == Modules.Flexes)
                         {
