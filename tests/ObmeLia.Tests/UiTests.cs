@@ -3,11 +3,13 @@ using System.Text.RegularExpressions;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Internals;
 using Microsoft.Maui.Graphics;
+using ObmeLia.Controls;
 using ObmeLia.Controls.AnimationPopups;
 using ObmeLia.Controls.State;
 using ObmeLia.Converters;
 using ObmeLia.Enums;
 using ObmeLia.Helpers;
+using SkiaSharp;
 using Xunit;
 
 namespace ObmeLia.Tests;
@@ -151,5 +153,35 @@ public class UiTests
         close.SendTapped((View)close.Parent);
         await WaitHiddenAsync();
         Assert.Equal((2, 1, 1), (shown, answered, hidden));
+    }
+
+    [Fact]
+    public void TheSpeedometerDrawsTheArcOfItsSpeed()
+    {
+        var meter = new SpeedometerView { WidthRequest = 300, HeightRequest = 300 };
+        SKColor onTheArc = default;
+        meter.PaintSurface += (_, e) =>
+        {
+            using var image = e.Surface.Snapshot();
+            using var bitmap = SKBitmap.FromImage(image);
+            onTheArc = bitmap.GetPixel(30, 150); // 45 degrees into the dial, a sixth of its 0-200 scale
+        };
+
+        meter.Speed = 100;
+
+        // The speed arc (blue) covers the track (grey-blue, #3E4C6A) up to the speed.
+        Assert.True(onTheArc.Blue >= 0xB0, $"no speed arc at 100: {onTheArc}");
+    }
+
+    [Fact]
+    public void ASpinnerTakenOffItsLayoutAndPutBackRunsAgain()
+    {
+        var spinner = new SpinnerView();
+        var layout = new VerticalStackLayout { spinner };
+        layout.Children.Remove(spinner);
+        layout.Children.Add(spinner);
+
+        Assert.Null(Record.Exception(() => spinner.IsRunning = true));
+        spinner.IsRunning = false;
     }
 }

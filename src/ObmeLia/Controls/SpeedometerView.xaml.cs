@@ -10,7 +10,12 @@ namespace ObmeLia.Controls
     {
         private float _speed;
         private float _targetSpeed;
-        private readonly float _maxSpeed;
+        private readonly float _maxSpeed = 200f;
+
+        public SpeedometerView()
+        {
+            PaintSurface += OnPaintSurface;
+        }
 
         public static readonly BindableProperty SpeedProperty =
             BindableProperty.Create(

@@ -36,7 +36,7 @@ public partial class SpinnerView : ContentView
         set => SetValue(MainColorProperty, value);
     }
 
-    private readonly Timer _timer;
+    private Timer _timer;
     private int _currentIndex = 0;
     private readonly byte[] _alphas = new byte[]
     {
@@ -175,6 +175,7 @@ public partial class SpinnerView : ContentView
             _timer.Stop();
             _timer.Elapsed -= OnTimerElapsed;
             _timer.Dispose();
+            _timer = new Timer(120) { AutoReset = true };
         }
     }
 }
