@@ -1,3 +1,6 @@
+using System.Net;
+using System.Net.Sockets;
+using ObmeLia.API;
 using ObmeLia.Models;
 using ObmeLia.Models.Settings;
 using Xunit;
@@ -44,6 +47,29 @@ public class ServiceTests
 
         Assert.False(taken.IsSuccess);
         Assert.Equal("The device is assigned to another user", taken.Message);
+    }
+
+    [Fact]
+    public async Task ALoginToAServiceThatIsDownOrAnswersAnHttpErrorFails()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var closedPort = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+
+        foreach (var url in new[] { $"http://127.0.0.1:{closedPort}/api", TestData.Backend.BaseUrl + "/missing" })
+        {
+            Environment.SetEnvironmentVariable("OBMELIA_API_URL", url);
+            try
+            {
+                var api = new ApiService(_app.Settings, _app.Log, _app.Storage);
+                Assert.False((await api.LoginAsync("user@example.com", "secret123")).IsSuccess);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("OBMELIA_API_URL", TestData.Backend.BaseUrl);
+            }
+        }
     }
 
     [Fact]

@@ -276,7 +276,7 @@ public class ApiService : IApiService
         return await _logManager.LogOperationAsync("Update Server", async () =>
         {
             var res = new UIResponse<bool>();
-            var response = await MakeRequest<Response<string, StringErrorResponse>, string>(() => _driveApi.UpdateServerAsync(uuid, version, _settingsService.Token), nameof(UpdateServerAsync));
+            var response = await MakeRequest<Response<string, StringErrorResponse>, StringErrorResponse>(() => _driveApi.UpdateServerAsync(uuid, version, _settingsService.Token), nameof(UpdateServerAsync));
             if (response != null && response.StatusCode == 200)
             {
                 res.IsSuccess = true;
@@ -911,7 +911,7 @@ public class ApiService : IApiService
                         _logManager.LogSummary($"MakeRequest(catch httpEx) : " + httpEx.Message);
                         if (IsInternetAvailable())
                         {
-                            var errorResponse = new Response<object, string>() { StatusCode = 400, Data = default, Error = httpEx.Message };
+                            var errorResponse = new Response<object, object>() { StatusCode = 400, Data = default, Error = ErrorOf<K>(httpEx.Message) };
                             var jsonHTTPError = JsonSerializer.Serialize(errorResponse);
                             var httpError = JsonSerializer.Deserialize<T>(jsonHTTPError);
                             return httpError;
@@ -923,7 +923,7 @@ public class ApiService : IApiService
                     {
                         if (IsInternetAvailable())
                         {
-                            var errorResponse = new Response<object, string>() { StatusCode = 400, Data = default, Error = "NoInternetConnection" };
+                            var errorResponse = new Response<object, object>() { StatusCode = 400, Data = default, Error = ErrorOf<K>("NoInternetConnection") };
                             var jsonConnectionError = JsonSerializer.Serialize(errorResponse);
                             return JsonSerializer.Deserialize<T>(jsonConnectionError);
                         }
@@ -945,7 +945,7 @@ public class ApiService : IApiService
                         _logManager.LogSummary($"MakeRequest(catch ex): " + ex.Message);
                         _logManager.ResendReq();
                     }
-                    var errorResponse2 = new Response<object, string>() { StatusCode = 1, Data = default, Error = ex.Message };
+                    var errorResponse2 = new Response<object, object>() { StatusCode = 1, Data = default, Error = ErrorOf<K>(ex.Message) };
                     var jsonEx2 = JsonSerializer.Serialize(errorResponse2);
                     var toManyreq = JsonSerializer.Deserialize<T>(jsonEx2);
                     return toManyreq;
@@ -957,6 +957,10 @@ public class ApiService : IApiService
             return default;
         }
         
+        // The error of a failed call, in the form of the response's error type K.
+        private static object ErrorOf<K>(string message) =>
+            typeof(K) == typeof(string) ? message : new StringErrorResponse { ErrorMessage = message };
+
         private void LogError(Exception ex)
         {
         }

@@ -7,6 +7,6 @@ public class FileModel
     [JsonPropertyName("file_name")]
     public string FileName { get; set; }
     
-    [JsonPropertyName("model_id")]
+    [JsonPropertyName("file_as_base64")]
     public string FileAsBase64 { get; set; }
 }
