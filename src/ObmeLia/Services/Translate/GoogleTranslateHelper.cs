@@ -41,6 +41,8 @@ namespace ObmeLia.Services.Translate
             }
 
             string translated = await TranslateViaGoogleAsync(englishText, lang);
+            if (translated == null)
+                return englishText;
 
             realm.Write(() =>
             {
@@ -50,7 +52,7 @@ namespace ObmeLia.Services.Translate
                     SourceText = englishText,
                     TargetLang = lang,
                     TranslatedText = translated
-                });
+                }, update: true);
             });
 
             _memoryCache.Set(cacheKey, translated, new MemoryCacheEntryOptions { Size = 1 });
@@ -64,7 +66,7 @@ namespace ObmeLia.Services.Translate
                 string urlcode = $"https://translate.googleapis.com/translate_a/single?client=gtx&sl=en&tl={targetLang}&dt=t&dj=1&q={Uri.EscapeDataString(text)}";
                 var response = await _http.GetFromJsonAsync<GoogleResponse>(urlcode);
                 if (response?.Sentences == null || !response.Sentences.Any())
-                    return text;
+                    return null;
 
                 var sb = new System.Text.StringBuilder();
                 foreach (var sentence in response.Sentences)
@@ -77,7 +79,7 @@ namespace ObmeLia.Services.Translate
             catch (Exception ex)
             {
                 Console.WriteLine("Google Translate failed: " + ex.Message);
-                return text;
+                return null;
             }
         }
 

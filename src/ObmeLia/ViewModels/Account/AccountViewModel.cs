@@ -113,6 +113,7 @@ namespace ObmeLia.ViewModels.Account
             Email = SettingsService.UserProfile.Email;
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)
             {
+                IsInternetConnectionOff = false;
                 Balance = await _shopManager.GetMyBalanceAsync();
                 await GetMyOrders();
                 await CheckDeviceStatusAsync();
