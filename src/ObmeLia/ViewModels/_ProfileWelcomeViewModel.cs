@@ -109,25 +109,32 @@ public partial class ProfileWelcomeViewModel : BaseViewModel, IInitializable, IP
 
     public async void Init(IDictionary<string, object> navigationParameters)
     {
-        Countries = await _dataManager.GetCountriesAsync();
-
-        UserProfile = SettingsService.UserProfile;
-
-        IsVatNumberImageVisible = !string.IsNullOrWhiteSpace(UserProfile.VatNumber);
-
-        SetLegalTypeFromServer(UserProfile.LegalType);
-
-        IsVatNumberValid = UserProfile.IsVatNumberValid;
-
-        SelectedCountry = Countries.FirstOrDefault(i => i.Code == UserProfile.Country);
-
-        Address = new()
+        try
         {
-            City = UserProfile.City,
-            AddressLine1 = UserProfile.Address,
-            AddressLine2 = UserProfile.Address2,
-            ZipCode = UserProfile.Zip
-        };
+            Countries = await _dataManager.GetCountriesAsync();
+
+            UserProfile = SettingsService.UserProfile;
+
+            IsVatNumberImageVisible = !string.IsNullOrWhiteSpace(UserProfile.VatNumber);
+
+            SetLegalTypeFromServer(UserProfile.LegalType);
+
+            IsVatNumberValid = UserProfile.IsVatNumberValid;
+
+            SelectedCountry = Countries.FirstOrDefault(i => i.Code == UserProfile.Country);
+
+            Address = new()
+            {
+                City = UserProfile.City,
+                AddressLine1 = UserProfile.Address,
+                AddressLine2 = UserProfile.Address2,
+                ZipCode = UserProfile.Zip
+            };
+        }
+        catch (Exception e)
+        {
+            await DataManager.HandleGeneralErrorsAsync(e);
+        }
     }
 
     public void Refresh(IDictionary<string, object> navigationParameters)
@@ -157,6 +164,11 @@ public partial class ProfileWelcomeViewModel : BaseViewModel, IInitializable, IP
             await _apiService.LoginAsync(SettingsService.UserProfile.Email, SettingsService.Password);
             await DataManager.InitializeAsync();
             await NavigationService.NavigateAsync<DrivesPage>();
+        }
+        catch (Exception ex)
+        {
+            DataState = DataState.Idle;
+            await DataManager.HandleGeneralErrorsAsync(ex);
         }
         finally
         {
