@@ -47,8 +47,7 @@ public partial class QuantityPicker : ContentView
 	{
 		if (bindable is QuantityPicker qp)
 		{
-			var qpBinding = qp.BindingContext;
-			if(qpBinding is DeviceKit dKit)
+			if(qp.BindingContext is DeviceKit dKit)
 			{
 				dKit.ToCartAdded = (int)newValue > 0;
 			}
@@ -104,8 +103,6 @@ public partial class QuantityPicker : ContentView
 				WeakReferenceMessenger.Default.Send(new QuantityMessage(DeviceKit));
 			}
 			_storageManager.RemoveOneDeviceKitFromCart(DeviceKit.Id);
-			var devKits = _storageManager.GetCartDeviceKits();
-			var count = devKits.Count;
 			WeakReferenceMessenger.Default.Send(new TotalUpdateMessage());
 		}
 	}
@@ -126,8 +123,6 @@ public partial class QuantityPicker : ContentView
 				MainImageId = DeviceKit.MainImage.Id,
 			};
 			_storageManager.AddDeviceKitToCart(cdk);
-			var devKits = _storageManager.GetCartDeviceKits();
-			var count = devKits.Count;
 			WeakReferenceMessenger.Default.Send(new TotalUpdateMessage());
 		}
 	}

@@ -44,7 +44,6 @@ public partial class RoutineButton : ContentView
 
     private static void OnIsRoutineProgressChanged(BindableObject bindable, object oldValue, object newValue)
     {
-        var btn = (RoutineButton)bindable;
     }
 
     public string Name

@@ -38,7 +38,7 @@ public partial class RoutineControl : ContentView
     private bool _isExpanded = false;
     private double _expandedHeight = 0;
     private double _toggleHeight = 72;
-    private double _spidometrHeight = 300;
+    private double _speedometerHeight = 300;
     private double _gridHeight = 64;
 
     public ObservableCollection<RoutineConfiguration> UIConfigurations
@@ -93,9 +93,6 @@ public partial class RoutineControl : ContentView
 
     private static void OnPreviousConfigurationsToPageChanged(BindableObject bindable, object oldValue, object newValue)
     {
-        if (bindable is RoutineControl control)
-        {
-        }
     }
 
     #endregion
@@ -203,7 +200,7 @@ public partial class RoutineControl : ContentView
                     break;
 
                 case SpeedometerView meter:
-                    totalHeight += _spidometrHeight;
+                    totalHeight += _speedometerHeight;
                     break;
 
                 case StackBase grid:
@@ -233,8 +230,7 @@ public partial class RoutineControl : ContentView
 
     private async void OnHeaderTapped(object sender, EventArgs e)
     {
-        var bindingContext = BindingContext;
-        if (bindingContext is RoutineModel routineModel)
+        if (BindingContext is RoutineModel routineModel)
         {
             if (!routineModel.IsAllowed)
             {
@@ -610,7 +606,7 @@ public partial class RoutineControl : ContentView
                     {
                         var speedometerView = new SpeedometerView
                         {
-                            HeightRequest = 300,
+                            HeightRequest = _speedometerHeight,
                             WidthRequest = 300,
                             Unit = mSettings.Units,
                             Speed = mSettings.Value,

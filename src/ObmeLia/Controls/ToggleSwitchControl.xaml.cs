@@ -47,7 +47,6 @@ public partial class ToggleSwitchControl : ContentView
         if (bindable is ToggleSwitchControl control && newValue is bool isToggled)
         {
             if ((bool)oldValue == isToggled) return; // No change needed
-            if ((bool)newValue == (bool)oldValue) return; // Same value, no animation needed
             
             control.ScheduleAnimation(isToggled);
         }
@@ -74,7 +73,7 @@ public partial class ToggleSwitchControl : ContentView
     //animations related
     private bool _pendingAnimation = false;
     private bool _pendingIsOn = false;
-    private const double AnimationDuration = 250;
+    private const uint AnimationDuration = 250;
     private bool _isUpdating;
     private double _initialButtonWidth;
     private bool _isRightPos;
@@ -130,7 +129,6 @@ public partial class ToggleSwitchControl : ContentView
         AnimateBorder.BackgroundColor = (Color)Application.Current.Resources["ControlsBorderActive"];
         double initialWidth = 56;
         double targetWidth = _initialButtonWidth;
-        double widthDifference = targetWidth - initialWidth;
         double startTransX = AnimateBorder.TranslationX;
         
         var anims = new Animation();
@@ -147,11 +145,11 @@ public partial class ToggleSwitchControl : ContentView
         await AnimateBorder.AnimateAsync(
             "ShrinkRightToLeft",
             animation: anims,
-            length: (uint)AnimationDuration,
+            length: AnimationDuration,
             easing: Easing.Linear
         );
         
-        await CenterCircle.FadeTo(0, (uint)AnimationDuration, Easing.CubicOut);
+        await CenterCircle.FadeTo(0, AnimationDuration, Easing.CubicOut);
     }
     private async void AnimationOffBorder()
     {
@@ -161,7 +159,6 @@ public partial class ToggleSwitchControl : ContentView
         AnimateBorder.BackgroundColor = (Color)Application.Current.Resources["SurfaceHigh"];
         double initialWidth = 56;
         double targetWidth = _initialButtonWidth;
-        double widthDifference = targetWidth - initialWidth;
         double startTransX = AnimateBorder.TranslationX;
         
         var anims = new Animation();
@@ -178,10 +175,10 @@ public partial class ToggleSwitchControl : ContentView
         await AnimateBorder.AnimateAsync(
             "ShrinkRightToLeft",
             animation: anims,
-            length: (uint)AnimationDuration,
+            length: AnimationDuration,
             easing: Easing.Linear
         );
-        await CenterCircle.FadeTo(0, (uint)AnimationDuration, Easing.CubicOut);
+        await CenterCircle.FadeTo(0, AnimationDuration, Easing.CubicOut);
     }
 
     private async Task StartCircleAnimation()
@@ -208,11 +205,11 @@ public partial class ToggleSwitchControl : ContentView
         await AnimateBorder.AnimateAsync(
             "ShrinkRightToLeft",
             animation: anims,
-            length: (uint)AnimationDuration,
+            length: AnimationDuration,
             easing: Easing.Linear
         );
        
-        await CenterCircle.FadeTo(1, (uint)AnimationDuration, Easing.CubicOut);
+        await CenterCircle.FadeTo(1, AnimationDuration, Easing.CubicOut);
     }
     protected override void OnSizeAllocated(double width, double height)
     {
@@ -322,9 +319,7 @@ public partial class ToggleSwitchControl : ContentView
         CenterCircle.IsVisible = true;
         CenterCircle.Opacity = 0;
         //border animation
-        double initialWidth = AnimateBorder.WidthRequest;
         double targetWidth = 56;
-        double widthDifference = initialWidth - targetWidth /2;
 
         var anims = new Animation();
         anims.Add(0, 1, new Animation(
@@ -340,10 +335,10 @@ public partial class ToggleSwitchControl : ContentView
         await AnimateBorder.AnimateAsync(
             "ShrinkRightToLeft",
             animation: anims,
-            length: (uint)AnimationDuration,
+            length: AnimationDuration,
             easing: Easing.Linear
         );
        
-        await CenterCircle.FadeTo(1, (uint)AnimationDuration, Easing.CubicOut);
+        await CenterCircle.FadeTo(1, AnimationDuration, Easing.CubicOut);
     }
 }

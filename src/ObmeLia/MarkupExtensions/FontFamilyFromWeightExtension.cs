@@ -54,6 +54,6 @@ public class FontFamilyFromWeightExtension : IMarkupExtension<string>
 
     object IMarkupExtension.ProvideValue(IServiceProvider serviceProvider)
     {
-        return ((IMarkupExtension<string>)this).ProvideValue(serviceProvider);
+        return ProvideValue(serviceProvider);
     }
 }

@@ -120,7 +120,7 @@ public partial class NegativePopup
                 NegativeAnimationPopup.IsVisible = true;
 
                 var fadeInAnimation = new Animation(v => NegativeAnimationPopup.Opacity = v, 0, 1, Easing.CubicOut);
-                fadeInAnimation.Commit(this, "FadeIn", 16, 400, null, null);
+                fadeInAnimation.Commit(this, "FadeIn", 16, 400);
 
                 // Ожидание окончания анимации
                 await Task.Delay(400); // Убедитесь, что время ожидания соответствует длительности анимации
@@ -149,7 +149,7 @@ public partial class NegativePopup
             MainThread.BeginInvokeOnMainThread(async () =>
             {
                 var fadeOutAnimation = new Animation(v => NegativeAnimationPopup.Opacity = v, 1, 0, Easing.CubicOut);
-                fadeOutAnimation.Commit(this, "FadeOut", 16, 400, null, null);
+                fadeOutAnimation.Commit(this, "FadeOut", 16, 400);
 
                 // Ожидание окончания анимации
                 await Task.Delay(400); // Убедитесь, что время ожидания соответствует длительности анимации

@@ -107,20 +107,20 @@ public partial class NotEnoughPopup
         var collection = new ObservableCollection<View>();
         collection.CollectionChanged += OnContentItemsCollectionChanged;
         ContentItems = collection;
-        CustomAnimationPopup.SizeChanged += OnPopupSizeChanged;
+        NotEnoughAnimationPopup.SizeChanged += OnPopupSizeChanged;
     }
     
     private void OnPopupSizeChanged(object sender, EventArgs e)
     {
-        if (CustomAnimationPopup.Height > 0)
+        if (NotEnoughAnimationPopup.Height > 0)
         {
             if (DeviceInfo.Idiom == DeviceIdiom.Phone)
             {
-                CustomAnimationPopup.TranslationY = CustomAnimationPopup.Height;
+                NotEnoughAnimationPopup.TranslationY = NotEnoughAnimationPopup.Height;
             }
             else
             {
-                CustomAnimationPopup.SizeChanged -= OnPopupSizeChanged;
+                NotEnoughAnimationPopup.SizeChanged -= OnPopupSizeChanged;
             }
         }
     }
@@ -139,34 +139,34 @@ public partial class NotEnoughPopup
     {
         MainThread.BeginInvokeOnMainThread(async () =>
         {
-            CustomAnimationPopup.BackgroundColor = DeviceInfo.Idiom == DeviceIdiom.Phone
+            NotEnoughAnimationPopup.BackgroundColor = DeviceInfo.Idiom == DeviceIdiom.Phone
                 ? StyleHelper.GetColor("Black20Opacity")
                 : StyleHelper.GetColor("Black50Opacity");
             
-            if ((CustomAnimationPopup.Parent?.Parent?.FindByName("MainGrid") is Grid adjustedGrid))
+            if ((NotEnoughAnimationPopup.Parent?.Parent?.FindByName("MainGrid") is Grid mainGrid))
             {
-                adjustedGrid.InputTransparent = true;
+                mainGrid.InputTransparent = true;
             }
             
-            CustomAnimationPopup.InputTransparent = false;
+            NotEnoughAnimationPopup.InputTransparent = false;
         });
 
         if (DeviceInfo.Idiom == DeviceIdiom.Phone)
         {
             MainThread.BeginInvokeOnMainThread(async () =>
             {
-                await CustomAnimationPopup.TranslateTo(0, 0, 400, Easing.CubicOut);
+                await NotEnoughAnimationPopup.TranslateTo(0, 0, 400, Easing.CubicOut);
             });
         }
         else
         {
             MainThread.BeginInvokeOnMainThread(async () =>
             {
-                CustomAnimationPopup.Opacity = 0;
-                CustomAnimationPopup.IsVisible = true;
+                NotEnoughAnimationPopup.Opacity = 0;
+                NotEnoughAnimationPopup.IsVisible = true;
     
                 var fadeInAnimation = new Animation((v) => 
-                    CustomAnimationPopup.Opacity = v, 0, 1, Easing.CubicOut);
+                    NotEnoughAnimationPopup.Opacity = v, 0, 1, Easing.CubicOut);
                 fadeInAnimation.Commit(this, "FadeIn", 
                     length: 400);
                 
@@ -179,10 +179,10 @@ public partial class NotEnoughPopup
     {
         MainThread.BeginInvokeOnMainThread(async () =>
         {
-            CustomAnimationPopup.BackgroundColor = StyleHelper.GetColor("Transparent");
-            if ((CustomAnimationPopup.Parent?.Parent?.FindByName("MainGrid") is Grid adjustedGrid))
+            NotEnoughAnimationPopup.BackgroundColor = StyleHelper.GetColor("Transparent");
+            if ((NotEnoughAnimationPopup.Parent?.Parent?.FindByName("MainGrid") is Grid mainGrid))
             {
-                adjustedGrid.InputTransparent = false;
+                mainGrid.InputTransparent = false;
             }
         });
 
@@ -190,7 +190,7 @@ public partial class NotEnoughPopup
         {
             MainThread.BeginInvokeOnMainThread(async () =>
             {
-                await CustomAnimationPopup.TranslateTo(0, CustomAnimationPopup.Height, 400, Easing.CubicOut);
+                await NotEnoughAnimationPopup.TranslateTo(0, NotEnoughAnimationPopup.Height, 400, Easing.CubicOut);
             });
         }
         else
@@ -198,13 +198,13 @@ public partial class NotEnoughPopup
             MainThread.BeginInvokeOnMainThread(async () =>
             {
                 var fadeOutAnimation = new Animation((v) => 
-                    CustomAnimationPopup.Opacity = v, 1, 0, Easing.CubicOut);
+                    NotEnoughAnimationPopup.Opacity = v, 1, 0, Easing.CubicOut);
                 fadeOutAnimation.Commit(this, "FadeOut", 
                     length: 400);
     
                 await Task.Delay(400);
                 
-                CustomAnimationPopup.IsVisible = false;
+                NotEnoughAnimationPopup.IsVisible = false;
             });
         }
     }

@@ -99,7 +99,7 @@ public partial class UnassignPopup : Grid
     public UnassignPopup()
     {
         InitializeComponent();
-        NegativeAnimationPopup.SizeChanged += OnPopupSizeChanged;
+        UnassignAnimationPopup.SizeChanged += OnPopupSizeChanged;
     }
 
     /// <summary>
@@ -110,15 +110,15 @@ public partial class UnassignPopup : Grid
     private void OnPopupSizeChanged(object sender, EventArgs e)
     {
         // Move the popup off-screen initially, only if height is set
-        if (NegativeAnimationPopup.Height > 0)
+        if (UnassignAnimationPopup.Height > 0)
         {
             if (DeviceInfo.Idiom == DeviceIdiom.Phone)
             {
-                NegativeAnimationPopup.TranslationY = NegativeAnimationPopup.Height;
+                UnassignAnimationPopup.TranslationY = UnassignAnimationPopup.Height;
             }
             else
             {
-                NegativeAnimationPopup.SizeChanged -= OnPopupSizeChanged;
+                UnassignAnimationPopup.SizeChanged -= OnPopupSizeChanged;
             }
         }
     }
@@ -137,27 +137,27 @@ public partial class UnassignPopup : Grid
     {
         MainThread.BeginInvokeOnMainThread(async () =>
         {
-            NegativeAnimationPopup.BackgroundColor = DeviceInfo.Idiom == DeviceIdiom.Phone ? StyleHelper.GetColor("Black20Opacity") : StyleHelper.GetColor("Black50Opacity");
-            if (NegativeAnimationPopup.Parent?.Parent?.FindByName("MainGrid") is Grid mainGrid)
+            UnassignAnimationPopup.BackgroundColor = DeviceInfo.Idiom == DeviceIdiom.Phone ? StyleHelper.GetColor("Black20Opacity") : StyleHelper.GetColor("Black50Opacity");
+            if (UnassignAnimationPopup.Parent?.Parent?.FindByName("MainGrid") is Grid mainGrid)
                 mainGrid.InputTransparent = true;
-            NegativeAnimationPopup.InputTransparent = false;
+            UnassignAnimationPopup.InputTransparent = false;
         });
 
         if (DeviceInfo.Idiom == DeviceIdiom.Phone)
         {
             MainThread.BeginInvokeOnMainThread(async () =>
             {
-                await NegativeAnimationPopup.TranslateTo(0, 0, 400, Easing.CubicOut);
+                await UnassignAnimationPopup.TranslateTo(0, 0, 400, Easing.CubicOut);
             });
         }
         else
         {
             MainThread.BeginInvokeOnMainThread(async () =>
             {
-                NegativeAnimationPopup.Opacity = 0;
-                NegativeAnimationPopup.IsVisible = true;
+                UnassignAnimationPopup.Opacity = 0;
+                UnassignAnimationPopup.IsVisible = true;
 
-                var fadeInAnimation = new Animation(v => NegativeAnimationPopup.Opacity = v, 0, 1, Easing.CubicOut);
+                var fadeInAnimation = new Animation(v => UnassignAnimationPopup.Opacity = v, 0, 1, Easing.CubicOut);
                 fadeInAnimation.Commit(this, "FadeIn", length: 400);
 
                 await Task.Delay(400);
@@ -173,8 +173,8 @@ public partial class UnassignPopup : Grid
 
         MainThread.BeginInvokeOnMainThread(async () =>
         {
-            NegativeAnimationPopup.BackgroundColor = StyleHelper.GetColor("Transparent");
-            if (NegativeAnimationPopup.Parent?.Parent?.FindByName("MainGrid") is Grid mainGrid)
+            UnassignAnimationPopup.BackgroundColor = StyleHelper.GetColor("Transparent");
+            if (UnassignAnimationPopup.Parent?.Parent?.FindByName("MainGrid") is Grid mainGrid)
                 mainGrid.InputTransparent = false;
         });
 
@@ -183,19 +183,19 @@ public partial class UnassignPopup : Grid
         {
             MainThread.BeginInvokeOnMainThread(async () =>
             {
-                await NegativeAnimationPopup.TranslateTo(0, NegativeAnimationPopup.Height, 400, Easing.CubicOut);
+                await UnassignAnimationPopup.TranslateTo(0, UnassignAnimationPopup.Height, 400, Easing.CubicOut);
             });
         }
         else
         {
             MainThread.BeginInvokeOnMainThread(async () =>
             {
-                var fadeOutAnimation = new Animation(v => NegativeAnimationPopup.Opacity = v, 1, 0, Easing.CubicOut);
+                var fadeOutAnimation = new Animation(v => UnassignAnimationPopup.Opacity = v, 1, 0, Easing.CubicOut);
                 fadeOutAnimation.Commit(this, "FadeOut", length: 400);
 
                 await Task.Delay(400);
 
-                NegativeAnimationPopup.IsVisible = false;
+                UnassignAnimationPopup.IsVisible = false;
             });
         }
     }

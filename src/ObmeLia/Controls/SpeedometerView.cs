@@ -171,9 +171,9 @@ namespace ObmeLia.Controls
 
                 SKColor[] colors;
                 const float hardBoundaryThreshold = 0.8f;
-                float threheres = hardBoundaryThreshold * _maxSpeed;
+                float hardBoundarySpeed = hardBoundaryThreshold * _maxSpeed;
 
-                if (_speed < threheres)
+                if (_speed < hardBoundarySpeed)
                 {
                     colors = new[]
                     {

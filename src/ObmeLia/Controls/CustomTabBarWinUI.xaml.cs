@@ -24,7 +24,7 @@ namespace ObmeLia.Controls
             {
                 await view.ScaleTo(1.2, 100);
                 await view.ScaleTo(1, 100);
-                await viewModel.SwitchTab(tabItem, null);
+                await viewModel.SwitchTab(tabItem);
             }
         }
     }
