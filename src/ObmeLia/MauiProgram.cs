@@ -85,7 +85,6 @@ public static class MauiProgram
                     if (settingsService.IsRememberMe)
                     {
 						var dataManager = IoCProvider.Resolve<IDataManager>();
-						var log = IoCProvider.Resolve<ILogManager>();
 
 						var storageManager = IoCProvider.Resolve<IStorageManager>();
 						storageManager.ClearCartDeviceKits();

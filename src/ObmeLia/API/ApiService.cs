@@ -73,7 +73,7 @@ public class ApiService : IApiService
                 _settingsService.Token = $"Bearer {response.Data.Token}";
                 
                 _storageManager.SaveUserSubscriptions(response.Data.Profile.Subscriptions.ToList());
-                _settingsService.UserProfile = SetUserProfile(response.Data.Profile); 
+                _settingsService.UserProfile = ToUserProfile(response.Data.Profile); 
                             
                 _settingsService.HasUserDevices = response.Data.Profile.Devices.HasAny(); 
                 _settingsService.DeviceID = response.Data.Profile.Devices.FirstOrDefault()?.Id; 
@@ -112,7 +112,7 @@ public class ApiService : IApiService
 
         return toList;
     }
-    private UserProfile SetUserProfile(Profile dataProfile)
+    private UserProfile ToUserProfile(Profile dataProfile)
     {
          return new UserProfile()
          {
@@ -291,8 +291,6 @@ public class ApiService : IApiService
     
     public async Task<UIResponse<CallRoutineResponse>> CallRoutineAsync(string uuid, LaunchRoutineRequest request)
     {
-        var jsonString = JsonSerializer.Serialize(request);
-        
         var res = new UIResponse<CallRoutineResponse>();
         var response = await MakeRequest<Response<CallRoutineResponse, StringErrorResponse>, StringErrorResponse>(async () => await _driveApi.CallRoutineAsync(uuid, request,  _settingsService.Token), nameof(CallRoutineAsync));
         if (response != null && response.StatusCode == 200)
@@ -318,10 +316,10 @@ public class ApiService : IApiService
             return await _logManager.LogOperationAsync("Get User", async () =>
             {
                 var res = new UIResponse<bool>();
-                var response = await MakeRequest<Response<LoginResponse,StringErrorResponse>, StringErrorResponse>(() => _driveApi.GetUserAsync(_settingsService.Token), "UpdateUserAsync");
+                var response = await MakeRequest<Response<LoginResponse,StringErrorResponse>, StringErrorResponse>(() => _driveApi.GetUserAsync(_settingsService.Token), nameof(GetUserAsync));
                 if (response != null && response.StatusCode == 200)
                 {
-                    _settingsService.UserProfile = SetUserProfile(response.Data.Profile); 
+                    _settingsService.UserProfile = ToUserProfile(response.Data.Profile); 
                     res.IsSuccess = true;
                 }
                 else
@@ -358,7 +356,7 @@ public class ApiService : IApiService
                 var response = await MakeRequest<Response<LoginResponse,StringErrorResponse>, StringErrorResponse>(() => _driveApi.UpdateUserAsync(req, _settingsService.Token), nameof(UpdateUserAsync));
                 if (response != null && response.StatusCode == 200)
                 {
-                    _settingsService.UserProfile = SetUserProfile(response.Data.Profile); 
+                    _settingsService.UserProfile = ToUserProfile(response.Data.Profile); 
                     res.IsSuccess = true;
                 }
                 else
@@ -417,12 +415,12 @@ public class ApiService : IApiService
             }, false);
         }
         
-        public async Task<UIResponse<DriversResponse>> GetDriversAsync()
+        public async Task<UIResponse<DriversResponse>> GetDeviceKitsAsync()
         {
             return await _logManager.LogOperationAsync("Get Drivers", async () =>
             {
                 var res = new UIResponse<DriversResponse>();
-                var response = await MakeRequest<Response<DriversResponse,StringErrorResponse>, StringErrorResponse>(() => _driveApi.GetDriversAsync(_settingsService.Token), nameof(GetDriversAsync));
+                var response = await MakeRequest<Response<DriversResponse,StringErrorResponse>, StringErrorResponse>(() => _driveApi.GetDeviceKitsAsync(_settingsService.Token), nameof(GetDeviceKitsAsync));
                 if (response != null && response.StatusCode == 200)
                 {
                     res.IsSuccess = true;
@@ -563,8 +561,6 @@ public class ApiService : IApiService
         {
             return await _logManager.LogOperationAsync("Get Brands", async () =>
             {
-                var time = new Stopwatch();
-                time.Start();
                 var res = new UIResponse<BrandsResponse>();
                 var response = await MakeRequest<Response<BrandsResponse, StringErrorResponse>, StringErrorResponse>(() => _driveApi.GetBrandsAsync(_settingsService.Token), nameof(GetBrandsAsync));
                 if (response != null && response.StatusCode == 200)
@@ -703,7 +699,7 @@ public class ApiService : IApiService
             return await _logManager.LogOperationAsync("Get User Allowed Routines", async () =>
             {
                 var res = new UIResponse<bool>();
-                var response = await MakeRequest<Response<AllowedRoutinesResponse, StringErrorResponse>, StringErrorResponse>(()=> _driveApi.GetUserAllowedRoutinesAsync(_settingsService.Token), nameof(GetAllRoutinesAsync));
+                var response = await MakeRequest<Response<AllowedRoutinesResponse, StringErrorResponse>, StringErrorResponse>(()=> _driveApi.GetUserAllowedRoutinesAsync(_settingsService.Token), nameof(GetUserAllowedRoutinesAsync));
                 if (response != null && response.StatusCode == 200)
                 {
                     res.IsSuccess = true;
@@ -830,7 +826,7 @@ public class ApiService : IApiService
             return await _logManager.LogOperationAsync(nameof(UnassignDeviceAsync), async () =>
             {
                 var res = new UIResponse<UnassignDeviceStatusResponse>();
-                var response = await MakeRequest<Response<UnassignDeviceStatusResponse,StringErrorResponse>, StringErrorResponse>(() => _driveApi.GetUnassignDeviceStatusAsync(deviceId, _settingsService.Token), nameof(UnassignDeviceAsync));
+                var response = await MakeRequest<Response<UnassignDeviceStatusResponse,StringErrorResponse>, StringErrorResponse>(() => _driveApi.GetUnassignDeviceStatusAsync(deviceId, _settingsService.Token), nameof(GetUnassignDeviceStatusAsync));
                 if (response != null && response.StatusCode == 200)
                 {
                     res.IsSuccess = true;
@@ -844,12 +840,12 @@ public class ApiService : IApiService
             }, false);
         }
 
-        public async Task<UIResponse<ServerOrder>> GetPackageByID(string id)
+        public async Task<UIResponse<ServerOrder>> GetServerOrderByID(string id)
         {
             return await _logManager.LogOperationAsync("GetPackageByID ", async () =>
             {
                 var res = new UIResponse<ServerOrder>();
-                var response = await MakeRequest<Response<ServerOrder,StringErrorResponse>,StringErrorResponse>(async () => await _driveApi.GetServerOrderByID(id, _settingsService.Token), nameof(GetAllRoutinesAsync));
+                var response = await MakeRequest<Response<ServerOrder,StringErrorResponse>,StringErrorResponse>(async () => await _driveApi.GetServerOrderByID(id, _settingsService.Token), nameof(GetServerOrderByID));
                 if (response != null && response.StatusCode == 200)
                 {
                     res.IsSuccess = true;
@@ -892,18 +888,13 @@ public class ApiService : IApiService
         }
         private async Task<T> MakeRequest<T, K>(Func<Task<T>> loadingFunction, string methodName)
         {
-            var time = new Stopwatch();
-            time.Start();
-
             try
             {
-                var result = await loadingFunction();
-                return result;
+                return await loadingFunction();
             }
              catch (WebException webEx)
                 {
                     _logManager.LogSummary($"MakeRequest(catch webException) : " + webEx.Message);
-                    time.Stop();
                     return default;
                 }
                 catch (HttpRequestException httpEx)
@@ -913,8 +904,7 @@ public class ApiService : IApiService
                         {
                             var errorResponse = new Response<object, object>() { StatusCode = 400, Data = default, Error = ErrorOf<K>(httpEx.Message) };
                             var jsonHTTPError = JsonSerializer.Serialize(errorResponse);
-                            var httpError = JsonSerializer.Deserialize<T>(jsonHTTPError);
-                            return httpError;
+                            return JsonSerializer.Deserialize<T>(jsonHTTPError);
                         }
                 }
                 catch (Exception ex)
@@ -943,16 +933,11 @@ public class ApiService : IApiService
                     else if(ex.Message == "Response status code does not indicate success: TooManyRequests (429).")
                     {
                         _logManager.LogSummary($"MakeRequest(catch ex): " + ex.Message);
-                        _logManager.ResendReq();
+                        _logManager.LogTooManyRequests();
                     }
                     var errorResponse2 = new Response<object, object>() { StatusCode = 1, Data = default, Error = ErrorOf<K>(ex.Message) };
                     var jsonEx2 = JsonSerializer.Serialize(errorResponse2);
-                    var toManyreq = JsonSerializer.Deserialize<T>(jsonEx2);
-                    return toManyreq;
-                }
-                finally
-                {
-                    time.Stop();
+                    return JsonSerializer.Deserialize<T>(jsonEx2);
                 }
             return default;
         }

@@ -25,7 +25,7 @@ public interface IApiService
     Task<UIResponse<bool>> GetVerificationCodeAsync(string email);
     Task<UIResponse<RequestChangePasswordResponse>> RequestChangePasswordAsync(string email, string code);
     Task<UIResponse<bool>> ChangePasswordAsync(string token, string email, string pass);
-    Task<UIResponse<DriversResponse>> GetDriversAsync();
+    Task<UIResponse<DriversResponse>> GetDeviceKitsAsync();
     Task<UIResponse<UserOrdersResponse>> GetOrdersAsync();
     Task<UIResponse<bool>> OrderSelectedKitAsync(Requests.OrderRequest orderRequest);
     Task<UIResponse<PackagesResponse>> GetPackagesAsync();
@@ -35,13 +35,13 @@ public interface IApiService
     Task<UIResponse<BrandsResponse>> GetBrandsAsync();
     Task<UIResponse<PartModelsResponse>> GetPartModelsAsync();
     Task<UIResponse<IList<RoutineModel>>> GetAllRoutinesAsync();
-    Task<UIResponse<ServerOrder>> GetPackageByID(string id);
+    Task<UIResponse<ServerOrder>> GetServerOrderByID(string id);
     Task<UIResponse<bool>> PurchaseStipeSubscriptionAsync(string packageId, string planId);
     Task<UIResponse<StripeSubDetails>> GetSubscriptionStripeDetailsAsync(string subId);
     Task<UIResponse<bool>> CancelStripeSubscriptionAsync(string subId);
     Task<UIResponse<bool>> RestoreStripeSubscriptionAsync(string subId);
-    Task<UIResponse<bool>> UpdateUserAsync(Requests.UpdateUserRequest address);
+    Task<UIResponse<bool>> UpdateUserAsync(Requests.UpdateUserRequest request);
     Task<UIResponse<FeedbackResponse>> UploadFeedbackAsync(Requests.FeedbackRequest req);
     Task<UIResponse<PartNumbersResponse>> GetPartNumbersAsync();
-    Task<UIResponse<bool>> SendCodeForNonActiveUserAsync(string emailValue);
+    Task<UIResponse<bool>> SendCodeForNonActiveUserAsync(string userId);
 }

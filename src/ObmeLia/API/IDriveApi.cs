@@ -23,7 +23,7 @@ namespace ObmeLia.API
         #region Feedback
 
         [Post("/feedback")]
-        Task<Response<FeedbackResponse, StringErrorResponse>> UploadFeedbackAsync([Body] FeedbackRequest credentials, [Header("Authorization")] string token);
+        Task<Response<FeedbackResponse, StringErrorResponse>> UploadFeedbackAsync([Body] FeedbackRequest request, [Header("Authorization")] string token);
 
         #endregion
 
@@ -32,7 +32,7 @@ namespace ObmeLia.API
         Task<Response<LoginResponse, StringErrorResponse>> GetUserAsync([Header("Authorization")] string token);
 
         [Put("/user")]
-        Task<Response<LoginResponse, StringErrorResponse>> UpdateUserAsync([Body] UpdateUserRequest credentials, [Header("Authorization")] string token);
+        Task<Response<LoginResponse, StringErrorResponse>> UpdateUserAsync([Body] UpdateUserRequest request, [Header("Authorization")] string token);
 
         [Post("/user")]
         Task<Response<SignUpUserResponse, SignUpErrorResponse>> SignUpAsync([Body] SignUpCredsRequest credentials);
@@ -90,7 +90,7 @@ namespace ObmeLia.API
         #region Shop
 
         [Get("/product/device-kit")]
-        Task<Response<DriversResponse, StringErrorResponse>> GetDriversAsync([Header("Authorization")] string token);
+        Task<Response<DriversResponse, StringErrorResponse>> GetDeviceKitsAsync([Header("Authorization")] string token);
 
         [Get("/user/device-kit-order")]
         Task<Response<UserOrdersResponse, StringErrorResponse>> GetDeviceKitOrdersAsync([Header("Authorization")] string token);
@@ -114,7 +114,7 @@ namespace ObmeLia.API
             [Header("Authorization")] string token);
 
         [Get("/product/shipping-price/{country}")]
-        Task<Response<ShippingPriceResponse, StringErrorResponse>> GetShippingPriceAsync([AliasAs("country")] string coutry, [Header("Authorization")] string token);
+        Task<Response<ShippingPriceResponse, StringErrorResponse>> GetShippingPriceAsync([AliasAs("country")] string country, [Header("Authorization")] string token);
 
         [Get("/product/promo-code/{code}")]
         Task<Response<PromocodeResponse, StringErrorResponse>> CheckPromocodeAsync([AliasAs("code")] string code, [Header("Authorization")] string token);

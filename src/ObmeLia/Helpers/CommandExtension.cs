@@ -15,7 +15,7 @@ public static class CommandExtension
             propertyChanged: OnAnimationCommandChanged);
 
     public static ICommand GetAnimationCommand(BindableObject view) => (ICommand)view.GetValue(AnimationCommandProperty);
-    public static void SetAnimationCommand(BindableObject view, ICommand value) => view.SetValue(AnimationCommandProperty, (object?)value);
+    public static void SetAnimationCommand(BindableObject view, ICommand value) => view.SetValue(AnimationCommandProperty, value);
 
     public static readonly BindableProperty CommandProperty =
         BindableProperty.CreateAttached(
@@ -26,7 +26,7 @@ public static class CommandExtension
             propertyChanged: OnCommandChanged);
 
     public static ICommand GetCommand(BindableObject view) => (ICommand)view.GetValue(CommandProperty);
-    public static void SetCommand(BindableObject view, ICommand value) => view.SetValue(CommandProperty, (object?)value);
+    public static void SetCommand(BindableObject view, ICommand value) => view.SetValue(CommandProperty, value);
 
     public static readonly BindableProperty CommandParameterProperty =
         BindableProperty.CreateAttached(

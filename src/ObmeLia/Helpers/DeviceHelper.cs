@@ -54,7 +54,6 @@ public static class DeviceHelper
             using var realm = Realm.GetInstance(manager.GetRealmConfiguration());
             realm.Write(() => realm.Remove(realm.Find<DriveModelRealm>(deviceId)));
 
-            var updatedDevices = manager.GetKnownDevices() ?? [];
             System.Console.WriteLine($"Device with ID {deviceId} has been forgotten.");
         }
         else

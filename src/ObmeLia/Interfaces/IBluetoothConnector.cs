@@ -24,7 +24,7 @@ namespace ObmeLia.Interfaces
         event Action<root> GetInfoDataReceived;
 
         Task<List<DriveModel>> GetAvailableDevices();
-        Task<bool> ConnectAsync(string deviceName, CancellationToken token);
+        Task<bool> ConnectAsync(string deviceId, CancellationToken token);
         Task<bool> IsConnected();
         Task DisconnectAsync();
         Task GetInfoDevice();

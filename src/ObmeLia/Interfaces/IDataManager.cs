@@ -82,7 +82,7 @@ namespace ObmeLia.Interfaces
         /// </summary>
         /// <param name="id"></param>
         /// <returns></returns>
-        Task<ServerOrder?> GetPackageByID(string id);
+        Task<ServerOrder?> GetServerOrderByID(string id);
 
         /// <summary>
         /// Обработать глобальные ошибки

@@ -18,7 +18,7 @@ namespace ObmeLia.Interfaces
         event Action<BluetoothState> BluetoothStateChanged;
 
         Task<List<DriveModel>> GetAvailableDevices();
-        Task<bool> ConnectAsync(string deviceName, CancellationToken token);
+        Task<bool> ConnectAsync(string deviceId, CancellationToken token);
         event Action<Exception> OnDeviceErrorOccurred;
         event Action<root> GetInfoDataReceived;
         event Action<string> DirectlyDataReceived;

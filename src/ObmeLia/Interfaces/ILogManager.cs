@@ -31,7 +31,7 @@ namespace ObmeLia.Interfaces
         string GetLogContents();
         string GetLogPath();
         void ClearLog();
-        void ResendReq();
+        void LogTooManyRequests();
     }
 
 }

@@ -11,7 +11,7 @@ public interface IShopManager
     Task<List<QuantsPackage>> GetQuantsPackageAsync();
     Task<int> GetMyBalanceAsync();
 
-    Task GetAvailableOrders();
+    Task GetAvailableDeviceKits();
     Task<List<ServerOrder>> GetMyOrders();
     
     Task<bool> OrderSelectedKitAsync(OrderModel model);

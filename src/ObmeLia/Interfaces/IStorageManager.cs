@@ -42,10 +42,10 @@ public interface IStorageManager
     List<DriveModel> GetKnownDevices();
     void SaveKnownDevices(List<DriveModel> devices);
 
-    List<DeviceKit> GetAllDrives();
-    void SaveAllDrives(List<DeviceKit> devices);
-    void RemoveDriveById(string deviceId);
-    void ClearAllDrives();
+    List<DeviceKit> GetAllDeviceKits();
+    void SaveAllDeviceKits(List<DeviceKit> devices);
+    void RemoveDeviceKitById(string deviceId);
+    void ClearAllDeviceKits();
     
     List<Package> GetAllPackages();
     void SaveAllPackages(List<Package> packages);

@@ -83,7 +83,7 @@ public class BluetoothConnector : IBluetoothConnector
     private MemoryStream _receivedDataBuffer = new();
     private int _packetCounter = 1;
 
-    private readonly int _maxPacketSize = DeviceInfo.Platform == DevicePlatform.iOS ? 150 : 150;
+    private readonly int _maxPacketSize = 150;
     private readonly int _delay = DeviceInfo.Platform == DevicePlatform.iOS ? 30 : 40;
 
     public BluetoothConnector(
@@ -1024,9 +1024,9 @@ public class BluetoothConnector : IBluetoothConnector
         var statusCmd = _protocolHandler.Encode(_dataSerializer.HexStringToByteArray(statusHex));
 
         var timeout = TimeSpan.FromSeconds(250);
-        var sw = DateTime.UtcNow;
+        var startedAt = DateTime.UtcNow;
 
-        while (DateTime.UtcNow - sw < timeout)
+        while (DateTime.UtcNow - startedAt < timeout)
         {
             _flexModuleUpdated = new TaskCompletionSource<bool>();
             await SendDataToDevice(statusCmd);

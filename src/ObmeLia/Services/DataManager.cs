@@ -76,9 +76,9 @@ public class DataManager : IDataManager
                 }
             }
 
-            var kits = await _apiService.GetDriversAsync();
+            var kits = await _apiService.GetDeviceKitsAsync();
             if (kits.IsSuccess && kits.Data?.DeviceKits != null)
-                _storageManager.SaveAllDrives(kits.Data.DeviceKits.ToList());
+                _storageManager.SaveAllDeviceKits(kits.Data.DeviceKits.ToList());
 
             await _apiService.GetSubscriptionsAsync();
 
@@ -133,7 +133,7 @@ public class DataManager : IDataManager
         return partModel;
     }
 
-    public async Task<ServerOrder?> GetPackageByID(string id) => (await _apiService.GetPackageByID(id)).Data;
+    public async Task<ServerOrder?> GetServerOrderByID(string id) => (await _apiService.GetServerOrderByID(id)).Data;
 
     public Task<List<Country?>> GetCountriesAsync() => Task.FromResult(ReadData<Country>("countries.json"));
 
@@ -163,7 +163,7 @@ public class DataManager : IDataManager
         _settingsService.UserProfile = null;
         _storageManager.ClearAllRoutines();
         _storageManager.ClearAllBrands();
-        _storageManager.ClearAllDrives();
+        _storageManager.ClearAllDeviceKits();
         _storageManager.ClearAllPackages();
         _storageManager.ClearMySubs();
         _storageManager.ClearCartDeviceKits();

@@ -120,7 +120,7 @@ public class DeviceManager : IDeviceManager
             // First request to the server
             req.Payload.Command = "SET";
             req.Payload.AdapterMsg = string.Empty;
-            req.Payload.Data = (object)1;
+            req.Payload.Data = 1;
             req.Runtime = "python";
             _logManager.LogMinimal(">>>>>>>First apiResponse");
 
@@ -181,12 +181,12 @@ public class DeviceManager : IDeviceManager
                     return false;
                 }
 
-                RoutineRoot routRoot = serverResponse.Data.GetRoutineRoot();
+                RoutineRoot stepRoot = serverResponse.Data.GetRoutineRoot();
 
-                _status = routRoot.Headers.State;
-                _userMessage = routRoot.Headers.UserMessage;
-                _progress = routRoot.Headers.ProgressPercent;
-                _routines = routRoot.Headers.Routines as List<RoutineReqModel>;
+                _status = stepRoot.Headers.State;
+                _userMessage = stepRoot.Headers.UserMessage;
+                _progress = stepRoot.Headers.ProgressPercent;
+                _routines = stepRoot.Headers.Routines as List<RoutineReqModel>;
 
                 if (_status != "error")
                 {
@@ -194,17 +194,17 @@ public class DeviceManager : IDeviceManager
                     {
                         ProgressPercent = _progress,
                         UserMessage = _userMessage,
-                        UpdatedRoutines = routRoot.Headers.Routines
+                        UpdatedRoutines = stepRoot.Headers.Routines
                     });
                 }
 
                 if (_status == "working")
                 {
-                    _logManager.LogDeviceRequest(routRoot.Payload);
+                    _logManager.LogDeviceRequest(stepRoot.Payload);
 
                     _logManager.LogOperation("Mobile App ===> Drive (Bluetooth Device)", () =>
                     {
-                        _connector.SendRoutinePayload(routRoot.Payload);
+                        _connector.SendRoutinePayload(stepRoot.Payload);
                     });
                 }
                 else
@@ -212,7 +212,7 @@ public class DeviceManager : IDeviceManager
                     if (_status == "error")
                     {
                         _logManager.LogError("Routine finished with status: " + _status);
-                        throw new ControlledServerErrorException(routRoot.Headers.UserMessage);
+                        throw new ControlledServerErrorException(stepRoot.Headers.UserMessage);
                     }
 
                     _logManager.LogMinimal("Routine finished with status: " + _status);

@@ -16,7 +16,7 @@ public class LogManager : ILogManager
     private readonly ISettingsService _settingsService;
     private readonly StringBuilder _logBuilder;
     private readonly Stopwatch _stopwatch;
-    private string _logFileName;
+    private string _logFilePath;
 
     private readonly object _logLock = new object();
 
@@ -28,7 +28,7 @@ public class LogManager : ILogManager
         _settingsService = settingsService ?? throw new ArgumentNullException(nameof(settingsService));
         _logBuilder = new StringBuilder();
         _stopwatch = new Stopwatch();
-        _logFileName = Path.Combine(FileSystem.CacheDirectory, "AppLog.txt");
+        _logFilePath = Path.Combine(FileSystem.CacheDirectory, "AppLog.txt");
 
         // Read last session from file and set only last 2 sessions.
         string filteredContent = ManageSessionLogsAndGetContent();
@@ -48,10 +48,10 @@ public class LogManager : ILogManager
     {
         try
         {
-            if (!File.Exists(_logFileName))
+            if (!File.Exists(_logFilePath))
                 return string.Empty;
 
-            string fileContent = File.ReadAllText(_logFileName);
+            string fileContent = File.ReadAllText(_logFilePath);
 
             // Split sessions properly using the separator
             string sessionSeparator = "=== SESSION START ===";
@@ -75,7 +75,7 @@ public class LogManager : ILogManager
             filteredContent = sessionSeparator + Environment.NewLine + filteredContent;
 
             // Save filtered content back to the file
-            File.WriteAllText(_logFileName, filteredContent + Environment.NewLine);
+            File.WriteAllText(_logFilePath, filteredContent + Environment.NewLine);
 
             return filteredContent;
         }
@@ -348,7 +348,7 @@ public class LogManager : ILogManager
     public string GetLogPath()
     {
         //Write current logs from RAM -> file (for sharing)
-        string path = Path.Combine(FileSystem.CacheDirectory, _logFileName);
+        string path = Path.Combine(FileSystem.CacheDirectory, _logFilePath);
         string current;
         lock (_logLock) { current = _logBuilder.ToString(); }
 
@@ -359,7 +359,7 @@ public class LogManager : ILogManager
     public async Task ShareLogAsync()
     {
         if (CurrentLevel == LogLevel.Off) return;
-        string logFilePath = Path.Combine(FileSystem.CacheDirectory, _logFileName);
+        string logFilePath = Path.Combine(FileSystem.CacheDirectory, _logFilePath);
 
         // SAVE RAM -> FILE before sharing
         string content;
@@ -378,10 +378,10 @@ public class LogManager : ILogManager
 
     public string GetLogContents()
     {
-        return File.Exists(_logFileName) ? File.ReadAllText(_logFileName) : string.Empty;
+        return File.Exists(_logFilePath) ? File.ReadAllText(_logFilePath) : string.Empty;
     }
 
-    public void ResendReq()
+    public void LogTooManyRequests()
     {
         LogSummary("Too many requests: the server asks to resend later");
     }
@@ -392,7 +392,7 @@ public class LogManager : ILogManager
         {
             _logBuilder.Clear();
         }
-        File.Delete(_logFileName);
+        File.Delete(_logFilePath);
     }
 
     private void AppendLog(string message)

@@ -13,25 +13,18 @@ public class PdfDownloadService : IPdfDownloadService
 
     public async Task<string> DownloadAndSavePdfAsync(string url)
     {
-        try
-        {
-            var response = await _httpClient.GetAsync(url, HttpCompletionOption.ResponseHeadersRead);
-            response.EnsureSuccessStatusCode();
+        var response = await _httpClient.GetAsync(url, HttpCompletionOption.ResponseHeadersRead);
+        response.EnsureSuccessStatusCode();
 
-            var contentType = response.Content.Headers.ContentType?.MediaType;
-            if (contentType != "application/pdf")
-            {
-                throw new InvalidOperationException("URL не возвращает PDF-файл.");
-            }
-
-            var pdfBytes = await response.Content.ReadAsByteArrayAsync();
-            var fileName = Path.Combine(Path.GetTempPath(), $"{Guid.NewGuid()}.pdf");
-            await File.WriteAllBytesAsync(fileName, pdfBytes);
-            return fileName;
-        }
-        catch (Exception)
+        var contentType = response.Content.Headers.ContentType?.MediaType;
+        if (contentType != "application/pdf")
         {
-            throw;
+            throw new InvalidOperationException("URL не возвращает PDF-файл.");
         }
+
+        var pdfBytes = await response.Content.ReadAsByteArrayAsync();
+        var fileName = Path.Combine(Path.GetTempPath(), $"{Guid.NewGuid()}.pdf");
+        await File.WriteAllBytesAsync(fileName, pdfBytes);
+        return fileName;
     }
 }

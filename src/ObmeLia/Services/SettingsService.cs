@@ -51,7 +51,7 @@ namespace ObmeLia.Services
 
         public string CurrentTab
         {
-            get => Preferences.Get(nameof(CurrentTab), "Drives");
+            get => Preferences.Get(nameof(CurrentTab), nameof(TabItemEnum.Drives));
             set => Preferences.Set(nameof(CurrentTab), value);
         }
 
@@ -227,7 +227,7 @@ namespace ObmeLia.Services
             AccountTabPath = string.Empty;
             DrivesTabPath = string.Empty;
             ShopTabPath = string.Empty;
-            CurrentTab = "Drives";
+            CurrentTab = nameof(TabItemEnum.Drives);
         }
 
         public void ResetToDefaults()
@@ -246,7 +246,7 @@ namespace ObmeLia.Services
             DrivesTabPath = string.Empty;
             ShopTabPath = string.Empty;
             LanguageEnglishName = string.Empty;
-            CurrentTab = "Drives";
+            CurrentTab = nameof(TabItemEnum.Drives);
             HasUserDevices = false;
             Balance = 0;
             LogUserNavigateTo = string.Empty;

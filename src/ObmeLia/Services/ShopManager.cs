@@ -107,14 +107,14 @@ namespace ObmeLia.Services
                 return null;
             }
         }
-        public async Task GetAvailableOrders()
+        public async Task GetAvailableDeviceKits()
         {
             try
             {
-                var items = await _apiService.GetDriversAsync();
+                var items = await _apiService.GetDeviceKitsAsync();
                 if (items.IsSuccess)
                 {
-                    _storageManager.SaveAllDrives(items.Data.DeviceKits.ToList());
+                    _storageManager.SaveAllDeviceKits(items.Data.DeviceKits.ToList());
                 }
             }
             catch (TokenExpiredException ex)

@@ -22,7 +22,7 @@ public class StorageManager : IStorageManager
         string realmFilePath = Path.Combine(appDataPath, "ObmeLia", "ObmeLia.realm");
         
         Directory.CreateDirectory(Path.GetDirectoryName(realmFilePath));
-        var config = new RealmConfiguration(realmFilePath)
+        _config = new RealmConfiguration(realmFilePath)
         {
             SchemaVersion = 7, 
             MigrationCallback = (migration, oldSchemaVersion) =>
@@ -50,19 +50,19 @@ public class StorageManager : IStorageManager
 
                     if (oldSchemaVersion < 3)
                     {
-                        var oldPlans = migration.OldRealm.DynamicApi.All("ServerOrderRealm");
-                        var newPlans = migration.NewRealm.All<ServerOrderRealm>();
+                        var oldOrders = migration.OldRealm.DynamicApi.All("ServerOrderRealm");
+                        var newOrders = migration.NewRealm.All<ServerOrderRealm>();
             
-                        for (int i = 0; i < oldPlans.Count(); i++)
+                        for (int i = 0; i < oldOrders.Count(); i++)
                         {
-                            var oldPlan = oldPlans.ElementAt(i);
-                            var newPlan = newPlans.ElementAt(i);
+                            var oldOrder = oldOrders.ElementAt(i);
+                            var newOrder = newOrders.ElementAt(i);
 
-                            newPlan.DynamicApi.Set("TaxPercentage", (decimal?)oldPlan.DynamicApi.Get<decimal?>("TaxPercentage"));
-                            newPlan.DynamicApi.Set("TaxAmount", (decimal?)oldPlan.DynamicApi.Get<decimal?>("TaxAmount"));
-                            newPlan.DynamicApi.Set("ShippingAmount", (decimal?)oldPlan.DynamicApi.Get<decimal?>("ShippingAmount"));
-                            newPlan.DynamicApi.Set("DiscountPercentage", (decimal?)oldPlan.DynamicApi.Get<decimal?>("DiscountPercentage"));
-                            newPlan.DynamicApi.Set("DiscountAmount", (decimal?)oldPlan.DynamicApi.Get<decimal?>("DiscountAmount"));
+                            newOrder.DynamicApi.Set("TaxPercentage", oldOrder.DynamicApi.Get<decimal?>("TaxPercentage"));
+                            newOrder.DynamicApi.Set("TaxAmount", oldOrder.DynamicApi.Get<decimal?>("TaxAmount"));
+                            newOrder.DynamicApi.Set("ShippingAmount", oldOrder.DynamicApi.Get<decimal?>("ShippingAmount"));
+                            newOrder.DynamicApi.Set("DiscountPercentage", oldOrder.DynamicApi.Get<decimal?>("DiscountPercentage"));
+                            newOrder.DynamicApi.Set("DiscountAmount", oldOrder.DynamicApi.Get<decimal?>("DiscountAmount"));
                         }
                     }
                     if (oldSchemaVersion < 4)
@@ -192,7 +192,6 @@ public class StorageManager : IStorageManager
                 }
             }
         };
-        _config = config;
         _realmDB = Realm.GetInstance(_config);
     }
 
@@ -205,8 +204,7 @@ public class StorageManager : IStorageManager
     {
         try
         {
-            var realm = _realmDB;
-            var packages = realm.All<PackageRealm>().ToList();
+            var packages = _realmDB.All<PackageRealm>().ToList();
 
             foreach (var package in packages)
             {
@@ -216,9 +214,9 @@ public class StorageManager : IStorageManager
                     Console.WriteLine($" - Description: {description}");
                 }
                 Console.WriteLine($"AppleProductIds Count: {package.ApplePlans.Count}");
-                foreach (var productId in package.ApplePlans)
+                foreach (var applePlan in package.ApplePlans)
                 {
-                    Console.WriteLine($" - AppleProductId: {productId}");
+                    Console.WriteLine($" - AppleProductId: {applePlan}");
                 }
                 Console.WriteLine($"RelatedCarModels Count: {package.RelatedCarModels.Count}");
                 foreach (var model in package.RelatedCarModels)
@@ -369,8 +367,7 @@ public class StorageManager : IStorageManager
 
     public ConfigurationModel GetConfigurationModel()
     {
-        var realm = _realmDB;
-        var realmModel = realm.All<ConfigurationModelRealm>().FirstOrDefault();
+        var realmModel = _realmDB.All<ConfigurationModelRealm>().FirstOrDefault();
         return realmModel?.ToUI();
     }
 
@@ -389,10 +386,10 @@ public class StorageManager : IStorageManager
     
 
     // --- AllDevices ---
-    public List<DeviceKit> GetAllDrives() => GetAll<DeviceKitRealm, DeviceKit>(d => d.ToUI());
-    public void SaveAllDrives(List<DeviceKit> devices) => SaveAll(devices, d => d.ToRealm());
-    public void RemoveDriveById(string deviceId) => RemoveById<DeviceKitRealm>(deviceId);
-    public void ClearAllDrives() => ClearAll<DeviceKitRealm>();
+    public List<DeviceKit> GetAllDeviceKits() => GetAll<DeviceKitRealm, DeviceKit>(d => d.ToUI());
+    public void SaveAllDeviceKits(List<DeviceKit> devices) => SaveAll(devices, d => d.ToRealm());
+    public void RemoveDeviceKitById(string deviceId) => RemoveById<DeviceKitRealm>(deviceId);
+    public void ClearAllDeviceKits() => ClearAll<DeviceKitRealm>();
 
     // --- DeviceModels ---
     public List<DeviceModel> GetDeviceModels() => GetAll<DeviceModelRealm, DeviceModel>(d => d.ToUI());

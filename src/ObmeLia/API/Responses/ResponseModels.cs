@@ -97,7 +97,7 @@ public class PartNumbersResponse
 public class PromocodeResponse
 {
     [JsonPropertyName("code")]
-    public string? code { get; set; }
+    public string? Code { get; set; }
 
     [JsonPropertyName("percent_off")]
     public decimal? PercentOff { get; set; }

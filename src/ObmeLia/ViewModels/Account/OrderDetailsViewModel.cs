@@ -102,8 +102,8 @@ namespace ObmeLia.ViewModels.Account
 
         private async Task SetData()
         {
-            var model = await _dataManager.GetPackageByID(_id);
-            var drives = _storageManager.GetAllDrives();
+            var model = await _dataManager.GetServerOrderByID(_id);
+            var drives = _storageManager.GetAllDeviceKits();
             
             DeviceKits = new ObservableCollection<DeviceKit>(model.Items.Select(item =>
             {

@@ -36,8 +36,8 @@ public partial class ShopViewModel(INavigationService navigationService, IShopMa
         State = ShopModelState.Loading;
         try
         {
-            await shopManager.GetAvailableOrders();
-            DeviceKits = new(storageManager.GetAllDrives());
+            await shopManager.GetAvailableDeviceKits();
+            DeviceKits = new(storageManager.GetAllDeviceKits());
             UpdateQuantities();
             Subscriptions = new(await subscriptionManager.GetShopSubscriptionsAsync(false));
             QuantsOptions = new(await subscriptionManager.GetQuantsOptionsAsync(await shopManager.GetQuantsPackageAsync()));
