@@ -140,11 +140,11 @@ public class DrivesJobTests
         var search = ViewModel<SearchPartNumberViewModel>();
 
         search.SearchText = "no-such-part"; // as each text change of the search entry does
-        await search.SortPartsMethodAsync();
+        await search.SortPartsAsync();
         Assert.Equal("NoItems", search.SearchState);
 
         search.SearchText = "300101";
-        await search.SortPartsMethodAsync();
+        await search.SortPartsAsync();
 
         Assert.Equal(["300101-A", "300101-B"], search.PartNumbers.Select(p => p.Number));
         await search.OpenRoutinesCommand.ExecuteAsync(search.PartNumbers[0]);

@@ -13,6 +13,7 @@ using ObmeLia.Models;
 using ObmeLia.ViewModels.Base;
 using ObmeLia.Views;
 using ObmeLia.Views.Drives;
+using ObmeLia.Constants;
 
 namespace ObmeLia.ViewModels;
 
@@ -76,9 +77,9 @@ public partial class LoginViewModel : BaseViewModel, IInitializable, INavigatedA
 
     public async void Refresh(IDictionary<string, object> navigationParameters)
     {
-        if (navigationParameters != null && navigationParameters.TryGetValue("LoginBack", out var isFromVerify))
+        if (navigationParameters != null && navigationParameters.TryGetValue(NavParams.LoginBack, out var isFromVerify))
         {
-            var fromVerify = isFromVerify is bool ? (bool)isFromVerify : false;
+            var fromVerify = isFromVerify is true;
 
             DataState = fromVerify ? "Login" : "SignUp";
         }
@@ -86,18 +87,18 @@ public partial class LoginViewModel : BaseViewModel, IInitializable, INavigatedA
 
     public async void OnNavigatedTo(IDictionary<string, object> navigationParameters)
     {
-        SettingsService.LogUserNavigateFrom = "App starts";
+        SettingsService.LogUserNavigateFrom = Constants.Constants.NavigateNames.FromStart;
         SettingsService.LogUserNavigateTo = "Login Page (Login)";
         LogManager.LogUserActions();
 
-        if (navigationParameters != null && navigationParameters.TryGetValue("ProfileWelcomeBack", out var data))
+        if (navigationParameters != null && navigationParameters.TryGetValue(NavParams.ProfileWelcomeBack, out _))
         {
             DataState = "Login";
         }
-        else if (navigationParameters != null && navigationParameters.TryGetValue("ShellNavigationSource", out var retdata))
+        else if (navigationParameters != null && navigationParameters.TryGetValue("ShellNavigationSource", out var navigationSource))
         {
-            var redata = retdata as string;
-            if (redata == "PopToRoot")
+            var source = navigationSource as string;
+            if (source == "PopToRoot")
             {
                 DataState = "Login";
             }
@@ -153,7 +154,7 @@ public partial class LoginViewModel : BaseViewModel, IInitializable, INavigatedA
                 DataState = "Login";
                 await NavigationService.NavigateAsync<VerifyEmailPage>(new Dictionary<string, object>
                 {
-                    { "SignUp", SignCredentials.Email.Trim() }
+                    { NavParams.SignUp, SignCredentials.Email.Trim() }
                 }, true);
             }
             else
@@ -213,7 +214,7 @@ public partial class LoginViewModel : BaseViewModel, IInitializable, INavigatedA
                 {
                     await NavigationService.NavigateAsync<VerifyEmailPage>(new Dictionary<string, object>
                     {
-                        { "ActivateUser", Credentials.Password.Trim()}
+                        { NavParams.ActivateUser, Credentials.Password.Trim()}
                     }, true);
                 }
             }

@@ -13,6 +13,7 @@ using ObmeLia.ViewModels.Base;
 using ObmeLia.Core;
 using ObmeLia.Interfaces;
 using Microsoft.Extensions.Caching.Memory;
+using ObmeLia.Constants;
 
 namespace ObmeLia.ViewModels
 {
@@ -57,7 +58,7 @@ namespace ObmeLia.ViewModels
             {
                 IsLoading = true;
 
-                if (navigationParameters != null && navigationParameters.TryGetValue("PdfView", out var urlObj))
+                if (navigationParameters != null && navigationParameters.TryGetValue(NavParams.PdfView, out var urlObj))
                 {
                     var pdfUrl = urlObj as string;
                     if (!string.IsNullOrEmpty(pdfUrl))
@@ -114,7 +115,7 @@ namespace ObmeLia.ViewModels
         {
             await NavigationService.NavigateBackAsync(new Dictionary<string, object>()
             {
-                { "PDFViewerBack", true }
+                { NavParams.PDFViewerBack, true }
             });
         }
         #endregion
@@ -124,11 +125,11 @@ namespace ObmeLia.ViewModels
         }
         #region EventHandlers
 
-        private async void NegativePopupHelper_PrimaryButtonClicked(object? sender, EventArgs e)
+        private async void ConnectionLostNegPopupHelper_PrimaryButtonClicked(object? sender, EventArgs e)
         {
             var data = new Dictionary<string, object>
             {
-                { "RoutineDetailsErrorBack", String.Empty }
+                { NavParams.RoutineDetailsErrorBack, String.Empty }
             };
 
             //Reset the drives tab path, and navigate to the Drives Page.
@@ -142,18 +143,18 @@ namespace ObmeLia.ViewModels
         void IPageLifecycleAware.OnAppearing()
         {
             // Remove first (if existing)
-            ConnectionLostNegPopupHelper.PrimaryButtonClicked -= NegativePopupHelper_PrimaryButtonClicked;
-            ConnectionLostNegPopupHelper.HidePopupRequested -= NegativePopupHelper_PrimaryButtonClicked;
+            ConnectionLostNegPopupHelper.PrimaryButtonClicked -= ConnectionLostNegPopupHelper_PrimaryButtonClicked;
+            ConnectionLostNegPopupHelper.HidePopupRequested -= ConnectionLostNegPopupHelper_PrimaryButtonClicked;
 
             // Then add
-            ConnectionLostNegPopupHelper.PrimaryButtonClicked += NegativePopupHelper_PrimaryButtonClicked;
-            ConnectionLostNegPopupHelper.HidePopupRequested += NegativePopupHelper_PrimaryButtonClicked;
+            ConnectionLostNegPopupHelper.PrimaryButtonClicked += ConnectionLostNegPopupHelper_PrimaryButtonClicked;
+            ConnectionLostNegPopupHelper.HidePopupRequested += ConnectionLostNegPopupHelper_PrimaryButtonClicked;
         }
 
         void IPageLifecycleAware.OnDisappearing()
         {
-            ConnectionLostNegPopupHelper.PrimaryButtonClicked -= NegativePopupHelper_PrimaryButtonClicked;
-            ConnectionLostNegPopupHelper.HidePopupRequested -= NegativePopupHelper_PrimaryButtonClicked;
+            ConnectionLostNegPopupHelper.PrimaryButtonClicked -= ConnectionLostNegPopupHelper_PrimaryButtonClicked;
+            ConnectionLostNegPopupHelper.HidePopupRequested -= ConnectionLostNegPopupHelper_PrimaryButtonClicked;
         }
 
         void IPageLifecycleAware.OnFirstAppearing()
@@ -166,13 +167,13 @@ namespace ObmeLia.ViewModels
         #region INavigatedAware
         public void OnNavigatedTo(IDictionary<string, object>? navigationParameters)
         {
-            SettingsService.LogUserNavigateTo = "PDF Page (PDF)";
+            SettingsService.LogUserNavigateTo = Constants.Constants.NavigateNames.PDFPage;
             LogManager.LogUserActions();
         }
 
         public void OnNavigatedFrom(IDictionary<string, object>? navigationParameters)
         {
-            SettingsService.LogUserNavigateFrom = "PDF Page (PDF)";
+            SettingsService.LogUserNavigateFrom = Constants.Constants.NavigateNames.PDFPage;
         }
 
         public void OnNavigatingFrom(IDictionary<string, object>? navigationParameters)

@@ -13,6 +13,7 @@ using ObmeLia.Interfaces;
 using ObmeLia.Models;
 using ObmeLia.ViewModels.Base;
 using ObmeLia.Views.Drives;
+using ObmeLia.Constants;
 
 namespace ObmeLia.ViewModels;
 
@@ -201,7 +202,7 @@ public partial class ProfileWelcomeViewModel : BaseViewModel, IInitializable, IP
             await DataManager.ClearAllDataAsync();
             var data = new Dictionary<string, object>
             {
-                {"ProfileWelcomeBack", null}
+                {NavParams.ProfileWelcomeBack, null}
             };
 
             await _navigationService.NavigateBackAsync(data, true);
@@ -296,7 +297,7 @@ public partial class ProfileWelcomeViewModel : BaseViewModel, IInitializable, IP
                     }
                     else
                     {
-                        // ✅ Normal flow: show service evaluation popup
+                        // ✅ Normal flow: show the "information saved" popup
                         PopupHelper.ShowPopup();
                     }
                 }
@@ -357,13 +358,13 @@ public partial class ProfileWelcomeViewModel : BaseViewModel, IInitializable, IP
 
     public void OnNavigatedTo(IDictionary<string, object> navigationParameters)
     {
-        SettingsService.LogUserNavigateTo = "Profile Welcome Page (Login)";
+        SettingsService.LogUserNavigateTo = Constants.Constants.NavigateNames.ProfileWelcomePage;
         LogManager.LogUserActions();
     }
 
     public void OnNavigatedFrom(IDictionary<string, object> navigationParameters)
     {
-        SettingsService.LogUserNavigateFrom = "Profile Welcome Page (Login)";
+        SettingsService.LogUserNavigateFrom = Constants.Constants.NavigateNames.ProfileWelcomePage;
     }
 
     public void OnNavigatingFrom(IDictionary<string, object> navigationParameters)

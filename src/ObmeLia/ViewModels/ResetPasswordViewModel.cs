@@ -9,6 +9,7 @@ using ObmeLia.Helpers;
 using ObmeLia.Interfaces;
 using ObmeLia.ViewModels.Base;
 using ObmeLia.Views;
+using ObmeLia.Constants;
 
 namespace ObmeLia.ViewModels;
 
@@ -141,14 +142,14 @@ public partial class ResetPasswordViewModel : BaseViewModel, IInitializable, INa
     public void Refresh(IDictionary<string, object> navigationParameters)
     {
         if (navigationParameters != null &&
-            navigationParameters.TryGetValue("CreateNewPass", out object token))
+            navigationParameters.TryGetValue(NavParams.CreateNewPass, out object token))
         {
             _token = token as string;
             DataState = ForgotState.ChangePassword;
         }
         else
         {
-            Console.WriteLine("Ключ NavParams.SignUp не найден в параметрах.");
+            Console.WriteLine("Ключ NavParams.CreateNewPass не найден в параметрах.");
         }
     }
 
@@ -177,7 +178,7 @@ public partial class ResetPasswordViewModel : BaseViewModel, IInitializable, INa
             if (result.IsSuccess)
             {
                 await NavigationService.NavigateAsync<VerifyEmailPage>(
-                    new Dictionary<string, object>() { { "ResetPass", email } }, true);
+                    new Dictionary<string, object>() { { NavParams.ResetPass, email } }, true);
             }
         }
         catch (Exception ex)
@@ -193,18 +194,18 @@ public partial class ResetPasswordViewModel : BaseViewModel, IInitializable, INa
         IsServerWarningMessageVisible = false;
         HasPasswordWarnings = false;
         HasConfirmPasswordWarnings = false;
-        await NavigationService.NavigateBackAsync(new Dictionary<string, object>() { { "LoginBack", true } }, true);
+        await NavigationService.NavigateBackAsync(new Dictionary<string, object>() { { NavParams.LoginBack, true } }, true);
     }
 
     public void OnNavigatedTo(IDictionary<string, object> navigationParameters)
     {
-        SettingsService.LogUserNavigateTo = "Reset Password Page (Login)";
+        SettingsService.LogUserNavigateTo = Constants.Constants.NavigateNames.ResetPasswordPage;
         LogManager.LogUserActions();
     }
 
     public void OnNavigatedFrom(IDictionary<string, object> navigationParameters)
     {
-        SettingsService.LogUserNavigateFrom = "Reset Password Page (Login)";
+        SettingsService.LogUserNavigateFrom = Constants.Constants.NavigateNames.ResetPasswordPage;
     }
 
     public void OnNavigatingFrom(IDictionary<string, object> navigationParameters)

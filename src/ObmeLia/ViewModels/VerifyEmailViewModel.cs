@@ -80,7 +80,7 @@ namespace ObmeLia.ViewModels
         public async void Init(IDictionary<string, object> navigationParameters)
         {
             if (navigationParameters != null &&
-               navigationParameters.TryGetValue("SignUp", out var email))
+               navigationParameters.TryGetValue(NavParams.SignUp, out var email))
             {
                 FromSignUp = true;
                 Title = AppResources.Verification;
@@ -92,7 +92,7 @@ namespace ObmeLia.ViewModels
                 }
             }
             else if (navigationParameters != null &&
-               navigationParameters.TryGetValue("ResetPass", out var resetEmail))
+               navigationParameters.TryGetValue(NavParams.ResetPass, out var resetEmail))
             {
                 FromResetPass = true;
                 Title = AppResources.ResetPassword;
@@ -104,7 +104,7 @@ namespace ObmeLia.ViewModels
                 }
             }
             else if (navigationParameters != null &&
-               navigationParameters.TryGetValue("ActivateUser", out var pass))
+               navigationParameters.TryGetValue(NavParams.ActivateUser, out var pass))
             {
                 FromActivateUser = true;
                 Title = AppResources.Verification;
@@ -148,7 +148,7 @@ namespace ObmeLia.ViewModels
                 var data = await _apiService.RequestChangePasswordAsync(_emailValue.Trim(), ActivationCode.Trim());
                 if (data.IsSuccess)
                 {
-                    await NavigationService.NavigateBackAsync(new Dictionary<string, object>() { { "CreateNewPass", data.Data.Token } }, true);
+                    await NavigationService.NavigateBackAsync(new Dictionary<string, object>() { { NavParams.CreateNewPass, data.Data.Token } }, true);
                 }
                 else
                 {
@@ -157,7 +157,7 @@ namespace ObmeLia.ViewModels
             }
             catch (CommonWrongServerDataException e)
             {
-                IsActivationCodeWarningMessageVisible = e.Message.Equals("Verification code is not sent or invalid");
+                IsActivationCodeWarningMessageVisible = e.Message.Equals(Constants.Constants.ForgotCodeMessage);
             }
             catch (Exception e)
             {
@@ -169,7 +169,7 @@ namespace ObmeLia.ViewModels
         {
             try
             {
-                var data = await _apiService.SendCodeForNonActiveUserAsync(userId);
+                await _apiService.SendCodeForNonActiveUserAsync(userId);
             }
             catch (Exception e)
             {
@@ -245,7 +245,7 @@ namespace ObmeLia.ViewModels
                 }
                 else
                 {
-                    var data = await _apiService.GetVerificationCodeAsync(_emailValue);
+                    await _apiService.GetVerificationCodeAsync(_emailValue);
                 }
                 await countdownTask;
             }
@@ -258,7 +258,7 @@ namespace ObmeLia.ViewModels
         [RelayCommand]
         private async Task GoBack()
         {
-            await NavigationService.NavigateBackAsync(new Dictionary<string, object>() { { "LoginBack", true } }, true);
+            await NavigationService.NavigateBackAsync(new Dictionary<string, object>() { { NavParams.LoginBack, true } }, true);
         }
         
         private async void OnButtonClicked(object sender, EventArgs e)
@@ -266,12 +266,12 @@ namespace ObmeLia.ViewModels
             if (FromActivateUser)
             {
                 _settingsService.DeletePaths();
-                await NavigationService.NavigateBackAsync(new Dictionary<string, object>() { { "LoginBack", true } }, true);
+                await NavigationService.NavigateBackAsync(new Dictionary<string, object>() { { NavParams.LoginBack, true } }, true);
             }
             else
             {
                 _settingsService.IsRememberMe = false;
-                await NavigationService.NavigateBackAsync(new Dictionary<string, object>() { { "LoginBack", true } }, true);
+                await NavigationService.NavigateBackAsync(new Dictionary<string, object>() { { NavParams.LoginBack, true } }, true);
             }
         }
 
@@ -279,13 +279,13 @@ namespace ObmeLia.ViewModels
         #region Navigators
         public void OnNavigatedTo(IDictionary<string, object> navigationParameters)
         {
-            SettingsService.LogUserNavigateTo = "Verify Email Page (Login)";
+            SettingsService.LogUserNavigateTo = Constants.Constants.NavigateNames.VerifyEmailPage;
             LogManager.LogUserActions();
         }
 
         public void OnNavigatedFrom(IDictionary<string, object> navigationParameters)
         {
-            SettingsService.LogUserNavigateFrom = "Verify Email Page (Login)";
+            SettingsService.LogUserNavigateFrom = Constants.Constants.NavigateNames.VerifyEmailPage;
         }
 
         public void OnNavigatingFrom(IDictionary<string, object> navigationParameters)

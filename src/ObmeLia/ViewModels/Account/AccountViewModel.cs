@@ -229,7 +229,7 @@ namespace ObmeLia.ViewModels.Account
         {
             Dictionary<string, object>? data = new Dictionary<string, object>
             {
-                { "BuyQuants", null }
+                { NavParams.BuyQuants, null }
             };
             await SwitchTab(TabItemEnum.Shop, data);
         }
@@ -290,14 +290,14 @@ namespace ObmeLia.ViewModels.Account
 
         public void OnNavigatedTo(IDictionary<string, object?> navigationParameters)
         {
-            SettingsService.LogUserNavigateTo = "Account Page (Account route)";
+            SettingsService.LogUserNavigateTo = Constants.Constants.NavigateNames.AccountPage;
 
             LogManager.LogUserActions();
         }
 
         public void OnNavigatedFrom(IDictionary<string, object?> navigationParameters)
         {
-            SettingsService.LogUserNavigateFrom = "Account Page (Account route)";
+            SettingsService.LogUserNavigateFrom = Constants.Constants.NavigateNames.AccountPage;
         }
 
         public void OnNavigatingFrom(IDictionary<string, object?> navigationParameters)

@@ -113,7 +113,7 @@ public partial class EditPasswordViewModel : BaseViewModel, IInitializable, IPag
         try
         {
             var countdownTask = StartCountdownAsync(Constants.Constants.ResendNewCodeTime);
-            var data = await _apiService.GetVerificationCodeAsync(_settingsService.UserProfile.Email);
+            await _apiService.GetVerificationCodeAsync(_settingsService.UserProfile.Email);
             await countdownTask;
         }
         catch (Exception e)
@@ -200,7 +200,7 @@ public partial class EditPasswordViewModel : BaseViewModel, IInitializable, IPag
         }
         catch (CommonWrongServerDataException e)
         {
-            IsActivationCodeWarningMessageVisible = e.Message.Equals("Verification code is not sent or invalid");
+            IsActivationCodeWarningMessageVisible = e.Message.Equals(Constants.Constants.ForgotCodeMessage);
         }
         catch (Exception e)
         {
@@ -218,7 +218,7 @@ public partial class EditPasswordViewModel : BaseViewModel, IInitializable, IPag
         HasConfirmPasswordWarnings = false;
         IsConfirmPasswordWarningMessageVisible = false;
         IsPasswordWarningMessageVisible = false;
-        if (!ValidateSignUpCredentials())
+        if (!ValidateNewPassword())
         {
             return;
         }
@@ -240,7 +240,7 @@ public partial class EditPasswordViewModel : BaseViewModel, IInitializable, IPag
         }
     }
 
-    private bool ValidateSignUpCredentials()
+    private bool ValidateNewPassword()
     {
         if (string.IsNullOrWhiteSpace(Password))
         {
@@ -277,13 +277,13 @@ public partial class EditPasswordViewModel : BaseViewModel, IInitializable, IPag
 
     public void OnNavigatedTo(IDictionary<string, object> navigationParameters)
     {
-        SettingsService.LogUserNavigateTo = "Edit Password Page (Account route)";
+        SettingsService.LogUserNavigateTo = Constants.Constants.NavigateNames.EditPasswordPage;
         LogManager.LogUserActions();
     }
 
     public void OnNavigatedFrom(IDictionary<string, object> navigationParameters)
     {
-        SettingsService.LogUserNavigateFrom = "Edit Password Page (Account route)";
+        SettingsService.LogUserNavigateFrom = Constants.Constants.NavigateNames.EditPasswordPage;
     }
 
     public void OnNavigatingFrom(IDictionary<string, object> navigationParameters)

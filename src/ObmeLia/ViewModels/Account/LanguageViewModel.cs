@@ -81,13 +81,13 @@ public partial class LanguageViewModel : BaseViewModel, IInitializable, INavigat
     }
     public void OnNavigatedTo(IDictionary<string, object> navigationParameters)
     {
-        SettingsService.LogUserNavigateTo = "Language Page (Account route)";
+        SettingsService.LogUserNavigateTo = Constants.Constants.NavigateNames.LanguagePage;
         LogManager.LogUserActions();
     }
 
     public void OnNavigatedFrom(IDictionary<string, object> navigationParameters)
     {
-        SettingsService.LogUserNavigateFrom = "Language Page (Account route)";
+        SettingsService.LogUserNavigateFrom = Constants.Constants.NavigateNames.LanguagePage;
     }
 
 

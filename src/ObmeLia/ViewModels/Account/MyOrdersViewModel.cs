@@ -9,6 +9,7 @@ using ObmeLia.Interfaces;
 using ObmeLia.Models;
 using ObmeLia.ViewModels.Base;
 using ObmeLia.Views.Account;
+using ObmeLia.Constants;
 
 namespace ObmeLia.ViewModels.Account;
 
@@ -92,11 +93,11 @@ public partial class MyOrdersViewModel : BaseViewModel, IInitializable, INavigat
         if (orders is not null)
         {
             ActiveOrders = new(orders
-                                        .Where(o => o.Status != 4 && o.Status != 5)
+                                        .Where(o => o.Status != (int)OrderStatus.Completed && o.Status != (int)OrderStatus.Canceled)
                                         .OrderByDescending(o => o.CreatedAt));
 
             HistoryOrders = new(orders
-                                        .Where(o => o.Status == 4 || o.Status == 5)
+                                        .Where(o => o.Status == (int)OrderStatus.Completed || o.Status == (int)OrderStatus.Canceled)
                                         .OrderByDescending(o => o.CreatedAt));
 
             DataState = ActiveOrders.Any() || HistoryOrders.Any() ? DataState.Idle : DataState.Empty;
@@ -120,7 +121,7 @@ public partial class MyOrdersViewModel : BaseViewModel, IInitializable, INavigat
     {
         var dictionary = new Dictionary<string, object>()
         {
-           { "ServerOrder", model.Id }
+           { NavParams.ServerOrder, model.Id }
         };
 
         await NavigationService.NavigateAsync<OrderDetailsPage>(dictionary, true);
@@ -131,7 +132,7 @@ public partial class MyOrdersViewModel : BaseViewModel, IInitializable, INavigat
     {
         var dictionary = new Dictionary<string, object>()
         {
-           { "MyOrders", null }
+           { NavParams.MyOrders, null }
         };
 
         await SwitchTab(TabItemEnum.Shop, dictionary);
@@ -139,13 +140,13 @@ public partial class MyOrdersViewModel : BaseViewModel, IInitializable, INavigat
 
     public void OnNavigatedTo(IDictionary<string, object> navigationParameters)
     {
-        SettingsService.LogUserNavigateTo = "My Orders Page (Account route)";
+        SettingsService.LogUserNavigateTo = Constants.Constants.NavigateNames.MyOrdersPage;
         LogManager.LogUserActions();
     }
 
     public void OnNavigatedFrom(IDictionary<string, object> navigationParameters)
     {
-        SettingsService.LogUserNavigateFrom = "My Orders Page (Account route)";
+        SettingsService.LogUserNavigateFrom = Constants.Constants.NavigateNames.MyOrdersPage;
     }
 
 

@@ -10,6 +10,7 @@ using ObmeLia.Helpers;
 using ObmeLia.Interfaces;
 using ObmeLia.Models;
 using ObmeLia.ViewModels.Base;
+using ObmeLia.Constants;
 
 namespace ObmeLia.ViewModels.Account;
 
@@ -175,7 +176,7 @@ public partial class MySubscriptionsViewModel : BaseViewModel, IInitializable, I
     [RelayCommand]
     private async Task BuySubscription()
     {
-        var data = new Dictionary<string, object> { { "MySubscriptions", null } };
+        var data = new Dictionary<string, object> { { NavParams.MySubscriptions, null } };
         await SwitchTab(TabItemEnum.Shop, data);
     }
 
@@ -213,7 +214,7 @@ public partial class MySubscriptionsViewModel : BaseViewModel, IInitializable, I
 
     public void OnNavigatedTo(IDictionary<string, object>? navigationParameters)
     {
-        SettingsService.LogUserNavigateTo = "My Subscriptions Page (Account route)";
+        SettingsService.LogUserNavigateTo = Constants.Constants.NavigateNames.MySubscriptionsPage;
         LogManager.LogUserActions();
     }
 
@@ -223,7 +224,7 @@ public partial class MySubscriptionsViewModel : BaseViewModel, IInitializable, I
 
     public void OnNavigatedFrom(IDictionary<string, object>? navigationParameters)
     {
-        SettingsService.LogUserNavigateFrom = "My Subscriptions Page (Account route)";
+        SettingsService.LogUserNavigateFrom = Constants.Constants.NavigateNames.MySubscriptionsPage;
     }
 
     #endregion

@@ -15,6 +15,7 @@ using ObmeLia.Models;
 using ObmeLia.ViewModels.Base;
 using ObmeLia.Views.Account;
 using ApplicationResources = ObmeLia.ApplicationResources;
+using ObmeLia.Constants;
 
 namespace ObmeLia.ViewModels.Account
 {
@@ -79,7 +80,7 @@ namespace ObmeLia.ViewModels.Account
 
         public async void Init(IDictionary<string, object> navigationParameters)
         {
-            if (navigationParameters is not null && navigationParameters.TryGetValue("ServerOrder", out var data)
+            if (navigationParameters is not null && navigationParameters.TryGetValue(NavParams.ServerOrder, out var data)
                                                 && data is string id)
             {
                 _id = id;
@@ -157,7 +158,7 @@ namespace ObmeLia.ViewModels.Account
         {
             var data = new Dictionary<string, object>
             {
-                { "ProductModel", item }
+                { NavParams.ProductModel, item }
             };
             await NavigationService.NavigateAsync<ProductDetailsPage>(data, true);
         }
@@ -171,13 +172,13 @@ namespace ObmeLia.ViewModels.Account
         
         public void OnNavigatedTo(IDictionary<string, object> navigationParameters)
         {
-            SettingsService.LogUserNavigateTo = "Order Details Page (Account route)";
+            SettingsService.LogUserNavigateTo = Constants.Constants.NavigateNames.OrderDetailsPage;
             LogManager.LogUserActions();
         }
 
         public void OnNavigatedFrom(IDictionary<string, object> navigationParameters)
         {
-            SettingsService.LogUserNavigateFrom = "Order Details Page (Account route)";
+            SettingsService.LogUserNavigateFrom = Constants.Constants.NavigateNames.OrderDetailsPage;
         }
 
         public void OnNavigatingFrom(IDictionary<string, object> navigationParameters)

@@ -153,12 +153,12 @@ public partial class PersonalViewModel : BaseViewModel, IInitializable, IPageLif
 
     public void OnNavigatedTo(IDictionary<string, object> navigationParameters)
     {
-        this.SettingsService.LogUserNavigateTo = "Personal Page (Account route)";
+        this.SettingsService.LogUserNavigateTo = Constants.Constants.NavigateNames.PersonalPage;
         LogManager.LogUserActions();
     }
     public void OnNavigatedFrom(IDictionary<string, object> navigationParameters)
     {
-        this.SettingsService.LogUserNavigateFrom = "Personal Page (Account route)";
+        this.SettingsService.LogUserNavigateFrom = Constants.Constants.NavigateNames.PersonalPage;
     }
 
     public void OnNavigatingFrom(IDictionary<string, object> navigationParameters)

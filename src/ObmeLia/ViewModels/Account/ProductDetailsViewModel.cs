@@ -4,6 +4,7 @@ using ObmeLia.Enums;
 using ObmeLia.Helpers;
 using ObmeLia.Models;
 using ObmeLia.ViewModels.Base;
+using ObmeLia.Constants;
 
 namespace ObmeLia.ViewModels.Account;
 
@@ -27,7 +28,7 @@ public partial class ProductDetailsViewModel : BaseViewModel, IInitializable, IN
 
     public void Init(IDictionary<string, object> navigationParameters)
     {
-        if (navigationParameters != null && navigationParameters.TryGetValue("ProductModel", out var obj))
+        if (navigationParameters != null && navigationParameters.TryGetValue(NavParams.ProductModel, out var obj))
         {
             // Avoid throwing InvalidCastException if incorrect type passed
             if (obj is DeviceKit model)
@@ -41,13 +42,13 @@ public partial class ProductDetailsViewModel : BaseViewModel, IInitializable, IN
 
     public void OnNavigatedTo(IDictionary<string, object> navigationParameters)
     {
-        SettingsService.LogUserNavigateTo = "Product Details Page (Account route)";
+        SettingsService.LogUserNavigateTo = Constants.Constants.NavigateNames.ProductDetailsPage;
         LogManager.LogUserActions();
     }
 
     public void OnNavigatedFrom(IDictionary<string, object> navigationParameters)
     {
-        SettingsService.LogUserNavigateFrom = "Product Details Page (Account route)";
+        SettingsService.LogUserNavigateFrom = Constants.Constants.NavigateNames.ProductDetailsPage;
     }
 
     public void OnNavigatingFrom(IDictionary<string, object> navigationParameters)

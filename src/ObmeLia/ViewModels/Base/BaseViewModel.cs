@@ -57,7 +57,7 @@ public partial class BaseViewModel : ObservableObject
         DataManager.InternetStateChanged += OnInternetStateChanged;
 
         _adapter = CrossBluetoothLE.Current.Adapter;
-        _adapter.DeviceConnectionLost += DeviceManager_DeviceDisconnected;
+        _adapter.DeviceConnectionLost += Adapter_DeviceConnectionLost;
         SetOrientation();
         InitializeTabItem();
 
@@ -81,7 +81,7 @@ public partial class BaseViewModel : ObservableObject
             SettingsService.HelpTabPath = "//Tabs/Help";
     }
 
-    private void DeviceManager_DeviceDisconnected(object sender, DeviceErrorEventArgs e)
+    private void Adapter_DeviceConnectionLost(object sender, DeviceErrorEventArgs e)
     {
         ShowDeviceDisconnectedPopup();
     }
@@ -106,11 +106,11 @@ public partial class BaseViewModel : ObservableObject
     async void OnInternetStateChanged(bool isConnected)
     {
         IsInternetConnectionOff = !isConnected;
-        await DoLogicWhenICChange(isConnected);
+        await DoLogicWhenInternetConnectionChanges(isConnected);
 
     }
 
-    public virtual Task DoLogicWhenICChange(bool isConnected)
+    public virtual Task DoLogicWhenInternetConnectionChanges(bool isConnected)
     {
         return Task.FromResult(0);
     }

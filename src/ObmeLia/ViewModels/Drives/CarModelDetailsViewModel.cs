@@ -39,12 +39,12 @@ namespace ObmeLia.ViewModels.Drives
             ConnectionLostNegPopupHelper = new PopupHelper();
         }
 
-        private async void NegativePopupHelper_PrimaryButtonClicked(object sender, EventArgs e)
+        private async void ConnectionLostNegPopupHelper_PrimaryButtonClicked(object sender, EventArgs e)
         {
             IsDeviceReconnectedPopupShowed = false;
             Dictionary<string, object> data = new()
             {
-                { "RoutineDetailsErrorBack", string.Empty }
+                { NavParams.RoutineDetailsErrorBack, string.Empty }
             };
             SettingsService.DrivesTabPath = "//Tabs/Drives";
             await NavigationService.NavigateToRouteAsync("//Tabs/Drives", data, true);
@@ -58,7 +58,7 @@ namespace ObmeLia.ViewModels.Drives
 
         public void Init(IDictionary<string, object>? navigationParameters)
         {
-            if (navigationParameters != null && navigationParameters.TryGetValue("CarModelDetails", out var value))
+            if (navigationParameters != null && navigationParameters.TryGetValue(NavParams.CarModelDetails, out var value))
             {
                 BrandModels = [];
                 if (value is Brand brandModelDetails)
@@ -83,14 +83,14 @@ namespace ObmeLia.ViewModels.Drives
 
         public void OnAppearing()
         {
-            ConnectionLostNegPopupHelper.PrimaryButtonClicked += NegativePopupHelper_PrimaryButtonClicked;
-            ConnectionLostNegPopupHelper.HidePopupRequested += NegativePopupHelper_PrimaryButtonClicked;
+            ConnectionLostNegPopupHelper.PrimaryButtonClicked += ConnectionLostNegPopupHelper_PrimaryButtonClicked;
+            ConnectionLostNegPopupHelper.HidePopupRequested += ConnectionLostNegPopupHelper_PrimaryButtonClicked;
         }
 
         public void OnDisappearing()
         {
-            ConnectionLostNegPopupHelper.PrimaryButtonClicked -= NegativePopupHelper_PrimaryButtonClicked;
-            ConnectionLostNegPopupHelper.HidePopupRequested -= NegativePopupHelper_PrimaryButtonClicked;
+            ConnectionLostNegPopupHelper.PrimaryButtonClicked -= ConnectionLostNegPopupHelper_PrimaryButtonClicked;
+            ConnectionLostNegPopupHelper.HidePopupRequested -= ConnectionLostNegPopupHelper_PrimaryButtonClicked;
         }
 
         public void OnFirstAppearing()
@@ -103,7 +103,7 @@ namespace ObmeLia.ViewModels.Drives
             var url = string.Format(Constants.Constants.PartModelPDFURL, model.PartModelId);
             Dictionary<string, object> data = new()
             {
-                { "PdfView", url }
+                { NavParams.PdfView, url }
             };
             await NavigationService.NavigateAsync<PDFViewPage>(data, true);
         }
@@ -111,20 +111,20 @@ namespace ObmeLia.ViewModels.Drives
         [RelayCommand]
         private async Task OpenRoutines(BrandModel model)
         {
-            var sendModel = _dataManager.GetPartModelByID(model.PartModelId);
+            var partModel = _dataManager.GetPartModelByID(model.PartModelId);
             var balance = await _shopManager.GetMyBalanceAsync();
-            var name = sendModel == null ? string.Empty : sendModel.Name;
+            var name = partModel == null ? string.Empty : partModel.Name;
             var partModelId = model.PartModelId;
             Dictionary<string, object> data = new()
             {
-                { "Routines", new Tuple<string, string, int>(name, partModelId, balance) }
+                { NavParams.Routines, new Tuple<string, string, int>(name, partModelId, balance) }
             };
             await NavigationService.NavigateAsync<RoutinesPage>(data, true);
         }
 
         public async void OnNavigatedTo(IDictionary<string, object>? navigationParameters)
         {
-            SettingsService.LogUserNavigateTo = "CarModel Details Page (Devices route)";
+            SettingsService.LogUserNavigateTo = Constants.Constants.NavigateNames.CarModelDetailsPage;
             LogManager.LogUserActions();
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)
             {
@@ -134,7 +134,7 @@ namespace ObmeLia.ViewModels.Drives
 
         public void OnNavigatedFrom(IDictionary<string, object>? navigationParameters)
         {
-            SettingsService.LogUserNavigateFrom = "CarModel Details Page (Devices route)";
+            SettingsService.LogUserNavigateFrom = Constants.Constants.NavigateNames.CarModelDetailsPage;
         }
 
         public void OnNavigatingFrom(IDictionary<string, object>? navigationParameters)

@@ -34,12 +34,12 @@ namespace ObmeLia.ViewModels.Drives
             ConnectionLostNegPopupHelper = new PopupHelper();
         }
 
-        private async void NegativePopupHelper_PrimaryButtonClicked(object sender, EventArgs e)
+        private async void ConnectionLostNegPopupHelper_PrimaryButtonClicked(object sender, EventArgs e)
         {
             IsDeviceReconnectedPopupShowed = false;
             Dictionary<string, object> data = new()
             {
-                { "RoutineDetailsErrorBack", string.Empty }
+                { NavParams.RoutineDetailsErrorBack, string.Empty }
             };
             SettingsService.DrivesTabPath = "//Tabs/Drives";
             await NavigationService.NavigateToRouteAsync("//Tabs/Drives", data, true);
@@ -53,7 +53,7 @@ namespace ObmeLia.ViewModels.Drives
 
         public async void Init(IDictionary<string, object>? navigationParameters)
         {
-            if (navigationParameters != null && navigationParameters.TryGetValue("DriveDetails", out var data))
+            if (navigationParameters != null && navigationParameters.TryGetValue(NavParams.DriveDetails, out var data))
             {
                 if (data is DriveModel productModel)
                 {
@@ -68,14 +68,14 @@ namespace ObmeLia.ViewModels.Drives
 
         public void OnAppearing()
         {
-            ConnectionLostNegPopupHelper.PrimaryButtonClicked += NegativePopupHelper_PrimaryButtonClicked;
-            ConnectionLostNegPopupHelper.HidePopupRequested += NegativePopupHelper_PrimaryButtonClicked;
+            ConnectionLostNegPopupHelper.PrimaryButtonClicked += ConnectionLostNegPopupHelper_PrimaryButtonClicked;
+            ConnectionLostNegPopupHelper.HidePopupRequested += ConnectionLostNegPopupHelper_PrimaryButtonClicked;
         }
 
         public void OnDisappearing()
         {
-            ConnectionLostNegPopupHelper.PrimaryButtonClicked -= NegativePopupHelper_PrimaryButtonClicked;
-            ConnectionLostNegPopupHelper.HidePopupRequested -= NegativePopupHelper_PrimaryButtonClicked;
+            ConnectionLostNegPopupHelper.PrimaryButtonClicked -= ConnectionLostNegPopupHelper_PrimaryButtonClicked;
+            ConnectionLostNegPopupHelper.HidePopupRequested -= ConnectionLostNegPopupHelper_PrimaryButtonClicked;
         }
 
         public void OnFirstAppearing()
@@ -87,7 +87,7 @@ namespace ObmeLia.ViewModels.Drives
         {
             Dictionary<string, object> data = new()
             {
-                { "Cart", ProductModel }
+                { NavParams.Cart, ProductModel }
             };
             await NavigationService.NavigateAsync<CartPage>(data, true);
         }
@@ -97,20 +97,20 @@ namespace ObmeLia.ViewModels.Drives
         {
             Dictionary<string, object> data = new()
             {
-                { "Connect", ProductModel.Id }
+                { NavParams.Connect, ProductModel.Id }
             };
             await NavigationService.NavigateBackAsync(data, true);
         }
 
         public void OnNavigatedTo(IDictionary<string, object>? navigationParameters)
         {
-            SettingsService.LogUserNavigateTo = "Device Details Page (Devices route)";
+            SettingsService.LogUserNavigateTo = Constants.Constants.NavigateNames.DriveDetailsPage;
             LogManager.LogUserActions();
         }
 
         public void OnNavigatedFrom(IDictionary<string, object>? navigationParameters)
         {
-            SettingsService.LogUserNavigateFrom = "Device Details Page (Devices route)";
+            SettingsService.LogUserNavigateFrom = Constants.Constants.NavigateNames.DriveDetailsPage;
         }
 
         public void OnNavigatingFrom(IDictionary<string, object>? navigationParameters)

@@ -87,7 +87,7 @@ namespace ObmeLia.ViewModels.Drives
 
         public async void Init(IDictionary<string, object> navigationParameters)
         {
-            if (navigationParameters is not null && navigationParameters.TryGetValue("DriveInformation", out var data))
+            if (navigationParameters is not null && navigationParameters.TryGetValue(NavParams.DriveInformation, out var data))
             {
                 if (data is DriveModel model)
                 {
@@ -113,38 +113,37 @@ namespace ObmeLia.ViewModels.Drives
         }
         public async void OnNavigatedTo(IDictionary<string, object> navigationParameters)
         {
-            SettingsService.LogUserNavigateTo = "Device Information Page (Devices route)";
+            SettingsService.LogUserNavigateTo = Constants.Constants.NavigateNames.DriveInformationPage;
             LogManager.LogUserActions();
             IsDeviceReconnectedPopupShowed = false;
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)
             {
                 await _dataManager.GetFreshAllRoutinesAsync();
             }
-            if (navigationParameters is not null && navigationParameters.TryGetValue("FirmwareUpdateBack", out var data))
+            if (navigationParameters is not null && navigationParameters.TryGetValue(NavParams.FirmwareUpdateBack, out var data))
             {
                 var version = data as string;
                 CurrentDevice.IsUpdateAvailable = false;
                 CurrentDevice.Version = version;
                 VersionString = version;
-                CurrentDevice.Version = version;
                 await RegisterAsync(CurrentDevice.ConfigurationModel.Device.Id, version);
                 await GetConfiguration(CurrentDevice.ConfigurationModel.Device.Id, version, RootAppNamespace.FWType_e.FwtWorkFw);
             }
-            if (navigationParameters is not null && navigationParameters.TryGetValue("FirmwareUpdateErrorBack", out var errordata))
+            if (navigationParameters is not null && navigationParameters.TryGetValue(NavParams.FirmwareUpdateErrorBack, out var errordata))
             {
                 if (errordata is string version)
                 {
 
                 }
             }
-            if (navigationParameters is not null && navigationParameters.TryGetValue("PDFViewerBack", out var pdfData))
+            if (navigationParameters is not null && navigationParameters.TryGetValue(NavParams.PDFViewerBack, out _))
             {
             }
         }
 
         public void OnNavigatedFrom(IDictionary<string, object> navigationParameters)
         {
-            SettingsService.LogUserNavigateFrom = "Device Information Page (Devices route)";
+            SettingsService.LogUserNavigateFrom = Constants.Constants.NavigateNames.DriveInformationPage;
         }
 
         public void OnNavigatingFrom(IDictionary<string, object> navigationParameters)
@@ -155,16 +154,16 @@ namespace ObmeLia.ViewModels.Drives
         public async void OnAppearing()
         {
             NegativePopupHelper.PrimaryButtonClicked += OnNegativePrimaryButtonClicked;
-            ConnectionLostNegPopupHelper.PrimaryButtonClicked += NegativePopupHelper_PrimaryButtonClicked;
-            ConnectionLostNegPopupHelper.HidePopupRequested += NegativePopupHelper_PrimaryButtonClicked;
+            ConnectionLostNegPopupHelper.PrimaryButtonClicked += ConnectionLostNegPopupHelper_PrimaryButtonClicked;
+            ConnectionLostNegPopupHelper.HidePopupRequested += ConnectionLostNegPopupHelper_PrimaryButtonClicked;
             _deviceManager.OnDeviceErrorOccurred += HandleDeviceError;
             Shell.Current.Navigating += Shell_Navigating;
         }
         public async void OnDisappearing()
         {
             NegativePopupHelper.PrimaryButtonClicked -= OnNegativePrimaryButtonClicked;
-            ConnectionLostNegPopupHelper.PrimaryButtonClicked -= NegativePopupHelper_PrimaryButtonClicked;
-            ConnectionLostNegPopupHelper.HidePopupRequested -= NegativePopupHelper_PrimaryButtonClicked;
+            ConnectionLostNegPopupHelper.PrimaryButtonClicked -= ConnectionLostNegPopupHelper_PrimaryButtonClicked;
+            ConnectionLostNegPopupHelper.HidePopupRequested -= ConnectionLostNegPopupHelper_PrimaryButtonClicked;
             _deviceManager.OnDeviceErrorOccurred -= HandleDeviceError;
             Shell.Current.Navigating -= Shell_Navigating;
         }
@@ -173,11 +172,11 @@ namespace ObmeLia.ViewModels.Drives
         {
             
         }
-        private async void NegativePopupHelper_PrimaryButtonClicked(object? sender, EventArgs e)
+        private async void ConnectionLostNegPopupHelper_PrimaryButtonClicked(object? sender, EventArgs e)
         {
             var data = new Dictionary<string, object>
             {
-                { "RoutineDetailsErrorBack", string.Empty }
+                { NavParams.RoutineDetailsErrorBack, string.Empty }
             };
             SettingsService.DrivesTabPath = "//Tabs/Drives";
             await NavigationService.NavigateToRouteAsync("//Tabs/Drives", data, true);
@@ -195,7 +194,7 @@ namespace ObmeLia.ViewModels.Drives
         {
             try
             {
-                var result = await _apiService.RegisterDeviceAsync(deviceId.Trim(), fwVersion);
+                await _apiService.RegisterDeviceAsync(deviceId.Trim(), fwVersion);
             }
             catch (Exception ex)
             {
@@ -218,7 +217,7 @@ namespace ObmeLia.ViewModels.Drives
                         _dataManager.SetConfiguration(response.Configuration);
                         if (!string.IsNullOrEmpty(fwVersion))
                         {
-                            CurrentDevice.Version = fwVersion.ToString();
+                            CurrentDevice.Version = fwVersion;
                         }
                         var appVersion = AppInfo.VersionString;
                         var deviceVersion = response.Configuration.Device.FirmwareMinAppVersion;
@@ -228,7 +227,7 @@ namespace ObmeLia.ViewModels.Drives
                             IsDeviceReconnectedPopupShowed = true;
                             var backdata = new Dictionary<string, object>
                             {
-                                { "DisconnectOldApp", null }
+                                { NavParams.DisconnectOldApp, null }
                             };
                             await NavigationService.NavigateBackAsync(backdata, true);
                             return;
@@ -239,7 +238,7 @@ namespace ObmeLia.ViewModels.Drives
                         CurrentDevice.LastKnownVersion = response.Configuration.Device.FirmwareVersion;
                         CurrentDevice.NewerFirmware = response.NewerFirmware;
                         CurrentDevice.NewerFirmwareDescription = response.NewerFirmwareDescription;
-                        CurrentDevice.IsWorkFWState = type == RootAppNamespace.FWType_e.FwtWorkFw ? true : false;
+                        CurrentDevice.IsWorkFWState = type == RootAppNamespace.FWType_e.FwtWorkFw;
                         CurrentDevice.IsConnected = true;
                         CurrentDevice.IsUpdateAvailable = response.UpdateAvailable;
                         SettingsService.HasUserDevices = true;
@@ -268,7 +267,7 @@ namespace ObmeLia.ViewModels.Drives
             IsDeviceReconnectedPopupShowed = true;
             var data = new Dictionary<string, object>
             {
-                { "Disconnect", null }
+                { NavParams.Disconnect, null }
             };
             await NavigationService.NavigateBackAsync(data, true);
         }
@@ -277,7 +276,7 @@ namespace ObmeLia.ViewModels.Drives
         {
             var data = new Dictionary<string, object>
             {
-                { "Disconnect", null }
+                { NavParams.Disconnect, null }
             };
             await NavigationService.NavigateBackAsync(data, true);
         }
@@ -299,7 +298,7 @@ namespace ObmeLia.ViewModels.Drives
         {
             var data = new Dictionary<string, object>
             {
-                { "CarModelDetails", brand }
+                { NavParams.CarModelDetails, brand }
             };
             await NavigationService.NavigateAsync<CarModelDetailsPage>(data, true);
         }
@@ -309,7 +308,7 @@ namespace ObmeLia.ViewModels.Drives
         {
             var data = new Dictionary<string, object>
             {
-                { "FirmwareUpdate", CurrentDevice }
+                { NavParams.FirmwareUpdate, CurrentDevice }
             };
             await NavigationService.NavigateAsync<FirmwareUpdatePage>(data, true);
         }
@@ -329,7 +328,7 @@ namespace ObmeLia.ViewModels.Drives
             var url = string.Format(Constants.Constants.PartModelPDFURL, id);
             var data = new Dictionary<string, object>
             {
-                { "PdfView", url }
+                { NavParams.PdfView, url }
             };
             await NavigationService.NavigateAsync<PDFViewPage>(data, true);
         }
@@ -339,7 +338,7 @@ namespace ObmeLia.ViewModels.Drives
         {
             var data = new Dictionary<string, object>
             {
-                { "DriveDetails", CurrentDevice }
+                { NavParams.DriveDetails, CurrentDevice }
             };
             await NavigationService.NavigateAsync<DriveDetailsPage>(data, true);
         }

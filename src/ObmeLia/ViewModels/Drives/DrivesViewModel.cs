@@ -26,6 +26,7 @@ using Realms;
 using MyDeviceState = ObmeLia.Enums.MyDeviceState;
 using Realm = Realms.Realm;
 using ObmeLia.ApplicationResources;
+using ObmeLia.Constants;
 namespace ObmeLia.ViewModels.Drives;
 
 [TabParent(TabItemEnum.Drives)]
@@ -70,7 +71,7 @@ public partial class DrivesViewModel : BasePermissionsViewModel, IInitializable,
     private string _currentConnectedDeviceId;
     private bool _isDeviceNotFound;
     private readonly ILogManager _logManager;
-    private RootAppNamespace.FWType_e _currentDeviceState;
+    private RootAppNamespace.FWType_e _currentFirmwareType;
     private FWErrorResponse _errorUpdateInfo;
     private bool _isUpdateBroken;
 
@@ -96,7 +97,7 @@ public partial class DrivesViewModel : BasePermissionsViewModel, IInitializable,
     [RelayCommand]
     private async Task SendLog() => await LogManager.ShareLogAsync();
 
-    public override async Task DoLogicWhenICChange(bool isConnected)
+    public override async Task DoLogicWhenInternetConnectionChanges(bool isConnected)
     {
         if (isConnected)
         {
@@ -244,7 +245,7 @@ public partial class DrivesViewModel : BasePermissionsViewModel, IInitializable,
             return;
         }
 
-        Dictionary<string, object> data = new() { { "DriveInformation", CurrentDevice } };
+        Dictionary<string, object> data = new() { { NavParams.DriveInformation, CurrentDevice } };
         SettingsService.DeviceID = _currentConnectedDeviceId;
         IsLoading = false;
         await NavigationService.NavigateAsync<DriveInformationPage>(data);
@@ -422,7 +423,7 @@ public partial class DrivesViewModel : BasePermissionsViewModel, IInitializable,
             fwVersion = VersionConverter.ConvertToVersionString(obj.Info.FWVer);
             _logManager.LogMinimal($"Device {_currentConnectedDeviceId} connected with firmware version: {fwVersion} --- obj.FWType == RootAppNamespace.FWType_e.FwtWorkFw");
 
-            _currentDeviceState = RootAppNamespace.FWType_e.FwtWorkFw;
+            _currentFirmwareType = RootAppNamespace.FWType_e.FwtWorkFw;
             _isUpdateBroken = !obj.Info.Flexray1Ready || !obj.Info.Flexray2Ready;
             CurrentDevice.AreFlexesBroken = _isUpdateBroken;
             _logManager.LogMinimal("Flexray1Ready " + obj.Info.Flexray1Ready + " --------Flexray2Ready "+ obj.Info.Flexray2Ready);
@@ -435,7 +436,7 @@ public partial class DrivesViewModel : BasePermissionsViewModel, IInitializable,
             State = MyDeviceState.DevicesList;
             IsLoading = false;
             NegUpdatePopupHelper.ShowPopup();
-            _currentDeviceState = RootAppNamespace.FWType_e.FwtBootloader;
+            _currentFirmwareType = RootAppNamespace.FWType_e.FwtBootloader;
         }
         
         Tuple<bool, bool> registerResult = await RegisterAsync(_currentConnectedDeviceId, fwVersion);
@@ -478,7 +479,7 @@ public partial class DrivesViewModel : BasePermissionsViewModel, IInitializable,
                     _logManager.LogMinimal($"Device {id} configuration received successfully.");
                     CurrentDevice.ConfigurationModel = response.Configuration;
                     if (DeviceHelper.GetKnownDevicesFromManager(_storageManager).All(d => d.Id != CurrentDevice.Id))
-                        CurrentDevice.Name = (string)$"Station 1: Drive {DeviceHelper.GetKnownDevicesCount(_storageManager) + 1}";
+                        CurrentDevice.Name = $"Station 1: Drive {DeviceHelper.GetKnownDevicesCount(_storageManager) + 1}";
                     if (fwVersion != null) CurrentDevice.Version = fwVersion.ToString();
 
                     // Model update
@@ -726,7 +727,7 @@ public partial class DrivesViewModel : BasePermissionsViewModel, IInitializable,
     public async void OnNavigatedTo(IDictionary<string, object>? navigationParameters)
     {
 
-        SettingsService.LogUserNavigateTo = "Devices Page (Devices route)";
+        SettingsService.LogUserNavigateTo = Constants.Constants.NavigateNames.DrivesPage;
         LogManager.LogUserActions();
         _deviceManager.BluetoothStateChanged += DeviceManagerOnBluetoothStateChanged;
 
@@ -739,7 +740,7 @@ public partial class DrivesViewModel : BasePermissionsViewModel, IInitializable,
 
 
         if (navigationParameters != null &&
-            navigationParameters.TryGetValue("Disconnect", out _))
+            navigationParameters.TryGetValue(NavParams.Disconnect, out _))
         {
             State = MyDeviceState.Searching;
             await _deviceManager.DisconnectAsync();
@@ -747,7 +748,7 @@ public partial class DrivesViewModel : BasePermissionsViewModel, IInitializable,
             await ShowDevices();
         }
         else if (navigationParameters != null &&
-                 navigationParameters.TryGetValue("DisconnectOldApp", out _))
+                 navigationParameters.TryGetValue(NavParams.DisconnectOldApp, out _))
         {
             State = MyDeviceState.Searching;
             await ShowAppOldVersionAsync();
@@ -755,15 +756,15 @@ public partial class DrivesViewModel : BasePermissionsViewModel, IInitializable,
             await ShowDevices();
         }
         else if (navigationParameters != null &&
-                 navigationParameters.TryGetValue("Connect", out var id))
+                 navigationParameters.TryGetValue(NavParams.Connect, out var id))
         {
             var selectedDevice = ReadyToWorkDrives.FirstOrDefault(i => i.Id == (id as string));
             if (selectedDevice != null) await Connect(selectedDevice);
         }
         else if (navigationParameters != null &&
                  navigationParameters.TryGetValue(
-                     "FirmwareUpdateErrorBack",
-                     out var nullvalue
+                     NavParams.FirmwareUpdateErrorBack,
+                     out _
                  ))
         {
             if (_ble.IsOn)
@@ -777,8 +778,8 @@ public partial class DrivesViewModel : BasePermissionsViewModel, IInitializable,
         }
         else if (navigationParameters != null &&
                  navigationParameters.TryGetValue(
-                     "RoutineDetailsErrorBack",
-                     out var strvalue
+                     NavParams.RoutineDetailsErrorBack,
+                     out _
                  ))
         {
             if (_ble.IsOn)
@@ -791,9 +792,9 @@ public partial class DrivesViewModel : BasePermissionsViewModel, IInitializable,
             }
         }
         else if (navigationParameters != null &&
-                 navigationParameters.TryGetValue("FirmwareUpdateBack", out var updata))
+                 navigationParameters.TryGetValue(NavParams.FirmwareUpdateBack, out var versionValue))
         {
-            var version = updata as string;
+            var version = versionValue as string;
             var registerResult = await RegisterAsync(_currentConnectedDeviceId, version);
             if (!registerResult.Item1)
             {
@@ -810,7 +811,7 @@ public partial class DrivesViewModel : BasePermissionsViewModel, IInitializable,
             await GetConfiguration(_currentConnectedDeviceId, version, RootAppNamespace.FWType_e.FwtWorkFw);
         }
         else if (navigationParameters != null &&
-                 navigationParameters.TryGetValue("ReConnect", out var reconnectId))
+                 navigationParameters.TryGetValue(NavParams.ReConnect, out var reconnectId))
         {
             await _deviceManager.DisconnectAsync();
             await ShowDevices();
@@ -852,8 +853,8 @@ public partial class DrivesViewModel : BasePermissionsViewModel, IInitializable,
             return;
         else
         {
-            Dictionary<string, object> data = new() { { "FirmwareUpdate", CurrentDevice } };
-            CurrentDevice.IsWorkFWState = _currentDeviceState == RootAppNamespace.FWType_e.FwtWorkFw;
+            Dictionary<string, object> data = new() { { NavParams.FirmwareUpdate, CurrentDevice } };
+            CurrentDevice.IsWorkFWState = _currentFirmwareType == RootAppNamespace.FWType_e.FwtWorkFw;
             if (_errorUpdateInfo != null)
             {
                 CurrentDevice.NewerFirmware = _errorUpdateInfo.NewerFirmware;
@@ -872,14 +873,14 @@ public partial class DrivesViewModel : BasePermissionsViewModel, IInitializable,
     [RelayCommand]
     private async Task OpenDriveInfo(DriveModel device)
     {
-        Dictionary<string, object> data = new() { { "DriveDetails", device } };
+        Dictionary<string, object> data = new() { { NavParams.DriveDetails, device } };
         await NavigationService.NavigateAsync<DriveDetailsPage>(data);
     }
     
     // Provides logic on page closing that owned by the INavigatedAware interface
     public void OnNavigatedFrom(IDictionary<string, object>? navigationParameters)
     {
-        SettingsService.LogUserNavigateFrom = "Devices Page (Devices route)";
+        SettingsService.LogUserNavigateFrom = Constants.Constants.NavigateNames.DrivesPage;
         _deviceManager.BluetoothStateChanged -= DeviceManagerOnBluetoothStateChanged;
         PositivePopupHelper.PrimaryButtonClicked -= OnPositivePrimaryButtonClicked;
         PositivePopupHelper.HidePopupRequested -= OnPositivePrimaryButtonClicked;

@@ -12,6 +12,7 @@ using ObmeLia.Interfaces;
 using ObmeLia.Models;
 using ObmeLia.Services;
 using ObmeLia.ViewModels.Base;
+using ObmeLia.Constants;
 
 namespace ObmeLia.ViewModels.Drives
 {
@@ -54,7 +55,7 @@ namespace ObmeLia.ViewModels.Drives
 
         private bool _isBusy = true;
 
-        private Bin _data; 
+        private Bin _firmwareBin; 
 
         private string _currentVersion;
 
@@ -118,7 +119,7 @@ namespace ObmeLia.ViewModels.Drives
         
         public async void Init(IDictionary<string, object> navigationParameters)
         {
-            if (navigationParameters != null && navigationParameters.TryGetValue("FirmwareUpdate", out var data))
+            if (navigationParameters != null && navigationParameters.TryGetValue(NavParams.FirmwareUpdate, out var data))
             {
                 IsManyUpdates = false;
                 if (data is DriveModel model)
@@ -141,7 +142,7 @@ namespace ObmeLia.ViewModels.Drives
                         var response = await _apiService.GetNewFirmwareBinAsync(model.ConfigurationModel.Device.Id, _isDEBUGFlexUpdated ? "1.5.17" : model.NewerFirmware);
                         if (response.IsSuccess && response.Data != null)
                         {                        
-                            _data = response.Data;
+                            _firmwareBin = response.Data;
                             _isBusy = false;                        
                         }   
                     }
@@ -269,7 +270,7 @@ namespace ObmeLia.ViewModels.Drives
             var data = new Dictionary<string, object>
             {
                 {
-                    "FirmwareUpdateErrorBack", _currentVersion
+                    NavParams.FirmwareUpdateErrorBack, _currentVersion
                 }
             };
 
@@ -281,7 +282,7 @@ namespace ObmeLia.ViewModels.Drives
             var data = new Dictionary<string, object>
             {
                 {
-                    "FirmwareUpdateBack", _currentVersion
+                    NavParams.FirmwareUpdateBack, _currentVersion
                 }
             };
             await NavigationService.NavigateBackAsync(data, true);
@@ -308,7 +309,7 @@ namespace ObmeLia.ViewModels.Drives
                 if (_isDEBUGFlexUpdated)
                 {
                     _logManager.LogSummary($"Install = _isDEBUGFlexUpdated true");
-                    await _deviceManager.UploadFirmwareAsync(_data,  _selectedModule);
+                    await _deviceManager.UploadFirmwareAsync(_firmwareBin,  _selectedModule);
                 }
                 else
                 {
@@ -322,7 +323,7 @@ namespace ObmeLia.ViewModels.Drives
                             if (await _deviceManager.SwitchToBootFW())
                             {
                                 _logManager.LogSummary($"Install = SwitchToBootFW success");
-                                await _deviceManager.UploadFirmwareAsync(_data, _selectedModule);
+                                await _deviceManager.UploadFirmwareAsync(_firmwareBin, _selectedModule);
                             }
                             else
                             {
@@ -333,11 +334,11 @@ namespace ObmeLia.ViewModels.Drives
                         else if (_selectedModule == Modules.Flexes)
                         {
                             _logManager.LogSummary($"Install only Modules.Flexes");
-                            await _deviceManager.UploadFirmwareAsync(_data, _selectedModule);
+                            await _deviceManager.UploadFirmwareAsync(_firmwareBin, _selectedModule);
                         }   
                     }
                     else
-                        await _deviceManager.UploadFirmwareAsync(_data, Modules.All);
+                        await _deviceManager.UploadFirmwareAsync(_firmwareBin, Modules.All);
                 }
             }
             finally
@@ -361,7 +362,7 @@ namespace ObmeLia.ViewModels.Drives
                 var data = new Dictionary<string, object>
                 {
                     {
-                        "FirmwareUpdateBack", _currentVersion
+                        NavParams.FirmwareUpdateBack, _currentVersion
                     }
                 };
                 await NavigationService.NavigateBackAsync(data, true);
@@ -378,7 +379,7 @@ namespace ObmeLia.ViewModels.Drives
             var data = new Dictionary<string, object>
             {
                 {
-                    "FirmwareUpdateBack", _currentVersion
+                    NavParams.FirmwareUpdateBack, _currentVersion
                 }
             };
             await NavigationService.NavigateBackAsync(data, true);
@@ -389,13 +390,13 @@ namespace ObmeLia.ViewModels.Drives
 
         public void OnNavigatedTo(IDictionary<string, object> navigationParameters)
         {
-            SettingsService.LogUserNavigateTo = $"Firmware Update Page (Devices route)";
+            SettingsService.LogUserNavigateTo = Constants.Constants.NavigateNames.FirmwareUpdatePage;
             LogManager.LogUserActions();
         }
 
         public void OnNavigatedFrom(IDictionary<string, object> navigationParameters)
         {
-            SettingsService.LogUserNavigateFrom = $"Firmware Update Page (Devices route)";
+            SettingsService.LogUserNavigateFrom = Constants.Constants.NavigateNames.FirmwareUpdatePage;
         }
 
         public void OnNavigatingFrom(IDictionary<string, object> navigationParameters)

@@ -9,6 +9,7 @@ using ObmeLia.Helpers;
 using ObmeLia.Interfaces;
 using ObmeLia.Models;
 using ObmeLia.ViewModels.Base;
+using ObmeLia.Constants;
 
 namespace ObmeLia.ViewModels.Drives;
 
@@ -38,7 +39,7 @@ public partial class RoutineDetailsViewModel : BaseViewModel, IInitializable, IN
 
     public void Init(IDictionary<string, object> navigationParameters)
     {
-        if (navigationParameters != null && navigationParameters.TryGetValue("RoutineDetails", out var value)
+        if (navigationParameters != null && navigationParameters.TryGetValue(NavParams.RoutineDetails, out var value)
             && value is Tuple<RoutineModel, List<RoutineModel>, string, string> details)
         {
             (Routine, _routines, _controlId, _partModelName) = details;
@@ -119,7 +120,7 @@ public partial class RoutineDetailsViewModel : BaseViewModel, IInitializable, IN
 
     private async void OnPositiveButtonClicked(object sender, EventArgs e)
     {
-        await NavigationService.NavigateBackAsync(new Dictionary<string, object> { { "RoutineDetailsBack", _routines } }, true);
+        await NavigationService.NavigateBackAsync(new Dictionary<string, object> { { NavParams.RoutineDetailsBack, _routines } }, true);
     }
 
     private async void OnNegativeButtonClicked(object sender, EventArgs e)
@@ -132,18 +133,18 @@ public partial class RoutineDetailsViewModel : BaseViewModel, IInitializable, IN
 
         IsDeviceReconnectedPopupShowed = false;
         SettingsService.DrivesTabPath = "//Tabs/Drives";
-        await NavigationService.NavigateToRouteAsync("//Tabs/Drives", new Dictionary<string, object> { { "RoutineDetailsErrorBack", string.Empty } }, true);
+        await NavigationService.NavigateToRouteAsync("//Tabs/Drives", new Dictionary<string, object> { { NavParams.RoutineDetailsErrorBack, string.Empty } }, true);
     }
 
     public void OnNavigatedTo(IDictionary<string, object> navigationParameters)
     {
-        SettingsService.LogUserNavigateTo = "Routine Details Page (Devices route)";
+        SettingsService.LogUserNavigateTo = Constants.Constants.NavigateNames.RoutineDetailsPage;
         LogManager.LogUserActions();
     }
 
     public void OnNavigatedFrom(IDictionary<string, object> navigationParameters)
     {
-        SettingsService.LogUserNavigateFrom = "Routine Details Page (Devices route)";
+        SettingsService.LogUserNavigateFrom = Constants.Constants.NavigateNames.RoutineDetailsPage;
     }
 
     public void OnNavigatingFrom(IDictionary<string, object> navigationParameters)

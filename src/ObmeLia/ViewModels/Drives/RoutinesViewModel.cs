@@ -14,6 +14,7 @@ using ObmeLia.Models;
 using ObmeLia.Models.Settings;
 using ObmeLia.ViewModels.Base;
 using ObmeLia.Views.Drives;
+using ObmeLia.Constants;
 
 namespace ObmeLia.ViewModels.Drives;
 
@@ -49,7 +50,7 @@ public partial class RoutinesViewModel : BaseViewModel, IInitializable, INavigat
     ) : base(navigationService)
     {
         _partModelId = string.Empty;
-        BalanceHeightRequest = SetBalanceHeightRequest();
+        BalanceHeightRequest = GetBalanceHeightRequest();
 
         _shopManager = IoCProvider.Resolve<IShopManager>();
         _deviceManager = IoCProvider.Resolve<IDeviceManager>();
@@ -64,7 +65,7 @@ public partial class RoutinesViewModel : BaseViewModel, IInitializable, INavigat
         ConnectionLostNegPopupHelper = new PopupHelper();
     }
 
-    private double SetBalanceHeightRequest()
+    private double GetBalanceHeightRequest()
     {
         if (DeviceInfo.Platform == DevicePlatform.Android && DeviceInfo.Idiom == DeviceIdiom.Phone)
             return 30;
@@ -75,12 +76,12 @@ public partial class RoutinesViewModel : BaseViewModel, IInitializable, INavigat
         return 100;
     }
 
-    private async void NegativePopupHelper_PrimaryButtonClicked(object sender, EventArgs e)
+    private async void ConnectionLostNegPopupHelper_PrimaryButtonClicked(object sender, EventArgs e)
     {
         IsDeviceReconnectedPopupShowed = false;
         var data = new Dictionary<string, object>
         {
-            { "RoutineDetailsErrorBack", string.Empty }
+            { NavParams.RoutineDetailsErrorBack, string.Empty }
         };
         SettingsService.DrivesTabPath = "//Tabs/Drives";
         await NavigationService.NavigateToRouteAsync("//Tabs/Drives", data!, true);
@@ -130,7 +131,7 @@ public partial class RoutinesViewModel : BaseViewModel, IInitializable, INavigat
     public void Init(IDictionary<string, object> navigationParameters)
     {
         if (navigationParameters != null &&
-            navigationParameters.TryGetValue("Routines", out var routinesTuple))
+            navigationParameters.TryGetValue(NavParams.Routines, out var routinesTuple))
         {
             var model = routinesTuple as Tuple<string, string, int>;
 
@@ -176,7 +177,7 @@ public partial class RoutinesViewModel : BaseViewModel, IInitializable, INavigat
         PopupHelper.HidePopup();
         var data = new Dictionary<string, object>
         {
-            { "BuyQuants", null }
+            { NavParams.BuyQuants, null }
         };
         await SwitchTab(TabItemEnum.Shop, data);
     }
@@ -195,12 +196,12 @@ public partial class RoutinesViewModel : BaseViewModel, IInitializable, INavigat
             {
                 var settings = config.Settings as ToggleSettings;
                 var items = settings.Items;
-                foreach (var itms in items)
+                foreach (var item in items)
                 {
-                    if (itms.Id == model.ControlId)
+                    if (item.Id == model.ControlId)
                     {
-                        if (itms.Type == "toggle_on" && settings.IsToggled) return;
-                        if (itms.Type == "toggle_off" && !settings.IsToggled) return;
+                        if (item.Type == "toggle_on" && settings.IsToggled) return;
+                        if (item.Type == "toggle_off" && !settings.IsToggled) return;
                         await LaunchRoutine(model);
                     }
                 }
@@ -245,13 +246,13 @@ public partial class RoutinesViewModel : BaseViewModel, IInitializable, INavigat
         
         if (selectedRoutine.UIConfigurations != null)
         {
-            var conff = selectedRoutine?.UIConfigurations.FirstOrDefault(i => i.Settings.IsBusy);
-            if (conff != null)
+            var busyConfiguration = selectedRoutine?.UIConfigurations.FirstOrDefault(i => i.Settings.IsBusy);
+            if (busyConfiguration != null)
                 return;
             
             CommonSettings commonSettings = new();
-            var mainitem = selectedRoutine.UIConfigurations.FirstOrDefault(i => i.Id.Equals(model.ControlId));
-            if (mainitem == null)
+            var mainItem = selectedRoutine.UIConfigurations.FirstOrDefault(i => i.Id.Equals(model.ControlId));
+            if (mainItem == null)
             {
                 var toggleItem = FindToggleItemByControlId(selectedRoutine.UIConfigurations, model.ControlId);
                 if (toggleItem != null)
@@ -269,7 +270,7 @@ public partial class RoutinesViewModel : BaseViewModel, IInitializable, INavigat
             }
             else
             {
-                commonSettings = mainitem.Settings;
+                commonSettings = mainItem.Settings;
             }
 
             if (commonSettings.State.Equals("disabled")) return;
@@ -286,7 +287,7 @@ public partial class RoutinesViewModel : BaseViewModel, IInitializable, INavigat
                 var data = new Dictionary<string, object>
                 {
                     {
-                        "RoutineDetails",
+                        NavParams.RoutineDetails,
                         new Tuple<RoutineModel, List<RoutineModel>, string, string>(
                             selectedRoutine, Routines.ToList(), model.ControlId, PartModelName)
                     }
@@ -384,7 +385,7 @@ public partial class RoutinesViewModel : BaseViewModel, IInitializable, INavigat
         {
             var data = new Dictionary<string, object>
             {
-                { "MySubscriptions", null }
+                { NavParams.MySubscriptions, null }
             };
             await SwitchTab(TabItemEnum.Shop, data);
         }
@@ -394,11 +395,11 @@ public partial class RoutinesViewModel : BaseViewModel, IInitializable, INavigat
 
     public void OnNavigatedTo(IDictionary<string, object> navigationParameters)
     {
-        SettingsService.LogUserNavigateTo = "Routines Page (Devices route)";
+        SettingsService.LogUserNavigateTo = Constants.Constants.NavigateNames.RoutinesPage;
         LogManager.LogUserActions();
 
         if (navigationParameters != null &&
-            navigationParameters.TryGetValue("RoutineDetailsBack", out var routines))
+            navigationParameters.TryGetValue(NavParams.RoutineDetailsBack, out var routines))
         {
             if (routines is List<RoutineModel> routinesList)
                 Routines = routinesList.ToObservableCollection();
@@ -407,7 +408,7 @@ public partial class RoutinesViewModel : BaseViewModel, IInitializable, INavigat
 
     public void OnNavigatedFrom(IDictionary<string, object> navigationParameters)
     {
-        SettingsService.LogUserNavigateFrom = "Routines Page (Devices route)";
+        SettingsService.LogUserNavigateFrom = Constants.Constants.NavigateNames.RoutinesPage;
     }
 
     public void OnNavigatingFrom(IDictionary<string, object> navigationParameters)
@@ -417,8 +418,8 @@ public partial class RoutinesViewModel : BaseViewModel, IInitializable, INavigat
     public async void OnAppearing()
     {
         RoutineIsLockedNegPopupHelper.PrimaryButtonClicked += OnNegativePrimaryButtonClicked;
-        ConnectionLostNegPopupHelper.PrimaryButtonClicked += NegativePopupHelper_PrimaryButtonClicked;
-        ConnectionLostNegPopupHelper.HidePopupRequested += NegativePopupHelper_PrimaryButtonClicked;
+        ConnectionLostNegPopupHelper.PrimaryButtonClicked += ConnectionLostNegPopupHelper_PrimaryButtonClicked;
+        ConnectionLostNegPopupHelper.HidePopupRequested += ConnectionLostNegPopupHelper_PrimaryButtonClicked;
         SettingsService.IsRoutineRunning = false;
         if (!string.IsNullOrWhiteSpace(_partModelId))
             SetRoutines();
@@ -443,8 +444,8 @@ public partial class RoutinesViewModel : BaseViewModel, IInitializable, INavigat
         _deviceManager.OnDeviceErrorOccurred -= HandleDeviceError;
         _deviceManager.ProgressUpdated -= OnProgressUpdated;
         RoutineIsLockedNegPopupHelper.PrimaryButtonClicked -= OnNegativePrimaryButtonClicked;
-        ConnectionLostNegPopupHelper.PrimaryButtonClicked -= NegativePopupHelper_PrimaryButtonClicked;
-        ConnectionLostNegPopupHelper.HidePopupRequested -= NegativePopupHelper_PrimaryButtonClicked;
+        ConnectionLostNegPopupHelper.PrimaryButtonClicked -= ConnectionLostNegPopupHelper_PrimaryButtonClicked;
+        ConnectionLostNegPopupHelper.HidePopupRequested -= ConnectionLostNegPopupHelper_PrimaryButtonClicked;
     }
 
     public void OnFirstAppearing()

@@ -62,7 +62,7 @@ public partial class SearchPartNumberViewModel : BaseViewModel, IInitializable, 
 	{
 	}
 
-	public async Task SortPartsMethodAsync()
+	public async Task SortPartsAsync()
 	{
 		SearchState = "Searching";
 
@@ -162,12 +162,12 @@ public partial class SearchPartNumberViewModel : BaseViewModel, IInitializable, 
 			return;
 		}
 
-		var sendModel = _dataManager.GetPartModelByID(partNumber.PartModelId);
+		var partModel = _dataManager.GetPartModelByID(partNumber.PartModelId);
 		int balance = await _shopManager.GetMyBalanceAsync();
 
 		var data = new Dictionary<string, object>
 		{
-			{"Routines",  new Tuple<string, string, int>(sendModel == null ? string.Empty : sendModel.Name, partNumber.PartModelId, balance)}
+			{NavParams.Routines,  new Tuple<string, string, int>(partModel == null ? string.Empty : partModel.Name, partNumber.PartModelId, balance)}
 		};
 
 		SettingsService.Balance = balance;
@@ -196,31 +196,31 @@ public partial class SearchPartNumberViewModel : BaseViewModel, IInitializable, 
 		}
 
 		string url = string.Format(Constants.Constants.PartModelPDFURL, id);
-		var data = new Dictionary<string, object> { { "PdfView", url } };
+		var data = new Dictionary<string, object> { { NavParams.PdfView, url } };
 
 		await NavigationService.NavigateAsync<Views.PDFViewPage>(data, true);
 	}
 
 	public async void OnAppearing()
 	{
-		ConnectionLostNegPopupHelper.PrimaryButtonClicked += NegativePopupHelper_PrimaryButtonClicked;
-		ConnectionLostNegPopupHelper.HidePopupRequested += NegativePopupHelper_PrimaryButtonClicked;
+		ConnectionLostNegPopupHelper.PrimaryButtonClicked += ConnectionLostNegPopupHelper_PrimaryButtonClicked;
+		ConnectionLostNegPopupHelper.HidePopupRequested += ConnectionLostNegPopupHelper_PrimaryButtonClicked;
 		await _apiService.GetUserAllowedRoutinesAsync();
 	}
 
 	void IPageLifecycleAware.OnDisappearing()
 	{
-		ConnectionLostNegPopupHelper.PrimaryButtonClicked -= NegativePopupHelper_PrimaryButtonClicked;
-		ConnectionLostNegPopupHelper.HidePopupRequested -= NegativePopupHelper_PrimaryButtonClicked;
+		ConnectionLostNegPopupHelper.PrimaryButtonClicked -= ConnectionLostNegPopupHelper_PrimaryButtonClicked;
+		ConnectionLostNegPopupHelper.HidePopupRequested -= ConnectionLostNegPopupHelper_PrimaryButtonClicked;
 	}
 
 	void IPageLifecycleAware.OnFirstAppearing() { }
 
-	private async void NegativePopupHelper_PrimaryButtonClicked(object sender, EventArgs e) 
+	private async void ConnectionLostNegPopupHelper_PrimaryButtonClicked(object sender, EventArgs e) 
 	{
 		var data = new Dictionary<string, object>
 		{
-			{ "RoutineDetailsErrorBack", string.Empty }
+			{ NavParams.RoutineDetailsErrorBack, string.Empty }
 		};
 
 		SettingsService.DrivesTabPath = "//Tabs/Drives";
@@ -239,13 +239,13 @@ public partial class SearchPartNumberViewModel : BaseViewModel, IInitializable, 
 
 	public void OnNavigatedTo(IDictionary<string, object> navigationParameters)
 	{
-		SettingsService.LogUserNavigateTo = "Search PartNumber Page (Devices route)";
+		SettingsService.LogUserNavigateTo = Constants.Constants.NavigateNames.SearchPartNumberPage;
         LogManager.LogUserActions();
 	}
 
 	public void OnNavigatedFrom(IDictionary<string, object> navigationParameters)
 	{
-		SettingsService.LogUserNavigateFrom = "Search PartNumber Page (Devices route)";
+		SettingsService.LogUserNavigateFrom = Constants.Constants.NavigateNames.SearchPartNumberPage;
 	}
 
 	public void OnNavigatingFrom(IDictionary<string, object> navigationParameters)

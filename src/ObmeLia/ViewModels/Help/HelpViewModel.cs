@@ -281,7 +281,7 @@ namespace ObmeLia.ViewModels.Help
                 {
                     foreach (var file in files)
                     {
-                        if (FeedbackModel.Files.Count >= 5)
+                        if (FeedbackModel.Files.Count >= Constants.Constants.MaxAttachFilesCount)
                             break;
                         if (!IsFileSizeValid(file))
                         {
@@ -349,13 +349,13 @@ namespace ObmeLia.ViewModels.Help
         
         public void OnNavigatedTo(IDictionary<string, object> navigationParameters)
         {
-            SettingsService.LogUserNavigateTo = $"Help Page (Help route)";
+            SettingsService.LogUserNavigateTo = Constants.Constants.NavigateNames.HelpPage;
             LogManager.LogUserActions();
         }
 
         public void OnNavigatedFrom(IDictionary<string,object> navigationParameters)
         {
-            SettingsService.LogUserNavigateFrom = $"Help Page (Help route)";
+            SettingsService.LogUserNavigateFrom = Constants.Constants.NavigateNames.HelpPage;
         }
 
 

@@ -11,6 +11,7 @@ using ObmeLia.Models;
 using ObmeLia.ViewModels.Base;
 using ObmeLia.Views.Shop;
 using Mvvm.Nucleus.Maui;
+using ObmeLia.Constants;
 
 namespace ObmeLia.ViewModels.Shop;
 
@@ -60,7 +61,7 @@ public partial class BuyProductDetailsViewModel(INavigationService navigationSer
     /// <param name="navigationParameters">Navigation parameters containing the <c>BuyDrive</c> key.</param>
     public async void Init(IDictionary<string, object>? navigationParameters)
     {
-        if (navigationParameters != null && navigationParameters.TryGetValue("BuyDrive", out var details))
+        if (navigationParameters != null && navigationParameters.TryGetValue(NavParams.BuyDrive, out var details))
         {
             if (details is DeviceKit deviceKitDetails)
             {
@@ -105,14 +106,14 @@ public partial class BuyProductDetailsViewModel(INavigationService navigationSer
     /// <inheritdoc/>
     public void OnNavigatedTo(IDictionary<string, object>? navigationParameters)
     {
-        SettingsService.LogUserNavigateTo = "Buy Product Details Page (Shop route)";
+        SettingsService.LogUserNavigateTo = Constants.Constants.NavigateNames.BuyProductDetailsPage;
         LogManager.LogUserActions();
     }
 
     /// <inheritdoc/>
     public void OnNavigatedFrom(IDictionary<string, object>? navigationParameters)
     {
-        SettingsService.LogUserNavigateFrom = "Buy Product Details Page (Shop route)";
+        SettingsService.LogUserNavigateFrom = Constants.Constants.NavigateNames.BuyProductDetailsPage;
     }
 
     /// <inheritdoc/>

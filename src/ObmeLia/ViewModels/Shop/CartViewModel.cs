@@ -12,6 +12,7 @@ using ObmeLia.Models;
 using ObmeLia.ViewModels.Base;
 using ObmeLia.Views.Shop;
 using Mvvm.Nucleus.Maui;
+using ObmeLia.Constants;
 
 namespace ObmeLia.ViewModels.Shop;
 
@@ -146,7 +147,7 @@ public partial class CartViewModel(INavigationService navigationService, IStorag
     [RelayCommand]
     private async Task GoToSubscriptions()
     {
-        var data = new Dictionary<string, object> { { "MySubscriptions", null! } };
+        var data = new Dictionary<string, object> { { NavParams.MySubscriptions, null! } };
         await NavigationService.NavigateToRouteAsync("//Tabs/Shop", data);
     }
 
@@ -176,7 +177,7 @@ public partial class CartViewModel(INavigationService navigationService, IStorag
 
         CartModel!.CartDeviceKits = CartDeviceKits;
         
-        var data = new Dictionary<string, object> { { "AddressDetails", CartModel! } };
+        var data = new Dictionary<string, object> { { NavParams.AddressDetails, CartModel! } };
         await NavigationService.NavigateAsync<CustomerInformationPage>(data);
     }
     
@@ -225,14 +226,14 @@ public partial class CartViewModel(INavigationService navigationService, IStorag
     /// <inheritdoc/>
     public void OnNavigatedTo(IDictionary<string, object>? navigationParameters)
     {
-        SettingsService.LogUserNavigateTo = "Cart Page (Shop route)";
+        SettingsService.LogUserNavigateTo = Constants.Constants.NavigateNames.CartPage;
         LogManager.LogUserActions();
     }
 
     /// <inheritdoc/>
     public void OnNavigatedFrom(IDictionary<string, object>? navigationParameters)
     {
-        SettingsService.LogUserNavigateFrom = "Cart Page (Shop route)";
+        SettingsService.LogUserNavigateFrom = Constants.Constants.NavigateNames.CartPage;
     }
 
     /// <inheritdoc/>

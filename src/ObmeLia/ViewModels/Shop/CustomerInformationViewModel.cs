@@ -14,6 +14,7 @@ using ObmeLia.Views.Shop;
 using System.Collections.ObjectModel;
 using System.Diagnostics.CodeAnalysis;
 using ObmeLia.API.Requests;
+using ObmeLia.Constants;
 
 namespace ObmeLia.ViewModels.Shop;
 
@@ -176,7 +177,7 @@ public partial class CustomerInformationViewModel : BaseViewModel, Mvvm.Nucleus.
 
     public async void Init(IDictionary<string, object> navigationParameters)
     {
-        if (navigationParameters is not null && navigationParameters.TryGetValue("AddressDetails", out var value))
+        if (navigationParameters is not null && navigationParameters.TryGetValue(NavParams.AddressDetails, out var value))
         {
             if (value is CartModel model)
             {
@@ -427,7 +428,7 @@ public partial class CustomerInformationViewModel : BaseViewModel, Mvvm.Nucleus.
                 {
                     Dictionary<string, object> data = new Dictionary<string, object>()
                     {
-                        { "OrderModel", OrderModel }
+                        { NavParams.OrderModel, OrderModel }
                     };
 
                     await NavigationService.NavigateAsync<OrderPage>(data, true);
@@ -457,7 +458,7 @@ public partial class CustomerInformationViewModel : BaseViewModel, Mvvm.Nucleus.
 
                     Dictionary<string, object> data = new Dictionary<string, object>
                     {
-                        { "OrderModel", OrderModel }
+                        { NavParams.OrderModel, OrderModel }
                     };
 
                     await NavigationService.NavigateAsync<OrderPage>(data, true);
@@ -527,13 +528,13 @@ public partial class CustomerInformationViewModel : BaseViewModel, Mvvm.Nucleus.
 
     public void OnNavigatedTo(IDictionary<string, object> navigationParameters)
     {
-        SettingsService.LogUserNavigateTo = "Customer Information Page (Shop route)";
+        SettingsService.LogUserNavigateTo = Constants.Constants.NavigateNames.CustomerInformationPage;
         LogManager.LogUserActions();
     }
 
     public void OnNavigatedFrom(IDictionary<string, object> navigationParameters)
     {
-        SettingsService.LogUserNavigateFrom = "Customer Information Page (Shop route)";
+        SettingsService.LogUserNavigateFrom = Constants.Constants.NavigateNames.CustomerInformationPage;
     }
 
     public void OnNavigatingFrom(IDictionary<string, object> navigationParameters)

@@ -89,7 +89,7 @@ namespace ObmeLia.ViewModels.Shop
         public async void Init(IDictionary<string, object> navigationParameters)
         {
             if (navigationParameters == null ||
-                !navigationParameters.TryGetValue("OrderModel", out var data)) return;
+                !navigationParameters.TryGetValue(NavParams.OrderModel, out var data)) return;
 
             _model = data as OrderModel;
             if (_model == null) return;
@@ -274,13 +274,13 @@ namespace ObmeLia.ViewModels.Shop
 
         public void OnNavigatedTo(IDictionary<string, object> navigationParameters)
         {
-            SettingsService.LogUserNavigateTo = "Order Page (Shop route)";
+            SettingsService.LogUserNavigateTo = Constants.Constants.NavigateNames.OrderPage;
             LogManager.LogUserActions();
         }
 
         public void OnNavigatedFrom(IDictionary<string, object> navigationParameters)
         {
-            SettingsService.LogUserNavigateFrom = "Order Page (Shop route)";
+            SettingsService.LogUserNavigateFrom = Constants.Constants.NavigateNames.OrderPage;
         }
 
         public void OnNavigatingFrom(IDictionary<string, object> navigationParameters)

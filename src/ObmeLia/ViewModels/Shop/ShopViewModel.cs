@@ -7,6 +7,7 @@ using ObmeLia.Interfaces;
 using ObmeLia.Models;
 using ObmeLia.ViewModels.Base;
 using ObmeLia.Views.Shop;
+using ObmeLia.Constants;
 
 namespace ObmeLia.ViewModels.Shop;
 
@@ -57,9 +58,9 @@ public partial class ShopViewModel(INavigationService navigationService, IShopMa
 
     public void Refresh(IDictionary<string, object> navigationParameters)
     {
-        if (navigationParameters?.ContainsKey("BuyQuants") == true) ShowSection(ShopModelState.Coins);
-        else if (navigationParameters?.ContainsKey("MySubscriptions") == true) ShowSection(ShopModelState.Subscriptions);
-        else if (navigationParameters?.ContainsKey("MyOrders") == true) ShowSection(ShopModelState.Drives);
+        if (navigationParameters?.ContainsKey(NavParams.BuyQuants) == true) ShowSection(ShopModelState.Coins);
+        else if (navigationParameters?.ContainsKey(NavParams.MySubscriptions) == true) ShowSection(ShopModelState.Subscriptions);
+        else if (navigationParameters?.ContainsKey(NavParams.MyOrders) == true) ShowSection(ShopModelState.Drives);
         UpdateQuantities();
     }
 
@@ -92,7 +93,7 @@ public partial class ShopViewModel(INavigationService navigationService, IShopMa
 
     [RelayCommand]
     private Task OpenProductDetails(DeviceKit kit) =>
-        NavigationService.NavigateAsync<BuyProductDetailsPage>(new Dictionary<string, object> { { "BuyDrive", kit } });
+        NavigationService.NavigateAsync<BuyProductDetailsPage>(new Dictionary<string, object> { { NavParams.BuyDrive, kit } });
 
     [RelayCommand]
     private void ChooseOption(BalanceTopUpOptionModel option)

@@ -30,7 +30,7 @@ public partial class SearchPartNumberPage : BaseContentPage
 
     private async void SearchEntry_OnTextChanged(object sender, TextChangedEventArgs e)
     {
-        await ((SearchPartNumberViewModel)BindingContext).SortPartsMethodAsync();
+        await ((SearchPartNumberViewModel)BindingContext).SortPartsAsync();
     }
 
     [MemberNotNull(nameof(MainGrid))]
