@@ -15,7 +15,7 @@ namespace ObmeLia.Tests;
 public class DeviceTests
 {
     readonly SimulatedDrive _drive = new();
-    readonly TestData.App _app = new();
+    readonly TestData.AppServices _app = new();
     readonly ApiService _api;
     readonly DeviceManager _devices;
 
@@ -25,8 +25,6 @@ public class DeviceTests
         _api = _app.Api;
         _devices = new DeviceManager(new BluetoothConnector(_app.Settings, _app.Log), _api, _app.Log, _app.Settings);
     }
-
-    Task SignInAsync() => _app.SignInAsync();
 
     async Task ConnectAsync()
     {
@@ -50,7 +48,7 @@ public class DeviceTests
     /// <summary>Connect, info and register, as DrivesViewModel does; the drive's UID and firmware version.</summary>
     async Task<(string Uid, string Version)> ConnectAndRegisterAsync()
     {
-        await SignInAsync();
+        await _app.SignInAsync();
         await ConnectAsync();
         var info = await InfoAsync();
         var version = VersionConverter.ConvertToVersionString(info.Info.FWVer);

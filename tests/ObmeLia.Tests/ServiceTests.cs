@@ -10,7 +10,7 @@ namespace ObmeLia.Tests;
 [Collection("app")]
 public class ServiceTests
 {
-    readonly TestData.App _app = new();
+    readonly TestData.AppServices _app = new();
 
     [Fact]
     public async Task SignUpActivateAndLogInStoreTheProfileAndToken()

@@ -17,7 +17,7 @@ public class SignInTests
     public async Task SignUpThenActivateWithTheEmailedCode()
     {
         using var app = TestData.StartApp();
-        var login = (LoginViewModel)Shown.BindingContext;
+        var login = ViewModel<LoginViewModel>();
         var email = $"user{Guid.NewGuid():N}@example.com";
 
         await login.ShowSignUpCommand.ExecuteAsync(null);
@@ -44,7 +44,7 @@ public class SignInTests
     [Fact]
     public async Task LogInWithRememberMeLandsOnTheDrivesTab()
     {
-        var user = new TestData.App();
+        var user = new TestData.AppServices();
         var email = await user.SignInAsync();
         await user.Api.UpdateUserAsync(new UpdateUserRequest { Name = "Test User", LegalType = "I", Country = "DE", City = "Berlin", Address = "Hauptstr. 1", Zip = "10115" });
         user.Settings.Token = string.Empty;

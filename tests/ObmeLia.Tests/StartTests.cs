@@ -44,14 +44,14 @@ public class StartTests
     {
         using var app = TestData.StartApp(await TestData.RememberedUserAsync(completeProfile: true));
 
-        await ((BaseViewModel)Shown.BindingContext).SwitchTab(TabItemEnum.Account);
+        await ViewModel<BaseViewModel>().SwitchTab(TabItemEnum.Account);
         Assert.IsType<AccountPage>(Shown);
-        await ((AccountViewModel)Shown.BindingContext).OpenPersonalCommand.ExecuteAsync(null);
+        await ViewModel<AccountViewModel>().OpenPersonalCommand.ExecuteAsync(null);
         Assert.IsType<PersonalPage>(Shown);
 
-        await ((BaseViewModel)Shown.BindingContext).SwitchTab(TabItemEnum.Shop);
+        await ViewModel<BaseViewModel>().SwitchTab(TabItemEnum.Shop);
         Assert.IsType<ShopPage>(Shown);
-        await ((BaseViewModel)Shown.BindingContext).SwitchTab(TabItemEnum.Account);
+        await ViewModel<BaseViewModel>().SwitchTab(TabItemEnum.Account);
 
         Assert.IsType<PersonalPage>(Shown);
     }

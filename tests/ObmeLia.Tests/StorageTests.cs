@@ -15,7 +15,7 @@ public class StorageTests
 
     public StorageTests()
     {
-        _storage = new TestData.App().Storage;
+        _storage = new TestData.AppServices().Storage;
     }
 
     static DeviceKit Kit(string id) => new()

@@ -9,7 +9,7 @@ namespace ObmeLia.Tests;
 [Collection("app")]
 public class SubscriptionTests
 {
-    readonly TestData.App _app = new();
+    readonly TestData.AppServices _app = new();
     readonly ShopManager _shop;
     readonly SubscriptionManager _subs;
 

@@ -62,7 +62,7 @@ public static class TestData
     /// <summary>A data folder where a signed-in user is remembered, with or without a complete profile.</summary>
     public static async Task<string> RememberedUserAsync(bool completeProfile)
     {
-        var signedIn = new App();
+        var signedIn = new AppServices();
         await signedIn.SignInAsync();
         if (completeProfile)
             await signedIn.Api.UpdateUserAsync(new UpdateUserRequest { Name = "Test User", LegalType = "I", Country = "DE", City = "Berlin", Address = "Hauptstr. 1", Zip = "10115" });
@@ -71,7 +71,7 @@ public static class TestData
     }
 
     /// <summary>The app's services over a fresh data folder, wired as the app's container wires them.</summary>
-    public sealed class App
+    public sealed class AppServices
     {
         public string Folder { get; }
         public SettingsService Settings { get; } = new();
@@ -80,7 +80,7 @@ public static class TestData
         public ApiService Api { get; }
         public DataManager Data { get; }
 
-        public App()
+        public AppServices()
         {
             _ = Backend;
             Folder = NewFolder();

@@ -102,7 +102,7 @@ public class Shell : Page
     // Set by the navigation library: how a page is made for a type, what runs around a navigation, which route a page type has.
     internal Func<Type, Page> PageFactory = t => (Page)Activator.CreateInstance(t)!;
     internal static readonly Dictionary<string, Type> GlobalRoutes = new();
-    internal Action<NavigationStep>? Navigated2;
+    internal Action<NavigationStep>? NavigationStepTaken;
 
     ShellContent? _current;
 
@@ -169,7 +169,7 @@ public class Shell : Page
             from?.SendNavigatedFrom(to);
         }
         var parametersCopy = new Dictionary<string, object>(parameters ?? new Dictionary<string, object>());
-        Navigated2?.Invoke(new NavigationStep(from, to, isNew, removed, source, parametersCopy));
+        NavigationStepTaken?.Invoke(new NavigationStep(from, to, isNew, removed, source, parametersCopy));
         if (from != to)
         {
             to.SendNavigatedTo(from);

@@ -147,7 +147,7 @@ public static class NucleusMauiAppBuilderExtensions
             var nav = sp.GetRequiredService<NavigationService>();
             var shell = sp.GetRequiredService<TShell>();
             shell.PageFactory = nav.CreatePage;
-            shell.Navigated2 = step => nav.OnNavigated(step, o.AddQueryParametersToDictionary);
+            shell.NavigationStepTaken = step => nav.OnNavigated(step, o.AddQueryParametersToDictionary);
             app.MainPage = shell;
             shell.Handler = new Microsoft.Maui.ElementHandler(new Microsoft.Maui.MauiContext(sp));
             shell.ShowFirst();

@@ -16,7 +16,7 @@ using static ObmeLia.Tests.TestData;
 namespace ObmeLia.Tests;
 
 [Collection("app")]
-public class ShopJobTests
+public class ShopTests
 {
 
     /// <summary>Starts the app for a remembered user and opens the Shop tab, loaded.</summary>
@@ -25,7 +25,7 @@ public class ShopJobTests
         var folder = await TestData.RememberedUserAsync(completeProfile: true);
         var app = TestData.StartApp(folder);
         await Until(() => app.Services.GetRequiredService<IStorageManager>().GetAllPackages().Count > 0); // loaded at start
-        await ((BaseViewModel)Shown.BindingContext).SwitchTab(TabItemEnum.Shop);
+        await ViewModel<BaseViewModel>().SwitchTab(TabItemEnum.Shop);
         var shop = ViewModel<ShopViewModel>();
         await shop.RefreshPageAsyncCommand.ExecuteAsync(null);
         var email = app.Services.GetRequiredService<ISettingsService>().UserProfile.Email;
@@ -51,7 +51,7 @@ public class ShopJobTests
     public async Task TheShopListsDeviceKitsSubscriptionsAndQuants()
     {
         var (app, shop, _) = await OpenShopAsync();
-        using var _app = app;
+        using var __ = app;
 
         Assert.Equal(TestData.Backend.Store.Catalogue.DeviceKits.Select(k => k.Id), shop.DeviceKits.Select(k => k.Id));
         Assert.Contains(shop.Subscriptions, s => s.PackageId == "pkg_pro");
@@ -64,7 +64,7 @@ public class ShopJobTests
     public async Task ProductDetailsAddToCartStoresACartRow()
     {
         var (app, shop, _) = await OpenShopAsync();
-        using var _app = app;
+        using var __ = app;
 
         await shop.OpenProductDetailsCommand.ExecuteAsync(Kit(shop, "kit2"));
         var details = ViewModel<BuyProductDetailsViewModel>();
@@ -83,7 +83,7 @@ public class ShopJobTests
     public async Task TheCartShowsQuantitiesRemovesAKitAndTotals()
     {
         var (app, shop, _) = await OpenShopAsync();
-        using var _app = app;
+        using var __ = app;
         shop.AddToCartCommand.Execute(Kit(shop, "kit1"));
         shop.AddToCartCommand.Execute(Kit(shop, "kit1"));
         shop.AddToCartCommand.Execute(Kit(shop, "kit2"));
@@ -104,7 +104,7 @@ public class ShopJobTests
     public async Task CustomerInformationGivesTheShippingPriceOfTheCountry()
     {
         var (app, shop, user) = await OpenShopAsync();
-        using var _app = app;
+        using var _ = app;
         shop.AddToCartCommand.Execute(Kit(shop, "kit1"));
         await shop.OpenCartCommand.ExecuteAsync(null);
         await ViewModel<CartViewModel>().CheckoutCommand.ExecuteAsync(null);
@@ -128,7 +128,7 @@ public class ShopJobTests
     public async Task AnOrderWithAPromoCodeIsConfirmedAndMyOrdersOpens()
     {
         var (app, shop, user) = await OpenShopAsync();
-        using var _app = app;
+        using var _ = app;
         var order = await OrderPageAsync(shop);
 
         order.Promocode = "NOPE";
@@ -152,7 +152,7 @@ public class ShopJobTests
     public async Task MyOrdersListsTheOrderAndItsDetailsShowLinesTotalsAndTheKit()
     {
         var (app, shop, user) = await OpenShopAsync();
-        using var _app = app;
+        using var _ = app;
         await (await OrderPageAsync(shop)).ConfirmOrderCommand.ExecuteAsync(null);
         var held = Assert.Single(user.Orders);
 
@@ -179,7 +179,7 @@ public class ShopJobTests
     public async Task SubscribeThenPayCancelAndRestoreFromMySubscriptions()
     {
         var (app, shop, user) = await OpenShopAsync();
-        using var _app = app;
+        using var _ = app;
         user.Subscriptions.Add(new DriveService.Subscription { Id = "sub_expired", PackageId = "pkg_pro", PlanId = "price_pro_month", Currency = "eur", Paid = true, CancelAtPeriodEnd = true });
         var pro = shop.Subscriptions.Single(s => s.PackageId == "pkg_pro");
 
@@ -207,7 +207,7 @@ public class ShopJobTests
     public async Task BuyQuantsOpensTheCheckoutAndTheBalanceIsShown()
     {
         var (app, shop, user) = await OpenShopAsync();
-        using var _app = app;
+        using var _ = app;
         user.Balance = 42;
         await shop.SwitchTab(TabItemEnum.Account);
         await ViewModel<AccountViewModel>().BuyQuantsCommand.ExecuteAsync(null);

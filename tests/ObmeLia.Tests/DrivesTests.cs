@@ -18,11 +18,11 @@ using static ObmeLia.Tests.TestData;
 
 namespace ObmeLia.Tests;
 
-/// <summary>The jobs of the Drives tab, from its view models, with the simulated drive in range.</summary>
+/// <summary>What a user does on the Drives tab, from its view models, with the simulated drive in range.</summary>
 [Collection("app")]
-public class DrivesJobTests
+public class DrivesTests
 {
-    static async Task Shows<TPage>() => await Until(() => Shown is TPage);
+    static Task Shows<TPage>() => Until(() => Shown is TPage);
 
     /// <summary>Waits for a popup of the helper to be shown.</summary>
     static Func<bool> Watch(PopupHelper popup)

@@ -23,14 +23,14 @@ using static ObmeLia.Tests.TestData;
 namespace ObmeLia.Tests;
 
 [Collection("app")]
-public class AccountJobTests
+public class AccountAndHelpTests
 {
 
 
     /// <summary>A remembered user with a complete profile (prepared on the server first), the app started and a tab opened as the tab bar does.</summary>
-    static async Task<(MauiApp App, T ViewModel, User User)> OnTabAsync<T>(TabItemEnum tab, Func<TestData.App, User, Task> prepare = null)
+    static async Task<(MauiApp App, T ViewModel, User User)> OnTabAsync<T>(TabItemEnum tab, Func<TestData.AppServices, User, Task> prepare = null)
     {
-        var signedIn = new TestData.App();
+        var signedIn = new TestData.AppServices();
         var email = await signedIn.SignInAsync();
         await signedIn.Api.UpdateUserAsync(new() { Name = "Test User", LegalType = "I", Country = "DE", City = "Berlin", Address = "Hauptstr. 1", Zip = "10115" });
         var user = TestData.Backend.Store.UserByEmail(email);
@@ -38,15 +38,15 @@ public class AccountJobTests
         await signedIn.Api.LoginAsync(email, "secret123");
         signedIn.Settings.IsRememberMe = true;
         var app = TestData.StartApp(signedIn.Folder);
-        await ((BaseViewModel)Shown.BindingContext).SwitchTab(tab);
-        return (app, (T)Shown.BindingContext, user);
+        await ViewModel<BaseViewModel>().SwitchTab(tab);
+        return (app, ViewModel<T>(), user);
     }
 
-    /// <summary>Another tab and back, as a user may do in the middle of a job: the tab keeps its page.</summary>
+    /// <summary>Another tab and back, as a user may do in the middle of a task: the tab keeps its page.</summary>
     static async Task AwayAndBackAsync(TabItemEnum tab)
     {
-        await ((BaseViewModel)Shown.BindingContext).SwitchTab(TabItemEnum.Help);
-        await ((BaseViewModel)Shown.BindingContext).SwitchTab(tab);
+        await ViewModel<BaseViewModel>().SwitchTab(TabItemEnum.Help);
+        await ViewModel<BaseViewModel>().SwitchTab(tab);
     }
 
     [Fact]
@@ -95,7 +95,7 @@ public class AccountJobTests
         using var __ = app;
 
         await account.OpenPersonalCommand.ExecuteAsync(null);
-        var personal = (PersonalViewModel)Shown.BindingContext;
+        var personal = ViewModel<PersonalViewModel>();
         await Until(() => personal.Address != null);
         personal.Address.City = "";
         await personal.BackCommand.ExecuteAsync(null);
@@ -128,7 +128,7 @@ public class AccountJobTests
         edit.PopupHelper.OnPrimaryButtonClicked();
 
         await Until(() => Shown is AccountPage);
-        Assert.True((await new TestData.App().Api.LoginAsync(user.Email, "newsecret1")).IsSuccess);
+        Assert.True((await new TestData.AppServices().Api.LoginAsync(user.Email, "newsecret1")).IsSuccess);
     }
 
     [Fact]
@@ -150,7 +150,7 @@ public class AccountJobTests
         }
 
         using var again = TestData.StartApp(folder);
-        await ((BaseViewModel)Shown.BindingContext).SwitchTab(TabItemEnum.Account);
+        await ViewModel<BaseViewModel>().SwitchTab(TabItemEnum.Account);
         await ViewModel<AccountViewModel>().OpenPersonalCommand.ExecuteAsync(null);
         Assert.Equal("Privatperson", ViewModel<PersonalViewModel>().Options[0].Text);
         again.Services.GetRequiredService<ILocalizationResourceManager>().CurrentCulture = new("en"); // for the tests that follow
@@ -185,7 +185,7 @@ public class AccountJobTests
         await Until(() => !account.AnyDevices);
         Assert.Empty(user.Devices);
         await account.SwitchTab(TabItemEnum.Drives);
-        await ((BaseViewModel)Shown.BindingContext).SwitchTab(TabItemEnum.Account);
+        await ViewModel<BaseViewModel>().SwitchTab(TabItemEnum.Account);
         await Until(() => account.IsUnassignDeviceDisabled);
         Assert.NotEmpty(account.UnassignedShortString);
     }
@@ -208,10 +208,10 @@ public class AccountJobTests
     [Fact]
     public async Task CompleteTheProfileThenLandOnTheDrivesTab()
     {
-        var user = new TestData.App();
+        var user = new TestData.AppServices();
         var email = await user.SignInAsync();
         using var app = TestData.StartApp(user.Folder);
-        var login = (LoginViewModel)Shown.BindingContext;
+        var login = ViewModel<LoginViewModel>();
         (login.Credentials.Email, login.Credentials.Password) = (email, "secret123");
         await login.LoginCommand.ExecuteAsync(null);
         var welcome = (ProfileWelcomeViewModel)Assert.IsType<ProfileWelcomePage>(Shown).BindingContext;
@@ -229,8 +229,8 @@ public class AccountJobTests
         await Until(() => Shown is DrivesPage);
         Assert.True(Store.IsReadyToPay(TestData.Backend.Store.UserByEmail(welcome.UserProfile.Email)));
 
-        await ((BaseViewModel)Shown.BindingContext).SwitchTab(TabItemEnum.Account);
-        var account = (AccountViewModel)Shown.BindingContext;
+        await ViewModel<BaseViewModel>().SwitchTab(TabItemEnum.Account);
+        var account = ViewModel<AccountViewModel>();
         await account.LogoutCommand.ExecuteAsync(null);
         account.LogOutNegPopupHelper.OnPrimaryButtonClicked();
         await Until(() => Shown is LoginPage);
@@ -240,10 +240,10 @@ public class AccountJobTests
     [Fact]
     public async Task LogOutFromProfileWelcomeShowsTheLoginForm()
     {
-        var user = new TestData.App();
+        var user = new TestData.AppServices();
         var email = await user.SignInAsync();
         using var app = TestData.StartApp(user.Folder);
-        var login = (LoginViewModel)Shown.BindingContext;
+        var login = ViewModel<LoginViewModel>();
         (login.Credentials.Email, login.Credentials.Password, login.IsRememberMe) = (email, "secret123", true);
         await login.LoginCommand.ExecuteAsync(null);
         var welcome = (ProfileWelcomeViewModel)Assert.IsType<ProfileWelcomePage>(Shown).BindingContext;
@@ -258,10 +258,10 @@ public class AccountJobTests
     [Fact]
     public async Task ForgotPasswordSetsANewOneWithTheEmailedCode()
     {
-        var email = await new TestData.App().SignInAsync();
+        var email = await new TestData.AppServices().SignInAsync();
         using var app = TestData.StartApp();
 
-        await ((LoginViewModel)Shown.BindingContext).ForgotPasswordCommand.ExecuteAsync(null);
+        await ViewModel<LoginViewModel>().ForgotPasswordCommand.ExecuteAsync(null);
         var reset = (ResetPasswordViewModel)Assert.IsType<ResetPasswordPage>(Shown).BindingContext;
         reset.Email = email;
         await reset.SendCodeCommand.ExecuteAsync(null);
@@ -276,7 +276,7 @@ public class AccountJobTests
         reset.PopupHelper.OnPrimaryButtonClicked();
 
         await Until(() => Shown is LoginPage);
-        Assert.True((await new TestData.App().Api.LoginAsync(email, "newsecret1")).IsSuccess);
+        Assert.True((await new TestData.AppServices().Api.LoginAsync(email, "newsecret1")).IsSuccess);
     }
 
     [Fact]
@@ -309,8 +309,8 @@ public class AccountJobTests
         var (app, _, _) = await OnTabAsync<HelpViewModel>(TabItemEnum.Help);
         using var __ = app;
 
-        await ((BaseViewModel)Shown.BindingContext).SwitchTab(TabItemEnum.Drives);
-        await ((DrivesViewModel)Shown.BindingContext).SendLogCommand.ExecuteAsync(null);
+        await ViewModel<BaseViewModel>().SwitchTab(TabItemEnum.Drives);
+        await ViewModel<DrivesViewModel>().SendLogCommand.ExecuteAsync(null);
 
         Assert.Contains("Help Page", File.ReadAllText(Share.LastRequest!.File!.FullPath));
     }
