@@ -25,13 +25,13 @@ public partial class LoginPage : BaseContentPage
 
     private void EyeImageTapGestureRecognizer_OnTapped(object sender, TappedEventArgs e)
     {
-        EyeImage.Source = Password.IsPassword ? "eye_opened.png" : "eye_closed.png";
-        Password.IsPassword = !Password.IsPassword;
+        EyeImage.Source = PassEntry.IsPassword ? "eye_opened.png" : "eye_closed.png";
+        PassEntry.IsPassword = !PassEntry.IsPassword;
     }
 
     private void SignEmailEntry_OnTextChanged(object sender, TextChangedEventArgs e)
     {
-        if (e.NewTextValue == null!) return;
+        if (e.NewTextValue == null) return;
         if (BindingContext is not LoginViewModel vm) return;
         if (!vm.IsSignSoftCheck) return;
 
@@ -41,7 +41,7 @@ public partial class LoginPage : BaseContentPage
 
     private void SignPasswordEntry_OnTextChanged(object sender, TextChangedEventArgs e)
     {
-        if (e.NewTextValue == null!) return;
+        if (e.NewTextValue == null) return;
         if (BindingContext is not LoginViewModel vm) return;
         if (!vm.IsSignSoftCheck) return;
 
@@ -63,7 +63,7 @@ public partial class LoginPage : BaseContentPage
 
     private void SignConfirmPasswordEntry_OnTextChanged(object sender, TextChangedEventArgs e)
     {
-        if (e.NewTextValue == null!) return;
+        if (e.NewTextValue == null) return;
         if (BindingContext is not LoginViewModel vm) return;
         if (!vm.IsSignSoftCheck) return;
 
@@ -71,9 +71,9 @@ public partial class LoginPage : BaseContentPage
         vm.IsSignConfirmPasswordWarningMessageVisible = string.IsNullOrWhiteSpace(vm.SignCredentials.ConfirmPassword);
     }
 
-    private void NameEntryEntry_OnTextChanged(object sender, TextChangedEventArgs e)
+    private void NameEntry_OnTextChanged(object sender, TextChangedEventArgs e)
     {
-        if (e.NewTextValue == null!) return;
+        if (e.NewTextValue == null) return;
         if (BindingContext is not LoginViewModel vm) return;
         if (!vm.IsSignSoftCheck) return;
 

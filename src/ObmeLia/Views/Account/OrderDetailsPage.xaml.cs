@@ -11,19 +11,19 @@ namespace ObmeLia.Views.Account;
 
 public partial class OrderDetailsPage : BaseContentPage
 {
-    public OrderDetailsPage(OrderDetailsViewModel viewmodel)
+    public OrderDetailsPage(OrderDetailsViewModel viewModel)
     {
         InitializeComponent();
-        BindingContext = viewmodel;
+        BindingContext = viewModel;
         #pragma warning disable BDI1005
         NavigationPage.SetHasBackButton(this, false);
         #pragma warning restore BDI1005
-        BindableLayout.SetItemTemplate(DeviceKitsLayout, new DataTemplate(new OrderItemTemplate().LoadDataTemplate));
+        BindableLayout.SetItemTemplate(DeviceKitsLayout, new DataTemplate(new OrderItemTemplate().CreateView));
     }
 
     private sealed partial class OrderItemTemplate
     {
-        internal object LoadDataTemplate()
+        internal object CreateView()
         {
             var cell = new Grid
             {

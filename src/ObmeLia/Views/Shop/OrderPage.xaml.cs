@@ -15,7 +15,7 @@ public partial class OrderPage : BaseContentPage
 {
 	public OrderPage(OrderViewModel viewModel)
 	{
-		Resources.Add("OrderItemTemplate", LoadDataTemplate());
+		Resources.Add("OrderItemTemplate", CreateOrderItemTemplate());
 		InitializeComponent();
 		BindingContext = viewModel;
 
@@ -23,7 +23,7 @@ public partial class OrderPage : BaseContentPage
 		NegPopup.SetPopupHelper(viewModel.NegativePopupHelper);
 	}
 
-        private DataTemplate LoadDataTemplate() => new(delegate
+        private DataTemplate CreateOrderItemTemplate() => new(delegate
         {
             Grid grid = new Grid
             {
@@ -61,34 +61,34 @@ public partial class OrderPage : BaseContentPage
             image.WidthRequest = 52.0;
             border.Content = image;
             grid.Add(border);
-            Label label = new Label();
-            label.SetValue(Grid.RowProperty, 0);
-            label.SetValue(Grid.ColumnProperty, 1);
-            label.SetValue(Label.FontSizeProperty, (double)new OnIdiom<double> { Phone = 14.0, Default = 22.0 });
-            label.Style = (Style)Application.Current.Resources["Label600Style"];
-            label.SetBinding(Label.TextProperty, new Binding("Name"));
-            label.SetValue(Label.TextColorProperty, Application.Current.Resources["White"]);
-            label.VerticalOptions = LayoutOptions.End;
-            grid.Add(label);
-            Label label2 = new Label();
-            label2.SetValue(Grid.RowProperty, 1);
-            label2.SetValue(Grid.ColumnProperty, 1);
-            label2.SetValue(Label.FontSizeProperty, (double)new OnIdiom<double> { Phone = 10.0, Default = 16.0 });
-            label2.Style = (Style)Application.Current.Resources["Label400Style"];
-            label2.SetBinding(Label.TextProperty, new Binding("ShortDescription"));
-            label2.SetValue(Label.TextColorProperty, Application.Current.Resources["White"]);
-            label2.VerticalOptions = LayoutOptions.Start;
-            grid.Add(label2);
-            Label label3 = new Label();
-            label3.SetValue(Grid.RowProperty, 0);
-            label3.SetValue(Grid.ColumnProperty, 2);
-            label3.SetValue(Label.FontSizeProperty, (double)new OnIdiom<double> { Phone = 14.0, Default = 22.0 });
-            label3.HorizontalOptions = LayoutOptions.End;
-            label3.Style = (Style)Application.Current.Resources["Label400Style"];
-            label3.SetBinding(Label.TextProperty, new Binding("QuantityString"));
-            label3.SetValue(Label.TextColorProperty, Application.Current.Resources["White"]);
-            label3.VerticalOptions = LayoutOptions.End;
-            grid.Add(label3);
+            Label nameLabel = new Label();
+            nameLabel.SetValue(Grid.RowProperty, 0);
+            nameLabel.SetValue(Grid.ColumnProperty, 1);
+            nameLabel.SetValue(Label.FontSizeProperty, (double)new OnIdiom<double> { Phone = 14.0, Default = 22.0 });
+            nameLabel.Style = (Style)Application.Current.Resources["Label600Style"];
+            nameLabel.SetBinding(Label.TextProperty, new Binding("Name"));
+            nameLabel.SetValue(Label.TextColorProperty, Application.Current.Resources["White"]);
+            nameLabel.VerticalOptions = LayoutOptions.End;
+            grid.Add(nameLabel);
+            Label descriptionLabel = new Label();
+            descriptionLabel.SetValue(Grid.RowProperty, 1);
+            descriptionLabel.SetValue(Grid.ColumnProperty, 1);
+            descriptionLabel.SetValue(Label.FontSizeProperty, (double)new OnIdiom<double> { Phone = 10.0, Default = 16.0 });
+            descriptionLabel.Style = (Style)Application.Current.Resources["Label400Style"];
+            descriptionLabel.SetBinding(Label.TextProperty, new Binding("ShortDescription"));
+            descriptionLabel.SetValue(Label.TextColorProperty, Application.Current.Resources["White"]);
+            descriptionLabel.VerticalOptions = LayoutOptions.Start;
+            grid.Add(descriptionLabel);
+            Label quantityLabel = new Label();
+            quantityLabel.SetValue(Grid.RowProperty, 0);
+            quantityLabel.SetValue(Grid.ColumnProperty, 2);
+            quantityLabel.SetValue(Label.FontSizeProperty, (double)new OnIdiom<double> { Phone = 14.0, Default = 22.0 });
+            quantityLabel.HorizontalOptions = LayoutOptions.End;
+            quantityLabel.Style = (Style)Application.Current.Resources["Label400Style"];
+            quantityLabel.SetBinding(Label.TextProperty, new Binding("QuantityString"));
+            quantityLabel.SetValue(Label.TextColorProperty, Application.Current.Resources["White"]);
+            quantityLabel.VerticalOptions = LayoutOptions.End;
+            grid.Add(quantityLabel);
             CurrencyLabel currencyLabel = new CurrencyLabel();
             currencyLabel.SetValue(Grid.RowProperty, 1);
             currencyLabel.SetValue(Grid.ColumnProperty, 2);

@@ -464,7 +464,7 @@ public partial class ShopPage : BaseContentPage
                 StrokeShape = new RoundRectangle { CornerRadius = new CornerRadius(12) },
                 StrokeThickness = 1,
                 VerticalOptions = LayoutOptions.Start,
-                WidthRequest = OnIdiom(130, 130)
+                WidthRequest = 130
             };
 
             var tap = new TapGestureRecognizer();
@@ -474,7 +474,7 @@ public partial class ShopPage : BaseContentPage
             {
                 Converter = FindResource("PlanWithSubscriptionConverter") as IMultiValueConverter
             };
-            commandParameter.Bindings.Add(new Binding("BindingContext", source: FindByName("MainFlex")));
+            commandParameter.Bindings.Add(new Binding("BindingContext", source: FindByName("SubscriptionsLayout")));
             commandParameter.Bindings.Add(new Binding("BindingContext", source: card));
             tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, commandParameter);
             card.GestureRecognizers.Add(tap);

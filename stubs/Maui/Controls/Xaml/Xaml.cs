@@ -19,10 +19,3 @@ public sealed class XamlCompilationAttribute : Attribute
     public XamlCompilationAttribute(XamlCompilationOptions xamlCompilationOptions) => XamlCompilationOptions = xamlCompilationOptions;
     public XamlCompilationOptions XamlCompilationOptions { get; set; }
 }
-
-[AttributeUsage(AttributeTargets.Class, Inherited = false)]
-public sealed class XamlFilePathAttribute : Attribute
-{
-    public XamlFilePathAttribute(string filePath = "") => FilePath = filePath;
-    public string FilePath { get; }
-}

@@ -43,12 +43,12 @@ public partial class SearchPartNumberPage : BaseContentPage
 
         var isPhone = DeviceInfo.Idiom == DeviceIdiom.Phone;
         var stringNotEmptyConverter = new TextToBooleanConverter();
-        var stringEqualsConverter = new EnumEqualsConverter();
+        var enumEqualsConverter = new EnumEqualsConverter();
 
         Resources = new ResourceDictionary
         {
             { "StringNotEmptyConverter", stringNotEmptyConverter },
-            { "StringEqualsConverter", stringEqualsConverter }
+            { "StringEqualsConverter", enumEqualsConverter }
         };
         SetValue(iOSPage.UseSafeAreaProperty, false);
         Shell.SetBackButtonBehavior(this, new BackButtonBehavior { IsVisible = false });
@@ -211,7 +211,7 @@ public partial class SearchPartNumberPage : BaseContentPage
             WidthRequest = 50
         };
         spinnerView.SetBinding(SpinnerView.IsRunningProperty,
-            new Binding("SearchState", converter: stringEqualsConverter, converterParameter: "Searching"));
+            new Binding("SearchState", converter: enumEqualsConverter, converterParameter: "Searching"));
         spinnerView.SetValue(SpinnerView.MainColorProperty, Colors.White);
         searchingStateView.Children.Add(spinnerView);
 

@@ -48,7 +48,7 @@ public partial class DriveInformationPage : BaseContentPage
             ColorFalse = (Color)GetStaticResource("IconDisabled"),
             ColorTrue = Colors.White
         });
-        Resources.Add("CarModelTemplate", CreateBrandItemTemplate());
+        Resources.Add("CarBrandTemplate", CreateBrandItemTemplate());
 
         SetValue(Microsoft.Maui.Controls.PlatformConfiguration.iOSSpecific.Page.UseSafeAreaProperty, false);
         Shell.SetBackButtonBehavior(this, new BackButtonBehavior { IsVisible = false });
@@ -323,7 +323,7 @@ public partial class DriveInformationPage : BaseContentPage
         searchArea.Children.Add(searchBorder);
         idleState.Children.Add(searchArea);
 
-        // Car models
+        // Car brands
         var selectPartLabel = new Label
         {
             Margin = new Thickness(0, 20, 0, 0),
@@ -334,17 +334,17 @@ public partial class DriveInformationPage : BaseContentPage
         SetStaticResource(selectPartLabel, Label.TextColorProperty, "TextSecondaryColor");
         idleState.Children.Add(selectPartLabel);
 
-        var carModels = new CollectionView { Margin = new Thickness(0, 5, 0, 0) };
-        carModels.SetValue(StateView.StateKeyProperty, "CarModels");
-        SetStaticResource(carModels, ItemsView.ItemTemplateProperty, "CarModelTemplate");
-        carModels.SetBinding(ItemsView.ItemsSourceProperty, "CarBrands");
-        carModels.ItemsLayout = new GridItemsLayout(ItemsLayoutOrientation.Vertical)
+        var carBrandsView = new CollectionView { Margin = new Thickness(0, 5, 0, 0) };
+        carBrandsView.SetValue(StateView.StateKeyProperty, "CarModels");
+        SetStaticResource(carBrandsView, ItemsView.ItemTemplateProperty, "CarBrandTemplate");
+        carBrandsView.SetBinding(ItemsView.ItemsSourceProperty, "CarBrands");
+        carBrandsView.ItemsLayout = new GridItemsLayout(ItemsLayoutOrientation.Vertical)
         {
             HorizontalItemSpacing = 6,
             Span = OnIdiom(2, 3),
             VerticalItemSpacing = 6
         };
-        idleState.Children.Add(carModels);
+        idleState.Children.Add(carBrandsView);
         StateContainer.GetStateViews(stateLayout).Add(idleState);
 
         // Loading state

@@ -29,9 +29,9 @@ public partial class CartPage : ObmeLia.Views.Base.BaseContentPage
         InitializeComponent();
     }
 
-    private sealed partial class jg
+    private sealed partial class CartItemTemplate
     {
-        internal object LoadDataTemplate()
+        internal object CreateView()
         {
             bool isPhone = DeviceInfo.Idiom == DeviceIdiom.Phone;
 
@@ -222,7 +222,7 @@ public partial class CartPage : ObmeLia.Views.Base.BaseContentPage
                 HorizontalItemSpacing = 6,
                 VerticalItemSpacing = 10
             },
-            ItemTemplate = new DataTemplate(new jg().LoadDataTemplate)
+            ItemTemplate = new DataTemplate(new CartItemTemplate().CreateView)
         };
         cartItems.SetBinding(ItemsView.ItemsSourceProperty, "CartDeviceKits");
         itemsLayout.Children.Add(cartItems);

@@ -17,11 +17,10 @@ using ObmeLia.Views.Base;
 
 namespace ObmeLia.Views.Account;
 
-[Microsoft.Maui.Controls.Xaml.XamlFilePath("Views\\Account\\MySubscriptionsPage.xaml")]
 public partial class MySubscriptionsPage : BaseContentPage
 {
     private Grid MainGrid;
-    private StateCondition Parent;
+    private StateCondition SubscriptionsCondition;
     private CustomPopup CustomPopup;
 
     public MySubscriptionsPage(MySubscriptionsViewModel viewModel)
@@ -32,7 +31,7 @@ public partial class MySubscriptionsPage : BaseContentPage
     }
 
     [MemberNotNull("MainGrid")]
-    [MemberNotNull("Parent")]
+    [MemberNotNull("SubscriptionsCondition")]
     [MemberNotNull("CustomPopup")]
     private void InitializeComponent()
     {
@@ -167,8 +166,8 @@ public partial class MySubscriptionsPage : BaseContentPage
             subscriptionsView.WidthRequest = 616;
         }
 
-        var itemTemplate = new SubscriptionItemTemplate { root = this };
-        subscriptionsView.ItemTemplate = new DataTemplate(itemTemplate.LoadDataTemplate);
+        var itemTemplate = new SubscriptionItemTemplate { page = this };
+        subscriptionsView.ItemTemplate = new DataTemplate(itemTemplate.CreateView);
         subscriptionsCondition.Content = subscriptionsView;
         stateContainer.Conditions.Add(subscriptionsCondition);
 
@@ -236,7 +235,7 @@ public partial class MySubscriptionsPage : BaseContentPage
         rootGrid.Children.Add(noConnectionView);
 
         MainGrid = mainGrid;
-        Parent = subscriptionsCondition;
+        SubscriptionsCondition = subscriptionsCondition;
         CustomPopup = customPopup;
 
         Content = rootGrid;
@@ -244,15 +243,15 @@ public partial class MySubscriptionsPage : BaseContentPage
 
     private sealed class SubscriptionItemTemplate
     {
-        public MySubscriptionsPage root;
+        public MySubscriptionsPage page;
 
-        internal object LoadDataTemplate()
+        internal object CreateView()
         {
             bool isPhone = DeviceInfo.Idiom == DeviceIdiom.Phone;
-            var app = Application.Current!.Resources;
-            var enumEquals = (IValueConverter)app["EnumEqualsConverter"];
-            var toDate = (IValueConverter)root.Resources["TimestampToDateConverter"];
-            var command = (string path) => new Binding(path,
+            var appResources = Application.Current!.Resources;
+            var enumEquals = (IValueConverter)appResources["EnumEqualsConverter"];
+            var toDate = (IValueConverter)page.Resources["TimestampToDateConverter"];
+            var viewModelBinding = (string path) => new Binding(path,
                 source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestorBindingContext, typeof(MySubscriptionsViewModel)));
 
             var layout = new VerticalStackLayout { Spacing = 8 };
@@ -264,18 +263,18 @@ public partial class MySubscriptionsPage : BaseContentPage
                 StrokeThickness = 1,
                 Content = layout
             };
-            card.SetValue(VisualElement.BackgroundColorProperty, app["BorderBGColor"]);
-            card.SetValue(Border.StrokeProperty, app["SeparatorColor"]);
+            card.SetValue(VisualElement.BackgroundColorProperty, appResources["BorderBGColor"]);
+            card.SetValue(Border.StrokeProperty, appResources["SeparatorColor"]);
 
             Label AddLabel(string path, double fontSize, string style, object textColor)
             {
-                var label = new Label { FontSize = isPhone ? fontSize : fontSize * 1.5, Style = app[style] as Style, TextColor = textColor as Color };
+                var label = new Label { FontSize = isPhone ? fontSize : fontSize * 1.5, Style = appResources[style] as Style, TextColor = textColor as Color };
                 if (path != null) label.SetBinding(Label.TextProperty, path);
                 layout.Children.Add(label);
                 return label;
             }
 
-            AddLabel("Title", 16, "Label600Style", app["White"]);
+            AddLabel("Title", 16, "Label600Style", appResources["White"]);
             var stateLabel = AddLabel(null, 12, "Label400Style", null);
             foreach (var (state, text, color) in new[]
             {
@@ -290,12 +289,12 @@ public partial class MySubscriptionsPage : BaseContentPage
                     Value = true
                 };
                 trigger.Setters.Add(new Setter { Property = Label.TextProperty, Value = text });
-                trigger.Setters.Add(new Setter { Property = Label.TextColorProperty, Value = app[color] });
+                trigger.Setters.Add(new Setter { Property = Label.TextColorProperty, Value = appResources[color] });
                 stateLabel.Triggers.Add(trigger);
             }
-            AddLabel(null, 12, "Label400Style", app["TextSecondaryColor"]).SetBinding(Label.TextProperty,
+            AddLabel(null, 12, "Label400Style", appResources["TextSecondaryColor"]).SetBinding(Label.TextProperty,
                 new Binding("ActiveTill", converter: toDate, stringFormat: AppResources.Till + " {0}"));
-            var cancelOnLabel = AddLabel(null, 12, "Label400Style", app["CoreSemanticPrimary300"]);
+            var cancelOnLabel = AddLabel(null, 12, "Label400Style", appResources["CoreSemanticPrimary300"]);
             cancelOnLabel.SetBinding(Label.TextProperty, new Binding("ScheduledToCancel", converter: toDate, stringFormat: AppResources.ScheduledToCancelOn + " {0}"));
             cancelOnLabel.SetBinding(VisualElement.IsVisibleProperty, "IsCanceling");
 
@@ -303,17 +302,17 @@ public partial class MySubscriptionsPage : BaseContentPage
             descriptions.SetBinding(BindableLayout.ItemsSourceProperty, "Descriptions");
             BindableLayout.SetItemTemplate(descriptions, new DataTemplate(() =>
             {
-                var line = new Label { FontSize = isPhone ? 12 : 18, Style = app["Label400Style"] as Style, TextColor = app["White"] as Color };
+                var line = new Label { FontSize = isPhone ? 12 : 18, Style = appResources["Label400Style"] as Style, TextColor = appResources["White"] as Color };
                 line.SetBinding(Label.TextProperty, ".");
                 return line;
             }));
             layout.Children.Add(descriptions);
 
-            var moreLabel = AddLabel(null, 12, "Label500Style", app["CoreSemanticAccent300"]);
+            var moreLabel = AddLabel(null, 12, "Label500Style", appResources["CoreSemanticAccent300"]);
             moreLabel.Text = AppResources.More;
-            moreLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding("FullDescriptionLink", converter: (IValueConverter)root.Resources["TextToBooleanConverter"]));
+            moreLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding("FullDescriptionLink", converter: (IValueConverter)page.Resources["TextToBooleanConverter"]));
             var moreTap = new TapGestureRecognizer();
-            moreTap.SetBinding(TapGestureRecognizer.CommandProperty, command("ShowFullDescriptionCommand"));
+            moreTap.SetBinding(TapGestureRecognizer.CommandProperty, viewModelBinding("ShowFullDescriptionCommand"));
             moreTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
             moreLabel.GestureRecognizers.Add(moreTap);
 
@@ -327,9 +326,9 @@ public partial class MySubscriptionsPage : BaseContentPage
                     HeightRequest = isPhone ? 56 : 80,
                     Text = text,
                     TextColor = Colors.White,
-                    BackgroundColor = app["CoreSemanticAccent300"] as Color
+                    BackgroundColor = appResources["CoreSemanticAccent300"] as Color
                 };
-                button.SetBinding(Button.CommandProperty, command(commandPath));
+                button.SetBinding(Button.CommandProperty, viewModelBinding(commandPath));
                 button.SetBinding(Button.CommandParameterProperty, ".");
                 layout.Children.Add(button);
                 return button;

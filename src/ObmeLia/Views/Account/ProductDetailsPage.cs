@@ -15,8 +15,8 @@ namespace ObmeLia.Views.Account;
 public partial class ProductDetailsPage : BaseContentPage
 {
     private Grid MainGrid;
-    private Microsoft.Maui.Controls.IndicatorView IndicatorView;
-    private Microsoft.Maui.Controls.IndicatorView IV1;
+    private Microsoft.Maui.Controls.IndicatorView SideIndicatorView;
+    private Microsoft.Maui.Controls.IndicatorView TopIndicatorView;
 
     public ProductDetailsPage()
     {
@@ -91,19 +91,19 @@ public partial class ProductDetailsPage : BaseContentPage
         };
 
         // Gallery shown beside the details on larger screens
-        IndicatorView = new Microsoft.Maui.Controls.IndicatorView
+        SideIndicatorView = new Microsoft.Maui.Controls.IndicatorView
         {
             HorizontalOptions = LayoutOptions.Center,
             IndicatorSize = 9,
             VerticalOptions = LayoutOptions.Center
         };
-        Grid.SetRow(IndicatorView, 1);
-        SetStaticResource(IndicatorView, Microsoft.Maui.Controls.IndicatorView.IndicatorColorProperty, "SurfaceSurfaceHigh");
-        SetStaticResource(IndicatorView, Microsoft.Maui.Controls.IndicatorView.SelectedIndicatorColorProperty, "CoreNeutral200");
+        Grid.SetRow(SideIndicatorView, 1);
+        SetStaticResource(SideIndicatorView, Microsoft.Maui.Controls.IndicatorView.IndicatorColorProperty, "SurfaceSurfaceHigh");
+        SetStaticResource(SideIndicatorView, Microsoft.Maui.Controls.IndicatorView.SelectedIndicatorColorProperty, "CoreNeutral200");
 
         var sideCarousel = new CarouselView
         {
-            IndicatorView = IndicatorView,
+            IndicatorView = SideIndicatorView,
             VerticalOptions = LayoutOptions.Fill,
             ItemsLayout = new LinearItemsLayout(ItemsLayoutOrientation.Horizontal),
             ItemTemplate = new DataTemplate(LoadTabletImageTemplate)
@@ -122,7 +122,7 @@ public partial class ProductDetailsPage : BaseContentPage
             VerticalOptions = LayoutOptions.Fill
         };
         sideGalleryGrid.Children.Add(sideCarousel);
-        sideGalleryGrid.Children.Add(IndicatorView);
+        sideGalleryGrid.Children.Add(SideIndicatorView);
 
         var sideGallery = new Border
         {
@@ -147,19 +147,19 @@ public partial class ProductDetailsPage : BaseContentPage
         Grid.SetColumn(detailsLayout, isPhone ? 0 : 1);
 
         // Gallery shown above the details on phones
-        IV1 = new Microsoft.Maui.Controls.IndicatorView
+        TopIndicatorView = new Microsoft.Maui.Controls.IndicatorView
         {
             HorizontalOptions = LayoutOptions.Center,
             IndicatorSize = 9,
             VerticalOptions = LayoutOptions.Center
         };
-        Grid.SetRow(IV1, 1);
-        SetStaticResource(IV1, Microsoft.Maui.Controls.IndicatorView.IndicatorColorProperty, "SurfaceSurfaceHigh");
-        SetStaticResource(IV1, Microsoft.Maui.Controls.IndicatorView.SelectedIndicatorColorProperty, "CoreNeutral200");
+        Grid.SetRow(TopIndicatorView, 1);
+        SetStaticResource(TopIndicatorView, Microsoft.Maui.Controls.IndicatorView.IndicatorColorProperty, "SurfaceSurfaceHigh");
+        SetStaticResource(TopIndicatorView, Microsoft.Maui.Controls.IndicatorView.SelectedIndicatorColorProperty, "CoreNeutral200");
 
         var topCarousel = new CarouselView
         {
-            IndicatorView = IV1,
+            IndicatorView = TopIndicatorView,
             VerticalOptions = LayoutOptions.Fill,
             ItemsLayout = new LinearItemsLayout(ItemsLayoutOrientation.Horizontal),
             ItemTemplate = new DataTemplate(LoadPhoneImageTemplate)
@@ -178,7 +178,7 @@ public partial class ProductDetailsPage : BaseContentPage
             VerticalOptions = LayoutOptions.Fill
         };
         topGalleryGrid.Children.Add(topCarousel);
-        topGalleryGrid.Children.Add(IV1);
+        topGalleryGrid.Children.Add(TopIndicatorView);
 
         var topGallery = new Border
         {
@@ -281,7 +281,7 @@ public partial class ProductDetailsPage : BaseContentPage
 
         var propertiesLayout = new StackLayout();
         propertiesLayout.SetBinding(BindableLayout.ItemsSourceProperty, "DeviceKit.Properties");
-        BindableLayout.SetItemTemplate(propertiesLayout, LoadDataTemplate());
+        BindableLayout.SetItemTemplate(propertiesLayout, CreatePropertyTemplate());
         detailsLayout.Children.Add(propertiesLayout);
 
         contentGrid.Children.Add(detailsLayout);
@@ -328,7 +328,7 @@ public partial class ProductDetailsPage : BaseContentPage
         return image;
     }
 
-    private DataTemplate LoadDataTemplate()
+    private DataTemplate CreatePropertyTemplate()
     {
         return new DataTemplate(() =>
         {
@@ -342,24 +342,24 @@ public partial class ProductDetailsPage : BaseContentPage
                 }
             };
 
-            var label1 = new Label
+            var nameLabel = new Label
             {
                 FontSize = DeviceInfo.Idiom == DeviceIdiom.Phone ? 14 : 22,
                 Style = (Style)FindResource("Label600Style"),
                 TextColor = (Color)FindResource("White")
             };
-            label1.SetBinding(Label.TextProperty, new Binding("Name"));
-            grid.Add(label1, 0);
+            nameLabel.SetBinding(Label.TextProperty, new Binding("Name"));
+            grid.Add(nameLabel, 0);
 
-            var label2 = new Label
+            var valueLabel = new Label
             {
                 FontSize = DeviceInfo.Idiom == DeviceIdiom.Phone ? 14 : 22,
                 Style = (Style)FindResource("Label400Style"),
                 TextColor = (Color)FindResource("White"),
                 VerticalOptions = LayoutOptions.Start
             };
-            label2.SetBinding(Label.TextProperty, new Binding("Value"));
-            grid.Add(label2, 1);
+            valueLabel.SetBinding(Label.TextProperty, new Binding("Value"));
+            grid.Add(valueLabel, 1);
 
             var line = new BoxView
             {
@@ -369,9 +369,7 @@ public partial class ProductDetailsPage : BaseContentPage
                 VerticalOptions = LayoutOptions.End
             };
 
-            var layout = new VerticalStackLayout { grid, line };
-            
-            return layout;
+            return new VerticalStackLayout { grid, line };
         });
     }
 
