@@ -10,7 +10,7 @@ using ObmeLia.Core;
 using ObmeLia.Interfaces;
 using ObmeLia.Models;
 using ObmeLia.Models.RealmModels;
-using ObmeLia.Models.WeakReferenceMesseges;
+using ObmeLia.Models.WeakReferenceMessages;
 
 namespace ObmeLia.Controls;
 

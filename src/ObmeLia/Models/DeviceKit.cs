@@ -29,18 +29,17 @@ public partial class DeviceKit : ObservableObject
     [JsonPropertyName("old_price")]
     public int? OldPrice { get; set; }
     
-    public string DisscountLabel
+    public string DiscountLabel
     {
         get
         {
-            var multiplier = 100;
             if (OldPrice > Price)
             {
                 decimal? difference = (decimal)OldPrice - Price;
-                decimal? persent = difference / (decimal)OldPrice;
-                var totalDisscount = persent * multiplier;
+                decimal? fraction = difference / (decimal)OldPrice;
+                var discountPercent = fraction * 100;
                 
-                return $"-{Math.Round((decimal)totalDisscount, 0)}%";
+                return $"-{Math.Round((decimal)discountPercent, 0)}%";
             }
             
             return string.Empty;

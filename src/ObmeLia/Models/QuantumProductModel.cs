@@ -21,7 +21,7 @@ namespace ObmeLia.Models
         public string Connectivity { get; set; }
         public string Weight { get; set; }
         public string Dimensions { get; set; }
-        public List<string> AwailableRoutines { get; set; }
+        public List<string> AvailableRoutines { get; set; }
         public List<ShopSubscription> ShopSubscriptions { get; set; }
     }
 }

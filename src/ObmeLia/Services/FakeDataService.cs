@@ -73,7 +73,7 @@ public class FakeDataService : IFakeDataService
                         Image = "sub_logo"
                     }
                 },
-                AwailableRoutines = new List<string>
+                AvailableRoutines = new List<string>
                 {
                     "Steering angle sensor calibration",
                     "System voltage monitoring",
@@ -115,7 +115,7 @@ public class FakeDataService : IFakeDataService
                 },
                 OldPrice = 1899,
                 ImageBrand = "two_brands",
-                AwailableRoutines = new List<string>
+                AvailableRoutines = new List<string>
                 {
                     "Steering angle sensor calibration",
                     "System voltage monitoring",
@@ -157,7 +157,7 @@ public class FakeDataService : IFakeDataService
                     }
                 },
                 OldPrice = 1899,
-                AwailableRoutines = new List<string>
+                AvailableRoutines = new List<string>
                 {
                     "Steering angle sensor calibration",
                     "System voltage monitoring",

@@ -188,7 +188,7 @@ public partial class CartViewModel(INavigationService navigationService, IStorag
      /// <inheritdoc/>
     public void OnAppearing()
     {
-        WeakReferenceMessenger.Default.Register<Models.WeakReferenceMesseges.TotalUpdateMessage>(this, (recipient, message) =>
+        WeakReferenceMessenger.Default.Register<Models.WeakReferenceMessages.TotalUpdateMessage>(this, (recipient, message) =>
         {
             var cartItems = storageManager.GetCartDeviceKits();
 
@@ -197,7 +197,7 @@ public partial class CartViewModel(INavigationService navigationService, IStorag
             CartModel.UpdateTotal();
         });
         
-        WeakReferenceMessenger.Default.Register<Models.WeakReferenceMesseges.QuantityMessage>(this, async (recipient, message) =>
+        WeakReferenceMessenger.Default.Register<Models.WeakReferenceMessages.QuantityMessage>(this, async (recipient, message) =>
         {
             var item = message.Value;
 
@@ -208,9 +208,9 @@ public partial class CartViewModel(INavigationService navigationService, IStorag
     /// <inheritdoc/>
     public void OnDisappearing()
     {
-        WeakReferenceMessenger.Default.Unregister<Models.WeakReferenceMesseges.TotalUpdateMessage>(this);
+        WeakReferenceMessenger.Default.Unregister<Models.WeakReferenceMessages.TotalUpdateMessage>(this);
         
-        WeakReferenceMessenger.Default.Unregister<Models.WeakReferenceMesseges.QuantityMessage>(this);
+        WeakReferenceMessenger.Default.Unregister<Models.WeakReferenceMessages.QuantityMessage>(this);
     }
 
     /// <inheritdoc/>

@@ -231,9 +231,9 @@ public partial class ProductDetailsPage : BaseContentPage
         {
             FontSize = isPhone ? 12 : 18
         };
-        discountLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding("DeviceKit.DisscountLabel", converter: textToBooleanConverter));
+        discountLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding("DeviceKit.DiscountLabel", converter: textToBooleanConverter));
         SetStaticResource(discountLabel, VisualElement.StyleProperty, "Label400Style");
-        discountLabel.SetBinding(Label.TextProperty, "DeviceKit.DisscountLabel");
+        discountLabel.SetBinding(Label.TextProperty, "DeviceKit.DiscountLabel");
         SetStaticResource(discountLabel, Label.TextColorProperty, "CoreSemanticSuccess300");
 
         var discountBadge = new Border

@@ -152,7 +152,7 @@ public partial class ShopPage : BaseContentPage
 
         var discountLabel = new Label { FontSize = OnIdiom(12d, 14d) };
         discountLabel.SetValue(VisualElement.StyleProperty, Resource("Label400Style"));
-        discountLabel.SetBinding(Label.TextProperty, "DisscountLabel");
+        discountLabel.SetBinding(Label.TextProperty, "DiscountLabel");
         discountLabel.SetValue(Label.TextColorProperty, Resource("CoreSemanticSuccess300"));
 
         var discountBadge = new Border
@@ -165,7 +165,7 @@ public partial class ShopPage : BaseContentPage
             Content = discountLabel
         };
         discountBadge.SetValue(VisualElement.BackgroundColorProperty, Resource("CoreSemanticSuccess500"));
-        discountBadge.SetBinding(VisualElement.IsVisibleProperty, new Binding("DisscountLabel", converter: Resource("TextToBooleanConverter") as IValueConverter));
+        discountBadge.SetBinding(VisualElement.IsVisibleProperty, new Binding("DiscountLabel", converter: Resource("TextToBooleanConverter") as IValueConverter));
         discountBadge.SetValue(Border.StrokeProperty, Resource("CoreSemanticSuccess500"));
         priceStack.Children.Add(discountBadge);
 

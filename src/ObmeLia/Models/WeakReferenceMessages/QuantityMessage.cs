@@ -1,7 +1,7 @@
 using Microsoft.Maui.Graphics;
 using CommunityToolkit.Mvvm.Messaging.Messages;
 
-namespace ObmeLia.Models.WeakReferenceMesseges
+namespace ObmeLia.Models.WeakReferenceMessages
 {
     public class QuantityMessage(DeviceKit value) : ValueChangedMessage<DeviceKit>(value)
     {

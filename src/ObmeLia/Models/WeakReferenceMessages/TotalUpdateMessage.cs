@@ -1,4 +1,4 @@
-namespace ObmeLia.Models.WeakReferenceMesseges
+namespace ObmeLia.Models.WeakReferenceMessages
 {
     public class TotalUpdateMessage
     {
