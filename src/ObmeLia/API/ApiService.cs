@@ -935,9 +935,9 @@ public class ApiService : IApiService
                         _logManager.LogSummary($"MakeRequest(catch ex): " + ex.Message);
                         _logManager.LogTooManyRequests();
                     }
-                    var errorResponse2 = new Response<object, object>() { StatusCode = 1, Data = default, Error = ErrorOf<K>(ex.Message) };
-                    var jsonEx2 = JsonSerializer.Serialize(errorResponse2);
-                    return JsonSerializer.Deserialize<T>(jsonEx2);
+                    var exceptionResponse = new Response<object, object>() { StatusCode = 1, Data = default, Error = ErrorOf<K>(ex.Message) };
+                    var jsonException = JsonSerializer.Serialize(exceptionResponse);
+                    return JsonSerializer.Deserialize<T>(jsonException);
                 }
             return default;
         }
