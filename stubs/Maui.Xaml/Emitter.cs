@@ -162,7 +162,7 @@ sealed class Emitter
             for (var i = 0; i < attrs.Count; i++)
             {
                 var val = Evaluate(attrs[i]!.Value, ctor.Parameters[i].Type, el, ctx);
-                args.Add(val.Kind == VK.Expr ? val.Code : $"{RT}.C<{Display(ctor.Parameters[i].Type)}>({val.Code})");
+                args.Add(val.Kind == VK.Expr ? val.Code : $"{RT}.Convert<{Display(ctor.Parameters[i].Type)}>({val.Code})");
                 consumed.Add(attrs[i]!.Name.LocalName);
             }
             return $"new {Display(type)}({string.Join(", ", args)})";
@@ -358,8 +358,8 @@ sealed class Emitter
             case VK.Optional:
                 var code = val.Code;
                 if (val.Kind == VK.Optional) { Line($"if ({code} is {{ }} {v}_{name})"); code = $"{v}_{name}"; }
-                if (bpCode != null) Line($"{(val.Kind == VK.Optional ? "    " : "")}{RT}.B({v}, {bpCode}, {code});");
-                else if (settable) Line($"{(val.Kind == VK.Optional ? "    " : "")}{v}.{name} = {RT}.C<{Display(prop!.Type)}>({code});");
+                if (bpCode != null) Line($"{(val.Kind == VK.Optional ? "    " : "")}{RT}.SetValueOrBinding({v}, {bpCode}, {code});");
+                else if (settable) Line($"{(val.Kind == VK.Optional ? "    " : "")}{v}.{name} = {RT}.Convert<{Display(prop!.Type)}>({code});");
                 else Error(el, $"'{type.Name}.{name}' cannot be set.");
                 return;
             default:
@@ -385,7 +385,7 @@ sealed class Emitter
                 Line($"{v}.SetBinding({bpCode}, {val.Code});");
                 return;
             default:
-                Line($"{RT}.B({v}, {bpCode}, {val.Code});");
+                Line($"{RT}.SetValueOrBinding({v}, {bpCode}, {val.Code});");
                 return;
         }
     }
@@ -457,8 +457,8 @@ sealed class Emitter
         {
             switch (local)
             {
-                case "StaticResource": return new Val(VK.Runtime, $"{RT}.R({Str(arg ?? me.Get("Key")?.Text ?? "")}{Scopes()})");
-                case "DynamicResource": return new Val(VK.Optional, $"{RT}.D({Str(arg ?? me.Get("Key")?.Text ?? "")}{Scopes()})");
+                case "StaticResource": return new Val(VK.Runtime, $"{RT}.StaticResource({Str(arg ?? me.Get("Key")?.Text ?? "")}{Scopes()})");
+                case "DynamicResource": return new Val(VK.Optional, $"{RT}.DynamicResource({Str(arg ?? me.Get("Key")?.Text ?? "")}{Scopes()})");
                 case "Binding":
                     var path = arg ?? me.Get("Path")?.Text ?? ".";
                     var mode = me.Get("Mode")?.Text;
@@ -491,7 +491,7 @@ sealed class Emitter
             if (p == null) { Error(el, $"'{ext.Name}' has no property '{kv.Key}'."); continue; }
             var pv = EvalValue(kv.Value, p.Type, el, ctx);
             if (pv.Kind == VK.Expr) Line($"{v}.{p.Name} = {pv.Code};");
-            else if (pv.Kind is VK.Runtime or VK.Optional) Line($"{v}.{p.Name} = {RT}.C<{Display(p.Type)}>({pv.Code});");
+            else if (pv.Kind is VK.Runtime or VK.Optional) Line($"{v}.{p.Name} = {RT}.Convert<{Display(p.Type)}>({pv.Code});");
         }
         if (typed != null)
         {

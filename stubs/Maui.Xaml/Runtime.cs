@@ -14,20 +14,20 @@ namespace XamlGenerated
     internal static class XamlRuntime
     {
         // {StaticResource}: the nearest dictionary first, then the application's.
-        public static object R(string key, params ResourceDictionary[] scopes)
-            => D(key, scopes) ?? throw new global::System.Collections.Generic.KeyNotFoundException($"StaticResource not found for key {key}");
+        public static object StaticResource(string key, params ResourceDictionary[] scopes)
+            => DynamicResource(key, scopes) ?? throw new global::System.Collections.Generic.KeyNotFoundException($"StaticResource not found for key {key}");
 
         // {DynamicResource}: as above, or null when no dictionary has the key yet.
-        public static object? D(string key, params ResourceDictionary[] scopes)
+        public static object? DynamicResource(string key, params ResourceDictionary[] scopes)
         {
             foreach (var scope in scopes)
                 if (scope.TryGetValue(key, out var value)) return value;
             return Application.Current is { } app && app.Resources.TryGetValue(key, out var v) ? v : null;
         }
 
-        public static T C<T>(object? value) => (T)CR(value, typeof(T))!;
+        public static T Convert<T>(object? value) => (T)ConvertTo(value, typeof(T))!;
 
-        public static object? CR(object? value, global::System.Type type)
+        public static object? ConvertTo(object? value, global::System.Type type)
         {
             type = global::System.Nullable.GetUnderlyingType(type) ?? type;
             if (value == null) return type.IsValueType ? global::System.Activator.CreateInstance(type) : null;
@@ -42,10 +42,10 @@ namespace XamlGenerated
         }
 
         // A markup extension's value: a binding is kept as the property's binding, anything else is set.
-        public static void B(BindableObject target, BindableProperty property, object? value)
+        public static void SetValueOrBinding(BindableObject target, BindableProperty property, object? value)
         {
             if (value is BindingBase binding) target.SetBinding(property, binding);
-            else target.SetValue(property, CR(value, property.ReturnType));
+            else target.SetValue(property, ConvertTo(value, property.ReturnType));
         }
     }
 }
