@@ -35,7 +35,7 @@ public partial class DrivesViewModel : BasePermissionsViewModel, IInitializable,
     // Properties (with using ObservableProperty attribute for binding with UI and update it)
     [ObservableProperty]
     private DriveModel _currentDevice;
-    [ObservableProperty] private bool _ifFullConnectionDebugFlowEnabled = true;
+    [ObservableProperty] private bool _isFullConnectionDebugFlowEnabled = true;
     [ObservableProperty]
     private string _alreadyAssigned;
     [ObservableProperty]
