@@ -266,6 +266,8 @@ public class AccountAndHelpTests
         reset.Email = email;
         await reset.SendCodeCommand.ExecuteAsync(null);
         var verify = (VerifyEmailViewModel)Assert.IsType<VerifyEmailPage>(Shown).BindingContext;
+        await verify.CreateNewPassCommand.ExecuteAsync(null); // no code entered yet
+        Assert.True(verify.IsActivationCodeWarningMessageVisible);
         verify.ActivationCode = TestData.Backend.LastCodeFor(email);
         await verify.CreateNewPassCommand.ExecuteAsync(null);
 

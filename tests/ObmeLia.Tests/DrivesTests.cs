@@ -1,5 +1,7 @@
 using Microsoft.Maui.Controls;
+using Mvvm.Nucleus.Maui;
 using ObmeLia.ApplicationResources;
+using ObmeLia.Controls.AnimationPopups;
 using ObmeLia.Enums;
 using ObmeLia.Helpers;
 using ObmeLia.Models;
@@ -164,6 +166,9 @@ public class DrivesTests
         await Shows<FirmwareUpdatePage>();
         var update = ViewModel<FirmwareUpdateViewModel>();
         var done = Watch(update.PopupHelper);
+        // The page is covered and shown again before the install.
+        ((IPageLifecycleAware)update).OnDisappearing();
+        ((IPageLifecycleAware)update).OnAppearing();
 
         // Install does nothing until the firmware is downloaded: tap it until it starts.
         await Until(() => { update.InstallCommand.Execute(null); return update.State != FirmwareUpdateState.UpdateNeeded; });
@@ -261,6 +266,22 @@ public class DrivesTests
         await Until(failed, 70);
         update.NegativePopupHelper.OnPrimaryButtonClicked();
 
+        await Shows<DrivesPage>();
+    }
+
+    [Fact]
+    public async Task AFirmwareTheServiceCannotGiveShowsTheErrorPopup()
+    {
+        var (app, drives) = await DrivesTabAsync();
+        using var _ = app;
+        var info = await ConnectAsync(drives);
+        info.CurrentDevice.NewerFirmware = "9.9.9"; // a version the service has no bin for
+        await info.UpdateFirmwareCommand.ExecuteAsync(null);
+        await Shows<FirmwareUpdatePage>();
+        var update = ViewModel<FirmwareUpdateViewModel>();
+
+        await Until(() => ((NegativePopup)Shown.FindByName("NegPopup")).IsVisible);
+        update.NegativePopupHelper.OnPrimaryButtonClicked();
         await Shows<DrivesPage>();
     }
 

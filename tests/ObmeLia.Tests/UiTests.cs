@@ -1,3 +1,4 @@
+using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Text.RegularExpressions;
 using Microsoft.Maui.Controls;
@@ -9,6 +10,7 @@ using ObmeLia.Controls.State;
 using ObmeLia.Converters;
 using ObmeLia.Enums;
 using ObmeLia.Helpers;
+using ObmeLia.Models;
 using SkiaSharp;
 using Xunit;
 
@@ -120,8 +122,9 @@ public class UiTests
 
         var helper = new PopupHelper();
         int shown = 0, answered = 0, hidden = 0;
+        bool? hiddenWhenAnswered = null;
         helper.ShowPopupRequested += (_, _) => shown++;
-        helper.PrimaryButtonClicked += (_, _) => answered++;
+        helper.PrimaryButtonClicked += (_, _) => { answered++; hiddenWhenAnswered = !popup.IsVisible; };
         helper.HidePopupRequested += (_, _) => hidden++;
         popup.SetPopupHelper(helper);
 
@@ -145,6 +148,8 @@ public class UiTests
         AssertShown();
         Tree(popup).OfType<Button>().Single().SendClicked();
         await WaitHiddenAsync();
+        await TestData.Until(() => hiddenWhenAnswered != null);
+        Assert.True(hiddenWhenAnswered, "the answer came before the popup was hidden");
         Assert.Equal((1, 1, 0), (shown, answered, hidden));
 
         helper.ShowPopup();
@@ -153,6 +158,24 @@ public class UiTests
         close.SendTapped((View)close.Parent);
         await WaitHiddenAsync();
         Assert.Equal((2, 1, 1), (shown, answered, hidden));
+    }
+
+    [Fact]
+    public void TheRadioButtonsFollowOnlyTheOptionsTheyHoldNow()
+    {
+        var control = new CustomRadioButtonControl();
+        var old = new ObservableCollection<RadioOption> { new() { Text = "A" }, new() { Text = "B" } };
+        var current = new ObservableCollection<RadioOption> { new() { Text = "C" }, new() { Text = "D" } };
+        control.Options = old;
+        control.Options = current;
+
+        current[1].IsSelected = true;
+        current[0].IsSelected = true;
+        Assert.Same(current[0], control.SelectedOption);
+        Assert.False(current[1].IsSelected);
+
+        old[0].IsSelected = true;
+        Assert.Same(current[0], control.SelectedOption);
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using System.Collections.ObjectModel;
+using System.ComponentModel;
 using ObmeLia.Converters;
 using ObmeLia.Models;
 using ObmeLia.ViewModels.Base;
@@ -53,6 +54,11 @@ public partial class CustomRadioButtonControl {
   #region Event
 
   private static void OnOptionsChanged(BindableObject bindable, object oldValue, object newValue) {
+    if (bindable is CustomRadioButtonControl oldControl && oldValue is ObservableCollection<RadioOption> oldOptions) {
+      foreach (var option in oldOptions) {
+        option.PropertyChanged -= oldControl.OnOptionPropertyChanged;
+      }
+    }
     if (bindable is CustomRadioButtonControl control && newValue is ObservableCollection<RadioOption> options) {
       control.UpdateOptions(options);
     }
@@ -72,16 +78,18 @@ public partial class CustomRadioButtonControl {
 
   private void UpdateOptions(ObservableCollection<RadioOption> options) {
     foreach (var option in options) {
-      option.PropertyChanged += (s, e) => {
-        if (e.PropertyName == nameof(RadioOption.IsSelected) && option.IsSelected) {
-          foreach (var otherOption in options) {
-            if (otherOption != option && otherOption.IsSelected) {
-              otherOption.IsSelected = false;
-            }
-          }
-          SelectedOption = option;
+      option.PropertyChanged += OnOptionPropertyChanged;
+    }
+  }
+
+  private void OnOptionPropertyChanged(object sender, PropertyChangedEventArgs e) {
+    if (sender is RadioOption option && e.PropertyName == nameof(RadioOption.IsSelected) && option.IsSelected) {
+      foreach (var otherOption in Options) {
+        if (otherOption != option && otherOption.IsSelected) {
+          otherOption.IsSelected = false;
         }
-      };
+      }
+      SelectedOption = option;
     }
   }
 

@@ -47,7 +47,7 @@ public class ProgressBar : SKCanvasView
         int cornerRadius = 20;
 
         // Background Style
-        var backgroundPaint = new SKPaint
+        using var backgroundPaint = new SKPaint
         {
             Style = SKPaintStyle.Stroke,  // Ensures it's not filled entirely
             Color = SKColor.Parse("#8CA9B9"),
@@ -55,13 +55,13 @@ public class ProgressBar : SKCanvasView
             StrokeWidth = 2 // Adjust thickness if needed
         };
 
-        var roundRectBackground = new SKRoundRect(new SKRect(0, 0, width, height), cornerRadius, cornerRadius);
+        using var roundRectBackground = new SKRoundRect(new SKRect(0, 0, width, height), cornerRadius, cornerRadius);
         canvas.DrawRoundRect(roundRectBackground, backgroundPaint);
 
         // Progress Style
         float progressWidth = (float)(width * (Progress / Size));
 
-        var gradient = SKShader.CreateLinearGradient(
+        using var gradient = SKShader.CreateLinearGradient(
             new SKPoint(0, 0),
             new SKPoint(progressWidth, 0),  // Gradient should stretch along the progress width
             new[]
@@ -73,14 +73,14 @@ public class ProgressBar : SKCanvasView
             SKShaderTileMode.Clamp
         );
 
-        var progressPaint = new SKPaint
+        using var progressPaint = new SKPaint
         {
             Style = SKPaintStyle.Fill,
             Shader = gradient,
             IsAntialias = true
         };
 
-        var roundRectProgress = new SKRoundRect(new SKRect(0, 0, progressWidth, height), cornerRadius, cornerRadius);
+        using var roundRectProgress = new SKRoundRect(new SKRect(0, 0, progressWidth, height), cornerRadius, cornerRadius);
         canvas.DrawRoundRect(roundRectProgress, progressPaint);
 
     }

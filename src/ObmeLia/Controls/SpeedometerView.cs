@@ -102,7 +102,7 @@ namespace ObmeLia.Controls
                 Color = SKColor.Parse("#2E3051").WithAlpha((byte)(255 * opacityFactor))
             })
             {
-                var path = new SKPath();
+                using var path = new SKPath();
                 path.AddArc(
                     new SKRect(centerX - radius, centerY - radius,
                               centerX + radius, centerY + radius),
@@ -119,7 +119,7 @@ namespace ObmeLia.Controls
                 Color = SKColor.Parse("#3E4C6A").WithAlpha((byte)(255 * opacityFactor))
             })
             {
-                var path = new SKPath();
+                using var path = new SKPath();
                 path.AddArc(
                     new SKRect(centerX - radius, centerY - radius,
                               centerX + radius, centerY + radius),
@@ -142,7 +142,7 @@ namespace ObmeLia.Controls
 
                 var newRadius = radius + 25;
 
-                var pathSecondArc = new SKPath();
+                using var pathSecondArc = new SKPath();
                 pathSecondArc.AddArc(
                     new SKRect(centerX - newRadius, centerY - newRadius,
                       centerX + newRadius, centerY + newRadius),
@@ -201,7 +201,7 @@ namespace ObmeLia.Controls
                 })
                 {
                     paint.Color = paint.Color.WithAlpha((byte)(255 * opacityFactor));
-                    var path = new SKPath();
+                    using var path = new SKPath();
                     path.AddArc(
                         new SKRect(centerX - radius, centerY - radius,
                                   centerX + radius, centerY + radius),
@@ -239,12 +239,12 @@ namespace ObmeLia.Controls
                         centerX + (radius - 5) * (float)Math.Cos(angle),
                         centerY + (radius - 5) * (float)Math.Sin(angle));
 
-                    canvas.DrawLine(tickStart, tickEnd,
-                        new SKPaint
-                        {
-                            Color = SKColors.White.WithAlpha((byte)(255 * opacityFactor)),
-                            StrokeWidth = 2
-                        });
+                    using var tickLinePaint = new SKPaint
+                    {
+                        Color = SKColors.White.WithAlpha((byte)(255 * opacityFactor)),
+                        StrokeWidth = 2
+                    };
+                    canvas.DrawLine(tickStart, tickEnd, tickLinePaint);
 
                     // Draw speed value
                     canvas.DrawText(

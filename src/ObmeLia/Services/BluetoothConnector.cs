@@ -240,7 +240,7 @@ public class BluetoothConnector : IBluetoothConnector
         finally
         {
             _connectedDevice = null;
-            SafeUnsubscribeNotify();
+            await SafeUnsubscribeNotify();
         }
     }
 
@@ -352,7 +352,7 @@ public class BluetoothConnector : IBluetoothConnector
 
             _responseReceived = new TaskCompletionSource<bool>();
 
-            SafeUnsubscribeNotify();
+            await SafeUnsubscribeNotify();
             _characteristicNotify.ValueUpdated += OnCharacteristicValueUpdated;
 
             try
@@ -409,7 +409,7 @@ public class BluetoothConnector : IBluetoothConnector
         }
     }
 
-    private async void SafeUnsubscribeNotify()
+    private async Task SafeUnsubscribeNotify()
     {
         try
         {
@@ -821,7 +821,6 @@ public class BluetoothConnector : IBluetoothConnector
             else
             {
                 _flexModuleUpdated?.TrySetResult(false);
-                FirmwareUploadResult?.Invoke(false);
             }
         }
         catch (Exception ex) { _logManager.LogError("CheckFlexFirmwareAnswer error", ex); _flexModuleUpdated?.TrySetResult(false); }

@@ -13,7 +13,7 @@ public class PdfDownloadService : IPdfDownloadService
 
     public async Task<string> DownloadAndSavePdfAsync(string url)
     {
-        var response = await _httpClient.GetAsync(url, HttpCompletionOption.ResponseHeadersRead);
+        using var response = await _httpClient.GetAsync(url, HttpCompletionOption.ResponseHeadersRead);
         response.EnsureSuccessStatusCode();
 
         var contentType = response.Content.Headers.ContentType?.MediaType;

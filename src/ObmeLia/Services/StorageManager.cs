@@ -339,6 +339,7 @@ public class StorageManager : IStorageManager
         catch (Exception ex)
         {
             Console.WriteLine($"Error updating routines in Realm: {ex.Message}");
+            throw;
         }
     }
 

@@ -145,7 +145,7 @@ namespace ObmeLia.ViewModels
         {
             try
             {
-                var data = await _apiService.RequestChangePasswordAsync(_emailValue.Trim(), ActivationCode.Trim());
+                var data = await _apiService.RequestChangePasswordAsync(_emailValue.Trim(), ActivationCode?.Trim());
                 if (data.IsSuccess)
                 {
                     await NavigationService.NavigateBackAsync(new Dictionary<string, object>() { { NavParams.CreateNewPass, data.Data.Token } }, true);

@@ -86,6 +86,7 @@ namespace ObmeLia.Controls.AnimationPopups
                 if (DeviceInfo.Idiom == DeviceIdiom.Phone)
                 {
                     CustomAnimationPopup.TranslationY = CustomAnimationPopup.Height;
+                    CustomAnimationPopup.SizeChanged -= OnPopupSizeChanged;
                 }
                 else
                 {
@@ -157,14 +158,14 @@ namespace ObmeLia.Controls.AnimationPopups
 
             if (DeviceInfo.Idiom == DeviceIdiom.Phone)
             {
-                MainThread.BeginInvokeOnMainThread(async () =>
+                await MainThread.InvokeOnMainThreadAsync(async () =>
                 {
                     await CustomAnimationPopup.TranslateTo(0, CustomAnimationPopup.Height, 400, Easing.CubicOut);
                 });
             }
             else
             {
-                MainThread.BeginInvokeOnMainThread(async () =>
+                await MainThread.InvokeOnMainThreadAsync(async () =>
                 {
                     var fadeOutAnimation = new Animation(v => CustomAnimationPopup.Opacity = v, 1, 0, Easing.CubicOut);
                     fadeOutAnimation.Commit(this, "FadeOut", length: 400);

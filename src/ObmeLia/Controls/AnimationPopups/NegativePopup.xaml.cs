@@ -78,6 +78,7 @@ public partial class NegativePopup
         if (Microsoft.Maui.Devices.DeviceInfo.Idiom == Microsoft.Maui.Devices.DeviceIdiom.Phone)
         {
             NegativeAnimationPopup.TranslationY = NegativeAnimationPopup.Height;
+            NegativeAnimationPopup.SizeChanged -= OnPopupSizeChanged;
         }
         else
         {
@@ -139,14 +140,14 @@ public partial class NegativePopup
         
         if (Microsoft.Maui.Devices.DeviceInfo.Idiom == Microsoft.Maui.Devices.DeviceIdiom.Phone)
         {
-            MainThread.BeginInvokeOnMainThread(async () =>
+            await MainThread.InvokeOnMainThreadAsync(async () =>
             {
                 await NegativeAnimationPopup.TranslateTo(0, NegativeAnimationPopup.Height, 400, Easing.CubicOut);
             });
         }
         else
         {
-            MainThread.BeginInvokeOnMainThread(async () =>
+            await MainThread.InvokeOnMainThreadAsync(async () =>
             {
                 var fadeOutAnimation = new Animation(v => NegativeAnimationPopup.Opacity = v, 1, 0, Easing.CubicOut);
                 fadeOutAnimation.Commit(this, "FadeOut", 16, 400);

@@ -117,6 +117,7 @@ public partial class NotEnoughPopup
             if (DeviceInfo.Idiom == DeviceIdiom.Phone)
             {
                 NotEnoughAnimationPopup.TranslationY = NotEnoughAnimationPopup.Height;
+                NotEnoughAnimationPopup.SizeChanged -= OnPopupSizeChanged;
             }
             else
             {
@@ -188,14 +189,14 @@ public partial class NotEnoughPopup
 
         if (DeviceInfo.Idiom == DeviceIdiom.Phone)
         {
-            MainThread.BeginInvokeOnMainThread(async () =>
+            await MainThread.InvokeOnMainThreadAsync(async () =>
             {
                 await NotEnoughAnimationPopup.TranslateTo(0, NotEnoughAnimationPopup.Height, 400, Easing.CubicOut);
             });
         }
         else
         {
-            MainThread.BeginInvokeOnMainThread(async () =>
+            await MainThread.InvokeOnMainThreadAsync(async () =>
             {
                 var fadeOutAnimation = new Animation((v) => 
                     NotEnoughAnimationPopup.Opacity = v, 1, 0, Easing.CubicOut);

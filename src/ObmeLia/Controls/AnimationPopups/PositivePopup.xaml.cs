@@ -81,6 +81,7 @@ public partial class PositivePopup
             if (DeviceInfo.Idiom == DeviceIdiom.Phone)
             {
                 PositiveAnimationPopup.TranslationY = PositiveAnimationPopup.Height;
+                PositiveAnimationPopup.SizeChanged -= OnPopupSizeChanged;
             }
             else
             {
@@ -141,7 +142,7 @@ public partial class PositivePopup
         });
         if (DeviceInfo.Idiom == DeviceIdiom.Phone)
         {
-            MainThread.BeginInvokeOnMainThread(async () =>
+            await MainThread.InvokeOnMainThreadAsync(async () =>
             {
                 await PositiveAnimationPopup.TranslateTo(
                     0, 
@@ -152,7 +153,7 @@ public partial class PositivePopup
         }
         else
         {
-            MainThread.BeginInvokeOnMainThread(async () =>
+            await MainThread.InvokeOnMainThreadAsync(async () =>
             {
                 var fadeOutAnimation = new Animation(
                     v => PositiveAnimationPopup.Opacity = v, 

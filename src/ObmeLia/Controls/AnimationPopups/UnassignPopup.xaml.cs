@@ -115,6 +115,7 @@ public partial class UnassignPopup : Grid
             if (DeviceInfo.Idiom == DeviceIdiom.Phone)
             {
                 UnassignAnimationPopup.TranslationY = UnassignAnimationPopup.Height;
+                UnassignAnimationPopup.SizeChanged -= OnPopupSizeChanged;
             }
             else
             {
@@ -181,14 +182,14 @@ public partial class UnassignPopup : Grid
 
         if (DeviceInfo.Idiom == DeviceIdiom.Phone)
         {
-            MainThread.BeginInvokeOnMainThread(async () =>
+            await MainThread.InvokeOnMainThreadAsync(async () =>
             {
                 await UnassignAnimationPopup.TranslateTo(0, UnassignAnimationPopup.Height, 400, Easing.CubicOut);
             });
         }
         else
         {
-            MainThread.BeginInvokeOnMainThread(async () =>
+            await MainThread.InvokeOnMainThreadAsync(async () =>
             {
                 var fadeOutAnimation = new Animation(v => UnassignAnimationPopup.Opacity = v, 1, 0, Easing.CubicOut);
                 fadeOutAnimation.Commit(this, "FadeOut", length: 400);

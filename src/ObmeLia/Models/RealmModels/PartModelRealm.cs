@@ -36,6 +36,6 @@ namespace ObmeLia.Models.RealmModels
 
 
         [Ignored]
-        public IList<RoutineModel> RoutinesUI { get; }
+        public IList<RoutineModel> RoutinesUI { get; } = new List<RoutineModel>();
     }
 }

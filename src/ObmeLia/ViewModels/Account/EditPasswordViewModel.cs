@@ -187,7 +187,7 @@ public partial class EditPasswordViewModel : BaseViewModel, IInitializable, IPag
     {
         try
         {
-            var data = await _apiService.RequestChangePasswordAsync(_settingsService.UserProfile.Email, ActivationCode.Trim());
+            var data = await _apiService.RequestChangePasswordAsync(_settingsService.UserProfile.Email, ActivationCode?.Trim());
             if (data.IsSuccess)
             {
                 _token = data.Data.Token;

@@ -130,8 +130,9 @@ public partial class BaseViewModel : ObservableObject
             // Restore or initialize new tab state
             await RestoreTabState(tabItem, data);
         }
-        catch (Exception)
+        catch (Exception e)
         {
+            await DataManager.HandleGeneralErrorsAsync(e);
         }
         finally
         {

@@ -95,18 +95,7 @@ namespace ObmeLia.ViewModels.Drives
             _deviceManager = IoCProvider.Resolve<IDeviceManager>();
 
             PopupHelper = new PopupHelper();
-            PopupHelper.PrimaryButtonClicked += OnPrimaryButtonClicked;
-
-            _deviceManager.FirmwareUploadResult += DeviceManagerOnFirmwareUploadResult;
-            _deviceManager.DeviceReconnecting += DeviceManagerOnDeviceReconnecting;
-            _deviceManager.DeviceReconnected += DeviceManagerOnDeviceReconnected;
-            _deviceManager.FirmwareUploadProgressUpdated += OnFirmwareUploadProgressUpdated;
-            _deviceManager.FirmwareFlex1UploadProgressUpdated += DeviceManagerOnFirmwareFlex1UploadProgressUpdated;
-            _deviceManager.FirmwareFlex2UploadProgressUpdated += DeviceManagerOnFirmwareFlex2UploadProgressUpdated;
-
             NegativePopupHelper = new PopupHelper();
-            NegativePopupHelper.PrimaryButtonClicked += NegativePopupHelper_PrimaryButtonClicked;
-            NegativePopupHelper.HidePopupRequested += NegativePopupHelper_PrimaryButtonClicked;
         }
 
         public override void ShowDeviceDisconnectedPopup()
@@ -145,6 +134,10 @@ namespace ObmeLia.ViewModels.Drives
                             _firmwareBin = response.Data;
                             _isBusy = false;                        
                         }   
+                        else
+                        {
+                            NegativePopupHelper.ShowPopup();
+                        }
                     }
                     catch (TokenExpiredException ex)
                     {
@@ -154,6 +147,7 @@ namespace ObmeLia.ViewModels.Drives
                     catch (Exception)
                     {
                         _logManager.LogSummary("Init = Exception");
+                        NegativePopupHelper.ShowPopup();
                     }
                 }
             }
@@ -166,7 +160,17 @@ namespace ObmeLia.ViewModels.Drives
         
         public void OnAppearing() 
         {
-            
+            PopupHelper.PrimaryButtonClicked += OnPrimaryButtonClicked;
+
+            _deviceManager.FirmwareUploadResult += DeviceManagerOnFirmwareUploadResult;
+            _deviceManager.DeviceReconnecting += DeviceManagerOnDeviceReconnecting;
+            _deviceManager.DeviceReconnected += DeviceManagerOnDeviceReconnected;
+            _deviceManager.FirmwareUploadProgressUpdated += OnFirmwareUploadProgressUpdated;
+            _deviceManager.FirmwareFlex1UploadProgressUpdated += DeviceManagerOnFirmwareFlex1UploadProgressUpdated;
+            _deviceManager.FirmwareFlex2UploadProgressUpdated += DeviceManagerOnFirmwareFlex2UploadProgressUpdated;
+
+            NegativePopupHelper.PrimaryButtonClicked += NegativePopupHelper_PrimaryButtonClicked;
+            NegativePopupHelper.HidePopupRequested += NegativePopupHelper_PrimaryButtonClicked;
         }
         
         public void OnDisappearing()

@@ -214,6 +214,7 @@ namespace ObmeLia.ViewModels.Shop
             }
             catch (Exception exception)
             {
+                NegativeDescription = AppResources.UnfortunatelySubmitYourOrder;
                 NegativePopupHelper.ShowPopup();
                 await DataManager.HandleGeneralErrorsAsync(exception);
             }
@@ -224,6 +225,7 @@ namespace ObmeLia.ViewModels.Shop
         {
             IsLoading = true;
             State = DataState.Loading;
+            NegativeDescription = AppResources.UnfortunatelySubmitYourOrder;
             try
             {
                 var success = await _shopManager.OrderSelectedKitAsync(OrderModel);
